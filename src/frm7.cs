@@ -375,7 +375,7 @@ namespace LwcV2
 			strpMnRtLstDel.Size = size;
 			strpMnRtLstDel.Text = "Remove";
 			strpMnRtLstDel.Click += strpMnRtLstDel_Click;
-			imgLstRts.ImageStream = (ImageListStreamer)resources.GetObject("imgLstRts.ImageStream");
+			for (int i = 0; i < 6; i++) imgLstRts.Images.Add(new Bitmap(15, 15));
 			imgLstRts.TransparentColor = Color.Transparent;
 			imgLstRts.Images.SetKeyName(0, "maru15x15.gif");
 			imgLstRts.Images.SetKeyName(1, "sankaku15x15.gif");
@@ -3103,6 +3103,14 @@ namespace LwcV2
 				dgvRtLst.MultiSelect = false;
 			}
 			GC.KeepAlive(this);
+		}
+
+		private void dgvRtLst_DragOver(object sender, DragEventArgs e)
+		{
+			Point p = dgvRtLst.PointToClient(new Point(e.X, e.Y));
+			int row = dgvRtLst.HitTest(p.X, p.Y).RowIndex;
+			if (rtEdit && row >= 0) { rowIdx2Drp = row; e.Effect = DragDropEffects.Copy; }
+			else e.Effect = DragDropEffects.None;
 		}
 
 		private void dgvRtLst_DragEnter(object sender, DragEventArgs e)

@@ -399,6 +399,16 @@ namespace LwcV2
 		}
 
 		#region イベントハンドラ
+		private void btnChOpen_Click(object sender, EventArgs e)
+		{
+			bool open = btnChOpen.Text == "+";
+			int h = open ? lbxChInfo.ItemHeight * lbxChInfo.Items.Count + 4 : 52;
+			int diff = h - pnlSltBase.Height;
+			btnChOpen.Text = open ? "-" : "+";
+			pnlSltBase.Height = h; lblSltBoxID.Height = h; lblMdBxType.Height = h; btnChOpen.Height = h; lbxChInfo.Height = h;
+			SltPnlExtendedChg((int)lbxChInfo.Tag, diff);
+			GC.KeepAlive(this);
+		}
 		private void pnlSltBase_Click(object sender, EventArgs e)
 		{
 			FocusPnlChLst();

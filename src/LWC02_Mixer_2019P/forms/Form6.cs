@@ -323,7 +323,7 @@ namespace LwcV2
 			var clickedMenuIndex = (byte)Tag;
 			if (clickedMenuIndex < 4)
 			{
-				Acfrm16.frm6AddCopyUnit((byte)Tag, cbxAddId.Text, txtAddName.Text, chkAddP.Checked, chkAddNm.Checked, chkAddBx.Checked, bIsInRackCreate: false);
+				Acfrm16.frm6AddCopyUnit((byte)Tag, cbxAddId.Text, txtAddName.Text, chkAddP.Checked, chkAddNm.Checked, chkAddBx.Checked, cprn: false);
 			}
 			else if (((clickedMenuIndex >= 10 && clickedMenuIndex < 15) || (clickedMenuIndex >= 40 && clickedMenuIndex < 45)) ? true : false)
 			{

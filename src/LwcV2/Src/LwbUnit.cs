@@ -322,6 +322,7 @@ namespace LwcV2
         {
             type = "";
             id = 255;
+            boxes = new List<CcsBox>();
         }
     };
 

@@ -113,7 +113,7 @@ namespace LwcV2
 			lastStr = text2;
 		}
 
-		public void AddStatusComment(string comment, byte mode, string color, [MarshalAs(UnmanagedType.U1)] bool rpt)
+		public void AddStatusComment(string comment, byte mode, string color, [MarshalAs(UnmanagedType.U1)] bool rpt = false)
 		{
 			string text;
 			Color selectionColor;

@@ -1,0 +1,163 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace LwcV2
+{
+    //システム構成ウィンドウ (Form1 に内包)
+    public partial class Form3 : Form
+    {
+        //編集セルの種類
+        public enum CHANGED_PNL_ITEM_E : byte
+        {
+            CHG_PNL_MOD_RT_CH, CHG_PNL_MOD_LS_RT_CH, CHG_PNL_MOD_GRP_CH, CHG_PNL_MOD_CPGAIN, CHG_PNL_MOD_CHNAME,
+            CHG_PNL_BOX_BOX_RT_CH, CHG_PNL_BOX_RT_CH, BOX_ONLINE_RT_CH, CHG_PNL_BOX_LS_RT_CH, CHG_PNL_BOX_GRP_CH,
+            BOX_ONLINE_GRP_CH, CHG_PNL_BOX_GAIN, CHG_PNL_BOX_CPGAIN, CHG_PNL_BOX_CH_NAME, BOX_ONLINE_CH_NAME,
+            CHG_PNL_UNIT_NAME, CHG_PNL_MOD_GAIN
+        }
+
+        public TabControl tabControl2;
+        public bool PadAdded = false;   //ボックスゲインはパッドなしで入力
+
+        public Form3()
+        {
+            tabControl2 = new TabControl();
+            tabControl2.Dock = DockStyle.Fill;
+            foreach (string t in new string[] { "I/O Module", "Box", "Appearance", "Unit Status", "System", "Topology" })
+                tabControl2.TabPages.Add(new TabPage(t));
+            Controls.Add(tabControl2);
+            Name = "Form3";
+            Text = "System Configuration";
+            FormBorderStyle = FormBorderStyle.None;
+            Closing += new CancelEventHandler(Form3_Cancel);
+        }
+
+        private void Form3_Cancel(object sender, CancelEventArgs e)
+        {
+            e.Cancel = true;
+            Hide();
+        }
+
+        public void ChangeBackColor(byte item, byte ch, bool changed)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ChangeBackColorOfChkBox(bool lkE2, byte idx, bool changed)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ChangeEnabledStsFrm3(bool enbl, byte mode, int fw)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ChgUnameBkgdImg(byte uNum, byte mode, bool e2m)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int CnvtSerData2CbxIdx(byte serData, byte fver)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Image GetFrm7ChLstUidImage(bool dark)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void IndicateSeldCh(bool set, byte ch, byte chnum)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void MonAppLblVisi(bool box, byte idx, bool visible)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void MonPnlButtonColor(bool on, disp_param p)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string SerialFormatText(byte fmt)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetFsAndClkSrc(byte clkSrc, byte fs)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetTextOfCbxSysCmr(int uidx)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetToolTip2lblApp(bool box, byte lblIdx, string tip)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetTxtBoxAnm(byte ch, string name)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetTxtBoxInm(byte ch, string name)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetTxtModNam(byte ch, string name)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ShowHideE2MaskSetting(bool show, byte uNum)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateTopologyMap(byte[] map, Point[] pos, bool loop, bool reset)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void resetCheckBoxChecked()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void updateE2MaskSetting(byte uidx, byte e2mask)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void updateKeyLockStsDisplay(byte uidx, bool locked)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void updateSerialFmtRdb(byte serialFmt, byte mfgProgVer, byte mode, int fw, byte sverMaj)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void updateSerialSet_UnitName(byte uidx, string name, byte serial, byte mode, byte fver)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void updateUnitStsDisplay(byte uidx, byte id, bool pcConnected, byte mode)
+        {
+            throw new NotImplementedException();
+        }
+
+    }
+}
