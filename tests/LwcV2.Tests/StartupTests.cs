@@ -8,25 +8,17 @@ namespace LwcV2.Tests
         [Fact]
         public void MainWindowHoldsTreeConfigurationAndStatusAndKeepsToolWindows()
         {
-            Form1 form1 = new Form1();
-            try
+            using (TestApp app = new TestApp())
             {
-                form1.Show();
-                Application.DoEvents();
                 foreach (string name in new[] { "Form2", "Form3", "Form4" })
                 {
                     Form f = Application.OpenForms[name];
                     Assert.NotNull(f);
                     Assert.True(f.Visible, name);
-                    Assert.Same(form1, f.TopLevelControl);
+                    Assert.Same(app.Form1, f.TopLevelControl);
                 }
                 Assert.False(Application.OpenForms["FormGrp"].Visible);
                 Assert.False(Application.OpenForms["FormMic"].Visible);
-            }
-            finally
-            {
-                form1.Close();
-                form1.Dispose();
             }
         }
     }

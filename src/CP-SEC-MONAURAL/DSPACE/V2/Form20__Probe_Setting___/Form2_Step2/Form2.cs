@@ -858,7 +858,7 @@ namespace LwcV2
                 {
                     //最後のツリーの最後のモジュールは拡張されているかな？
                     num = treeView1.Nodes[node - 1].Nodes.Count;
-                    if (treeView1.Nodes[node - 1].Nodes[num - 1].IsExpanded != false)
+                    if (treeView1.Nodes[node - 1].Nodes[num - 1].IsExpanded != false && treeView1.Nodes[node - 1].Nodes[num - 1].Nodes.Count != 0)
                     {
                         unts = (byte)treeView1.Nodes[node - 1].Nodes[num - 1].Nodes.Count;
                         rect = treeView1.Nodes[node - 1].Nodes[num - 1].Nodes[unts - 1].Bounds;   //最後本チャンに追加

@@ -1,0 +1,44 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace LwcV2.Tests
+{
+    //Starts Form1 as Program does and closes every window afterwards.
+    public sealed class TestApp : IDisposable
+    {
+        public readonly Form1 Form1 = new Form1();
+
+        public TestApp()
+        {
+            Form1.Show();
+            Application.DoEvents();
+        }
+
+        public Form2 Form2 => (Form2)Application.OpenForms["Form2"];
+
+        //Runs a menu action that opens a modal dialog, and answers the dialog once it is shown.
+        public void WithDialog(string name, Action<Form> answer, Action open)
+        {
+            Timer t = new Timer { Interval = 50 };
+            t.Tick += (s, e) =>
+            {
+                Form f = Application.OpenForms[name];
+                if (f == null || !f.Visible) return;
+                t.Stop();
+                answer(f);
+            };
+            t.Start();
+            open();
+            t.Dispose();
+        }
+
+        public static void Click(Form f, string button) =>
+            ((Button)f.Controls.Find(button, true)[0]).PerformClick();
+
+        public void Dispose()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Dispose();
+        }
+    }
+}
