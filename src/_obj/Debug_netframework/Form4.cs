@@ -149,7 +149,7 @@ namespace LwcV2
 					selectionColor = Color.FromName(color);
 					richTextBox1.SelectionColor = selectionColor;
 				}
-				richTextBox1.AppendText(text);
+				richTextBox1.AppendText(text.Replace("\r", "\n"));
 				richTextBox1.SelectionStart = richTextBox1.TextLength;
 				richTextBox1.ScrollToCaret();
 			}
