@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace LwcV2
@@ -27,10 +26,9 @@ namespace LwcV2
                 for (int s = 0; s < unit.Nos; s++)
                 {
                     Module m = unit.LwbMod[s];
-                    byte type = m == null ? (byte)0 : m.type;
-                    TreeNode sn = un.Nodes.Add(ConstData.ASCII_ABC[s] + ": " + ConstData.MOD_STR[type]);
-                    if (type != 22) continue;
-                    for (int n = 0; n < m.pad_src_trm_nob && bi < unit.bNum; n++, bi++)
+                    TreeNode sn = un.Nodes.Add(ConstData.ASCII_ABC[s] + ": " + ConstData.MOD_STR[m.type]);
+                    if (m.type != 22) continue;
+                    for (int n = 0; n < m.pad_src_trm_nob; n++, bi++)
                         sn.Nodes.Add(BoxIdStr(unit.Boxes[bi].Id) + ": " + BoxTypeStr[unit.Boxes[bi].Type]);
                     if (sn.Nodes.Count > 0) sn.Expand();
                 }
@@ -41,11 +39,10 @@ namespace LwcV2
             if (SeldUnit != 255 && IdxOfUid[SeldUnit] != 255)
             {
                 sel = lwbTreeUnit[IdxOfUid[SeldUnit]];
-                if (SeldSlot != 255 && SeldSlot < sel.Nodes.Count)
+                if (SeldSlot != 255)
                 {
                     sel = sel.Nodes[SeldSlot];
-                    int k = SeldBoxIdx - FirstBoxIdx(LWBs.Units[IdxOfUid[SeldUnit]], SeldSlot);
-                    if (SeldBoxIdx != 255 && k >= 0 && k < sel.Nodes.Count) sel = sel.Nodes[k];
+                    if (SeldBoxIdx != 255) sel = sel.Nodes[SeldBoxIdx - FirstBoxIdx(LWBs.Units[IdxOfUid[SeldUnit]], SeldSlot)];
                 }
             }
             tv.SelectedNode = sel;
@@ -56,7 +53,7 @@ namespace LwcV2
         {
             int k = 0;
             for (int s = 0; s < slot; s++)
-                if (u.LwbMod[s] != null && u.LwbMod[s].type == 22) k += u.LwbMod[s].pad_src_trm_nob;
+                if (u.LwbMod[s].type == 22) k += u.LwbMod[s].pad_src_trm_nob;
             return k;
         }
 
