@@ -112,11 +112,6 @@ namespace LwcV2
             throw new NotImplementedException();
         }
 
-        public void LvlMeterChSelect(byte uid, byte slot, byte ch, bool set)
-        {
-            throw new NotImplementedException();
-        }
-
         public int RefreshMicRemoteDisp()
         {
             throw new NotImplementedException();
@@ -167,27 +162,7 @@ namespace LwcV2
             throw new NotImplementedException();
         }
 
-        public int RdExtraSts()
-        {
-            throw new NotImplementedException();
-        }
-
-        public int RdClkSts()
-        {
-            throw new NotImplementedException();
-        }
-
         public int SetTmpClkSettingsActually(bool loop, bool x, ref byte fsUpdated)
-        {
-            throw new NotImplementedException();
-        }
-
-        public int ReadSerialSetting()
-        {
-            throw new NotImplementedException();
-        }
-
-        public int ReadE2MaskSetting()
         {
             throw new NotImplementedException();
         }
@@ -208,11 +183,6 @@ namespace LwcV2
         }
 
         public int cmdWrKeyLock(byte on, int uidBits)
-        {
-            throw new NotImplementedException();
-        }
-
-        public int RdSysSts(byte what, ref byte fi, ref int fh)
         {
             throw new NotImplementedException();
         }

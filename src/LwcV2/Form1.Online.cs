@@ -1,5 +1,8 @@
 using System;
 using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 
 namespace LwcV2
@@ -7,29 +10,357 @@ namespace LwcV2
     //機器との通信: 接続, ポーリング, アラーム, HA, 設定, ファームウェア更新
     public partial class Form1
     {
+        Timer timer1 = new Timer { Interval = 1000 };
+
         public bool CheckAndGetBusy(bool get)
         {
             return MainBusy || SysSts >= 15 || !RcvCmplt;
         }
 
+        //要求を1行送り応答を読む. 1: OK (reply = フィールド), -n: NG n, -1: 応答なし (ポートエラー)
+        public int DevRequest(string req, out string[] reply)
+        {
+            reply = null;
+            string line = null;
+            MainBusy = true;
+            try
+            {
+                serialPort1.DiscardInBuffer();
+                serialPort1.Write(req + "\r\n");
+                line = serialPort1.ReadLine();
+            }
+            catch (Exception e) when (e is TimeoutException || e is IOException || e is InvalidOperationException) { }
+            finally { MainBusy = false; }
+            if (line == null)
+            {
+                PortError();
+                return -1;
+            }
+            string[] t = line.Trim().Split(' ');
+            if (t[0] == "NG") return -int.Parse(t[1]);
+            reply = t.Skip(1).ToArray();
+            return 1;
+        }
+
+        //応答なし: オフラインにしてエラーダイアログ (OK で RcvCmplt = true)
+        void PortError()
+        {
+            GoOffline();
+            RcvCmplt = false;
+            ShowForm5(ConstData.portComErrMsgs[4], InSqar(serialPort1.PortName), "F", SystemIcons.Error);
+        }
+
+        void ShowForm5(string mainMsg, string suppMsg, string tag, Icon icon)
+        {
+            Form5 f = new Form5();
+            f.LocChgdByFrm1 = true;
+            f.Location = frm5Pt;
+            f.LocChgdByFrm1 = false;
+            foreach (Button b in f.Controls.OfType<Button>()) b.Height = 23;    //Mono: 21 では文字が消える
+            f.makeNewDialog(mainMsg, suppMsg, tag, 0, AppNameWarning, icon.ToBitmap());
+            f.Show(this);
+        }
+
+        //テキスト項目: UTF-8 をパーセント符号化
+        static string Enc(string s)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (byte b in Encoding.UTF8.GetBytes(s ?? ""))
+                sb.Append(b > 0x20 && b < 0x7F && b != '%' && b != ',' ? ((char)b).ToString() : "%" + b.ToString("X2"));
+            return sb.ToString();
+        }
+
+        static string DecText(string tok)
+        {
+            return Uri.UnescapeDataString(tok.Substring(1));
+        }
+
+        //リスト項目を配列へ ("-" は空)
+        static void Ld<T>(T[] dst, string tok)
+        {
+            if (dst == null || tok == "-") return;
+            string[] v = tok.Split(',');
+            for (int i = 0; i < dst.Length && i < v.Length; i++) dst[i] = (T)Convert.ChangeType(v[i], typeof(T));
+        }
+
+        static void LdNames(string[] dst, string tok)
+        {
+            if (dst == null || tok == "-") return;
+            string[] v = tok.Substring(1).Split(',');
+            for (int i = 0; i < dst.Length && i < v.Length; i++) dst[i] = Uri.UnescapeDataString(v[i]);
+        }
+
+        //MOD 応答: type chnum ver ptm pad lmt vsbp rtno grp gain icrt icgain bxodr names
+        static void LdMod(Module m, string[] f)
+        {
+            m.ver = byte.Parse(f[2]);
+            m.ptm_emp_pow_bxt = byte.Parse(f[3]);
+            m.pad_src_trm_nob = byte.Parse(f[4]);
+            m.lmt_err_typ_rmt = byte.Parse(f[5]);
+            m.vsbp = int.Parse(f[6]);
+            Ld(m.rtno, f[7]); Ld(m.grp_exslt_dir, f[8]); Ld(m.gain_bxi, f[9]);
+            Ld(m.intcmRtno, f[10]); Ld(m.intcmGain, f[11]); Ld(m.bxodr, f[12]); LdNames(m.name, f[13]);
+            SetModuleT(m);
+        }
+
+        //BOX 応答: type slot chnum rev pad nofdr rtno grp gain icrt icgain names
+        static void LdBox(CcsBox b, string[] f)
+        {
+            b.Rev = byte.Parse(f[3]);
+            b.Pad = byte.Parse(f[4]);
+            b.NoFdr = f[5] != "0";
+            Ld(b.RtNo, f[6]); Ld(b.Grp, f[7]); Ld(b.Gain, f[8]);
+            Ld(b.IntCmRtNo, f[9]); Ld(b.IntCmGain, f[10]); LdNames(b.Name, f[11]);
+            SetBoxT(b);
+        }
+
+        //UNIT 応答: type nos fver esver pwver smaj smid smin sder lock serial e2mask fdrthr monthr autono boxIds name
+        static void LdUnit(LwbUnit u, string[] f)
+        {
+            u.Fver = byte.Parse(f[2]); u.ESver = byte.Parse(f[3]); u.PWver = byte.Parse(f[4]);
+            u.SverMaj = byte.Parse(f[5]); u.SverMid = byte.Parse(f[6]); u.SverMin = byte.Parse(f[7]); u.SverDer = byte.Parse(f[8]);
+            u.Lock = f[9] != "0";
+            u.Serial = byte.Parse(f[10]);
+            u.E2Mask = byte.Parse(f[11]);
+            u.FdrThr = int.Parse(f[12]);
+            u.MonThr = int.Parse(f[13]);
+            u.Name = u.NameT = DecText(f[16]);
+        }
+
+        //SYS 応答: pc ads loop clkMstr clkSrc fs lvlBM lvl ids
+        void LdSys(string[] f)
+        {
+            sysParams.PcConnectedUnit = byte.Parse(f[0]);
+            ads.SverMaj = byte.Parse(f[1]);
+            sysParams.LoopConnection = f[2] != "0";
+            sysParams.ClkMstrUnit = byte.Parse(f[3]);
+            sysParams.ClkSrc = byte.Parse(f[4]);
+            sysParams.Fs = byte.Parse(f[5]);
+            sysParams.lvlThrVariBM = byte.Parse(f[6]);
+            Ld(sysParams.LvlThr, f[7]);
+        }
+
+        //全ユニットの UNIT を読み直し, 各ユニットに fld を適用
+        int RdUnits(Action<LwbUnit, string[]> fld)
+        {
+            if (Mode == 0) return 1;
+            foreach (LwbUnit u in LWBs.Units)
+            {
+                string[] f;
+                int r = DevRequest("UNIT " + u.Id, out f);
+                if (r != 1) return r;
+                fld(u, f);
+            }
+            return 1;
+        }
+
+        public int ReadSerialSetting()
+        {
+            return RdUnits((u, f) => u.Serial = byte.Parse(f[10]));
+        }
+
+        public int ReadE2MaskSetting()
+        {
+            return RdUnits((u, f) => u.E2Mask = byte.Parse(f[11]));
+        }
+
+        //fi: ユニット数, fh: ユニットIDのビット
+        public int RdSysSts(byte what, ref byte fi, ref int fh)
+        {
+            string[] f;
+            if (Mode == 0) return 1;
+            int r = DevRequest("SYS", out f);
+            if (r != 1) return r;
+            int bits = 0;
+            if (f[8] != "-")
+                foreach (string s in f[8].Split(',')) bits |= 1 << int.Parse(s);
+            fh = bits;
+            fi = (byte)f[8].Split(',').Count(s => s != "-");
+            return RdUnits((u, g) => { u.Lock = g[9] != "0"; u.Serial = byte.Parse(g[10]); u.E2Mask = byte.Parse(g[11]); });
+        }
+
+        public int RdClkSts()
+        {
+            string[] f;
+            if (Mode == 0) return 1;
+            int r = DevRequest("SYS", out f);
+            if (r != 1) return r;
+            sysParams.ClkMstrUnit = byte.Parse(f[3]);
+            sysParams.ClkSrc = byte.Parse(f[4]);
+            sysParams.Fs = byte.Parse(f[5]);
+            return 1;
+        }
+
+        public int RdExtraSts()
+        {
+            string[] f;
+            if (Mode == 0) return 1;
+            int r = DevRequest("SYS", out f);
+            if (r != 1) return r;
+            sysParams.LoopConnection = f[2] != "0";
+            sysParams.PcConnectedUnit = byte.Parse(f[0]);
+            ads.SverMaj = byte.Parse(f[1]);
+            return 1;
+        }
+
+        //機器から構成全体を読み LWBs を作り直す
+        int ReadSystem()
+        {
+            string[] f, g, m, b;
+            int r = DevRequest("SYS", out f);
+            if (r != 1) return r;
+            LwbList lst = new LwbList();
+            string[] ids = f[8] == "-" ? new string[0] : f[8].Split(',');
+            foreach (string s in ids)
+            {
+                byte id = byte.Parse(s);
+                if ((r = DevRequest("UNIT " + id, out g)) != 1) return r;
+                lst.Insert(DecText(g[0]), id);
+                LwbUnit u = lst.Units.Find(x => x.Id == id);
+                LdUnit(u, g);
+                u.SetNos(byte.Parse(g[1]));
+                for (byte sl = 0; sl < u.Nos; sl++)
+                {
+                    if ((r = DevRequest("MOD " + id + " " + sl, out m)) != 1) return r;
+                    InitModule(u, sl, byte.Parse(m[0]), byte.Parse(m[1]));
+                    LdMod(u.LwbMod[sl], m);
+                    if (u.LwbMod[sl].type != 22) continue;
+                    foreach (byte bx in u.LwbMod[sl].gain_bxi.Where(x => x != 255))
+                    {
+                        if ((r = DevRequest("BOX " + id + " " + bx, out b)) != 1) return r;
+                        u.Add(byte.Parse(b[0]), bx, sl, byte.Parse(b[2]));
+                        LdBox(u.Boxes[u.bNum - 1], b);
+                    }
+                }
+            }
+            LdSys(f);
+            for (int i = 0; i < 16; i++) unitTplgyMap[i] = i < ids.Length ? byte.Parse(ids[i]) : (byte)255;
+            LWBs = lst;
+            return 1;
+        }
+
+        private void menuOnlineConnect_Click(object sender, EventArgs e)
+        {
+            serialPort1.NewLine = "\r\n";
+            serialPort1.ReadTimeout = 2000;
+            try
+            {
+                if (!serialPort1.IsOpen) serialPort1.Open();
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is InvalidOperationException)
+            {
+                ShowForm5(ConstData.portComErrMsgs[0], InSqar(serialPort1.PortName), "F", SystemIcons.Error);
+                return;
+            }
+            int r = ReadSystem();
+            if (r != 1)
+            {
+                if (r != -1) GoOffline();
+                return;
+            }
+            fV = (byte)(FirmwareVersion(255, sysParams.PcConnectedUnit) >= 330 ? 1 : 0);
+            boxRemovedFlag = new int[16];
+            LvlUnit = LvlSlot = LvlCh = 255;
+            SeldUnit = SeldSlot = SeldBoxIdx = 255;
+            RcvCmplt = true;
+            ChangeMode(2);
+            SysSts = 3;
+            timer1.Start();
+            frm4.AddStatusComment("Online: " + InSqar(serialPort1.PortName) + InSqar("Units: " + LWBs.uNum), 17, "Whitesmoke");
+            UpdateLwbTree();
+        }
+
+        private void menuOnlineDisconnect_Click(object sender, EventArgs e)
+        {
+            GoOffline();
+            frm4.AddStatusComment("Offline", 17, "Whitesmoke");
+        }
+
+        //ポートを閉じてオフライン (構成は残す)
+        void GoOffline()
+        {
+            timer1.Stop();
+            if (serialPort1.IsOpen) serialPort1.Close();
+            ChangeMode(0);
+            SysSts = 0;
+        }
+
+        private void timer1_Tick(object sender, EventArgs e)
+        {
+            if (SysSts == 3 && !StopPolling && !MainBusy && RcvCmplt) Poll();
+        }
+
+        //POLL: レベル値と警報イベント
+        void Poll()
+        {
+            string[] f;
+            if (DevRequest("POLL", out f) != 1) return;
+            if (f[0] != "-" && LvlUnit != 255 && IdxOfUid[LvlUnit] != 255)
+                LWBs.Units[IdxOfUid[LvlUnit]].LwbMod[LvlSlot].peak[LvlCh] = byte.Parse(f[0]);
+            if (f[1] != "-") RaiseAlarm(f[1]);
+        }
+
+        //警報ダイアログ (タグ E21-id-slot, E32-id-slot-box, W0-id-slot-ch)
+        void RaiseAlarm(string tag)
+        {
+            string[] t = tag.Split('-');
+            byte id = byte.Parse(t[1]), slot = byte.Parse(t[2]);
+            string supp = InSqar("Unit Id: " + (id + 1));
+            if (t[0] == "E21")
+                ShowForm5("Module alarm", supp + InSqar("Slot: " + ConstData.ASCII_ABC[slot]), tag, SystemIcons.Warning);
+            else if (t[0] == "E32" && (boxRemovedFlag[id] >> byte.Parse(t[3]) & 1) == 0)
+                ShowForm5("Box removed", supp + InSqar("Box: " + BoxIdStr(byte.Parse(t[3]))), tag, SystemIcons.Warning);
+            else if (t[0] == "W0")
+                ShowForm5("Level over", supp + InSqar("Slot: " + ConstData.ASCII_ABC[slot]) + InSqar("Ch: " + (int.Parse(t[3]) + 1)), tag, SystemIcons.Warning);
+        }
+
         public int cmdErrorControl()
         {
-            throw new NotImplementedException();
+            string[] f;
+            return Mode == 0 ? 0 : DevRequest("ERRCLR", out f);
         }
 
         public int cmdErrorControl(byte id, byte sltBx)
         {
-            throw new NotImplementedException();
+            string[] f;
+            return Mode == 0 ? 0 : DevRequest("ERRCLR " + id + " " + sltBx, out f);
         }
 
+        //タグの数字を順に: d (ユニットID), i (スロット), mode 0 なら u (ch またはボックスID)
         public void DecodeUSCh(sbyte[] chrs, int start, ref byte d, ref byte i, ref byte u, byte mode)
         {
-            throw new NotImplementedException();
+            int p = start;
+            d = NextNum(chrs, ref p);
+            i = NextNum(chrs, ref p);
+            if (mode == 0) u = NextNum(chrs, ref p);
         }
 
+        static byte NextNum(sbyte[] c, ref int p)
+        {
+            while (p < c.Length && (c[p] < '0' || c[p] > '9')) p++;
+            int n = 0;
+            while (p < c.Length && c[p] >= '0' && c[p] <= '9') n = n * 10 + c[p++] - '0';
+            return (byte)n;
+        }
+
+        //レベルメーター ch の選択 (set 1) / 解除 (0). 成功で 0 以外
         public int cmdSetMonChannel(byte uid, byte slot, byte ch, byte set)
         {
-            throw new NotImplementedException();
+            string[] f;
+            return Mode != 0 && DevRequest("MON " + uid + " " + slot + " " + ch + " " + set, out f) == 1 ? 1 : 0;
+        }
+
+        public void LvlMeterChSelect(byte uid, byte slot, byte ch, bool set)
+        {
+            LvlUnit = set ? uid : (byte)255;
+            LvlSlot = set ? slot : (byte)255;
+            LvlCh = set ? ch : (byte)255;
+            Acfrm13.frm3UpdateLvlCh(uid, slot, ch);
+        }
+
+        public void Timer1_On()
+        {
+            timer1.Start();
         }
 
         public int CmdSetUsrMicParams(int usrSet, int id, bool[] checkedList, bool only48)
@@ -62,22 +393,7 @@ namespace LwcV2
             throw new NotImplementedException();
         }
 
-        public void Timer1_On()
-        {
-            throw new NotImplementedException();
-        }
-
         public int SendDbgCmd(string cmd, ref string needfulPerm)
-        {
-            throw new NotImplementedException();
-        }
-
-        private void menuOnlineConnect_Click(object sender, EventArgs e)
-        {
-            throw new NotImplementedException();
-        }
-
-        private void menuOnlineDisconnect_Click(object sender, EventArgs e)
         {
             throw new NotImplementedException();
         }

@@ -73,6 +73,8 @@ namespace LwcV2
             for (int i = 0; i < 62; i++) LvlTbl[i] = i;
             for (byte g = 1; g <= 12; g++) RtGrpLst.Add(g);
             for (int i = 0; i < 256; i++) { RtLst.Rtgs[i] = new Routing(); RtLstBk.Rtgs[i] = new Routing(); }
+            timer1.Tick += timer1_Tick;
+            Disposed += (s, e) => { timer1.Dispose(); serialPort1.Dispose(); };
         }
 
         private ToolStripMenuItem MenuItem(ToolStripMenuItem parent, string text, EventHandler click)
@@ -112,8 +114,7 @@ namespace LwcV2
             menuToolCopyLWB.Enabled = false;
             menuToolWinSz.Enabled = false;
             //まだ動かない機能
-            foreach (ToolStripMenuItem m in new ToolStripMenuItem[] { menuFileOpen, menuFileSave, menuFileSaveAs,
-                menuOnlineConnect, menuOnlineDisconnect, menuToolRouting, menuToolFirm, menuToolFpga, menuPrefPref })
+            foreach (ToolStripMenuItem m in new ToolStripMenuItem[] { menuFileOpen, menuFileSave, menuFileSaveAs, menuToolRouting, menuToolFirm, menuToolFpga, menuPrefPref })
                 m.Enabled = false;
             menuStrip1.Items.AddRange(new ToolStripItem[] { menuFile, menuOnline, menuTool, menuPref });
             menuStrip1.Dock = DockStyle.Top;
@@ -161,6 +162,8 @@ namespace LwcV2
         private void ChangeMode(byte mode)
         {
             Mode = mode;
+            menuOnlineConnect.Enabled = mode == 0;
+            menuOnlineDisconnect.Enabled = mode != 0;
             frm2.SetContextMenu(Mode != 0 ? (byte)4 : (byte)0);
         }
 

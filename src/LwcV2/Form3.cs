@@ -19,6 +19,7 @@ namespace LwcV2
 
         public TabControl tabControl2;
         public bool PadAdded = false;   //ボックスゲインはパッドなしで入力
+        public ListBox lbxLvlCh;            //レベルメーター ch
 
         public Form3()
         {
@@ -26,6 +27,9 @@ namespace LwcV2
             tabControl2.Dock = DockStyle.Fill;
             foreach (string t in new string[] { "I/O Module", "Box", "Appearance", "Unit Status", "System", "Topology" })
                 tabControl2.TabPages.Add(new TabPage(t));
+            lbxLvlCh = new ListBox { Dock = DockStyle.Right, Width = 80 };
+            lbxLvlCh.MouseClick += (s, e) => { if (lbxLvlCh.SelectedIndex >= 0) Acfrm13.frm3ChLblClicked(250, 250, (byte)lbxLvlCh.SelectedIndex); };
+            tabControl2.TabPages[0].Controls.Add(lbxLvlCh);
             Controls.Add(tabControl2);
             Name = "Form3";
             Text = "System Configuration";
@@ -71,7 +75,9 @@ namespace LwcV2
 
         public void IndicateSeldCh(bool set, byte ch, byte chnum)
         {
-            throw new NotImplementedException();
+            lbxLvlCh.Items.Clear();
+            for (int i = 0; i < chnum; i++) lbxLvlCh.Items.Add("Ch " + (i + 1));
+            lbxLvlCh.SelectedIndex = set && ch < chnum ? ch : -1;
         }
 
         public void MonAppLblVisi(bool box, byte idx, bool visible)

@@ -33,6 +33,11 @@ namespace LwcV2.Tests
             t.Dispose();
         }
 
+        //Main menu: top-level item text, then item text.
+        public void Menu(string top, string item) =>
+            ((ToolStripMenuItem)Form1.MainMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == top))
+                .DropDownItems.Cast<ToolStripItem>().First(i => i.Text == item).PerformClick();
+
         public static void Click(Form f, string button) =>
             ((Button)f.Controls.Find(button, true)[0]).PerformClick();
 
