@@ -267,7 +267,7 @@ namespace LwcV2
             SysSts = 3;
             timer1.Start();
             frm4.AddStatusComment("Online: " + InSqar(serialPort1.PortName) + InSqar("Units: " + LWBs.uNum), 17, "Whitesmoke");
-            UpdateLwbTree();
+            RefreshConfigViews();
         }
 
         private void menuOnlineDisconnect_Click(object sender, EventArgs e)

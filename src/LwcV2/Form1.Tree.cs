@@ -257,11 +257,17 @@ namespace LwcV2
             StructureChanged("Box Id was changed: " + InSqar("Unit Id: " + (u.Id + 1)) + old + " -> " + InSqar("Box: " + BoxIdStr(newId)));
         }
 
-        //構成が変わった: 変更フラグ, ステータス表示, ツリー再構築
+        //構成が変わった: 変更フラグ, ステータス表示, 表示の作り直し
         void StructureChanged(string comment)
         {
             set_changed = true;
             frm4.AddStatusComment(comment, 17, "Whitesmoke");
+            RefreshConfigViews();
+        }
+
+        //構成を表示する画面を作り直す (構成の変更, 接続, ファイル読み込み)
+        void RefreshConfigViews()
+        {
             UpdateLwbTree();
         }
     }

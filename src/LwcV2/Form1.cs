@@ -114,7 +114,7 @@ namespace LwcV2
             menuToolCopyLWB.Enabled = false;
             menuToolWinSz.Enabled = false;
             //まだ動かない機能
-            foreach (ToolStripMenuItem m in new ToolStripMenuItem[] { menuFileOpen, menuFileSave, menuFileSaveAs, menuToolRouting, menuToolFirm, menuToolFpga, menuPrefPref })
+            foreach (ToolStripMenuItem m in new ToolStripMenuItem[] { menuToolRouting, menuToolFirm, menuToolFpga, menuPrefPref })
                 m.Enabled = false;
             menuStrip1.Items.AddRange(new ToolStripItem[] { menuFile, menuOnline, menuTool, menuPref });
             menuStrip1.Dock = DockStyle.Top;
@@ -162,7 +162,7 @@ namespace LwcV2
         private void ChangeMode(byte mode)
         {
             Mode = mode;
-            menuOnlineConnect.Enabled = mode == 0;
+            menuOnlineConnect.Enabled = menuFileOpen.Enabled = mode == 0;
             menuOnlineDisconnect.Enabled = mode != 0;
             frm2.SetContextMenu(Mode != 0 ? (byte)4 : (byte)0);
         }
