@@ -283,6 +283,7 @@ namespace LwcV2
             if (serialPort1.IsOpen) serialPort1.Close();
             ChangeMode(0);
             SysSts = 0;
+            CloseRoutingWindow();
         }
 
         private void timer1_Tick(object sender, EventArgs e)

@@ -268,7 +268,17 @@ namespace LwcV2
         //構成を表示する画面を作り直す (構成の変更, 接続, ファイル読み込み)
         void RefreshConfigViews()
         {
+            int cnt = 0;
+            CloseRoutingWindow();
             UpdateLwbTree();
+            RestructRoutingList(LWBs, false, false);
+            RestructRtGrpUserList(LWBs, false, false, ref cnt);
+        }
+
+        //構成が変わるときはルーティングウィンドウを閉じる
+        void CloseRoutingWindow()
+        {
+            if (frm7 != null && frm7.Visible) frm7.RtWndwCompulsiveClose();
         }
     }
 }

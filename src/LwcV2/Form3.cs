@@ -53,14 +53,17 @@ namespace LwcV2
             throw new NotImplementedException();
         }
 
+        //ルーティング編集中, HA 適用中は操作不可
         public void ChangeEnabledStsFrm3(bool enbl, byte mode, int fw)
         {
-            throw new NotImplementedException();
+            foreach (TabPage p in tabControl2.TabPages)
+                foreach (Control c in p.Controls) c.Enabled = enbl;
+            lbxLvlCh.Enabled = enbl && mode != 0;
         }
 
+        //ユニット名ラベルの背景画像: 画像が無いので何もしない
         public void ChgUnameBkgdImg(byte uNum, byte mode, bool e2m)
         {
-            throw new NotImplementedException();
         }
 
         public int CnvtSerData2CbxIdx(byte serData, byte fver)
@@ -68,9 +71,12 @@ namespace LwcV2
             throw new NotImplementedException();
         }
 
+        //Form7 ユニットID欄の背景 (画像が無いので空の画像)
+        Image uidImg, uidImgDark;
         public Image GetFrm7ChLstUidImage(bool dark)
         {
-            throw new NotImplementedException();
+            if (uidImg == null) { uidImg = new Bitmap(33, 33); uidImgDark = new Bitmap(33, 33); }
+            return dark ? uidImgDark : uidImg;
         }
 
         public void IndicateSeldCh(bool set, byte ch, byte chnum)

@@ -17,13 +17,13 @@ namespace LwcV2.Tests
 
         public Form2 Form2 => (Form2)Application.OpenForms["Form2"];
 
-        //Runs a menu action that opens a modal dialog, and answers the dialog once it is shown.
+        //Runs a menu action that opens a modal dialog (form name or type name), and answers the dialog once it is shown.
         public void WithDialog(string name, Action<Form> answer, Action open)
         {
             Timer t = new Timer { Interval = 50 };
             t.Tick += (s, e) =>
             {
-                Form f = Application.OpenForms[name];
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Name == name || x.GetType().Name == name);
                 if (f == null || !f.Visible) return;
                 t.Stop();
                 answer(f);

@@ -434,7 +434,7 @@ namespace LwcV2
 
                             if (modType == 23 && frm1.sysParams.Fs != 0) n = (byte)(n >> 1); //35MB & 96k mode.
 
-                            for (j = 0; j < n; j++) frm7.UpdateSlotPanel(lwbUnit.Id, i, j, "", lwbUnit.LwbMod[i].rtno[j], 1);
+                            for (j = 0; j < n; j++) frm7.UpdateSlotPanel(lwbUnit.Id, i, j, "", lwbUnit.LwbMod[i].rtno[(modType == 23 && frm1.sysParams.Fs != 0 && j >= n / 2) ? j + n / 2 : j], 1);
                             break;
 
                         case 4: // intercom
@@ -456,10 +456,10 @@ namespace LwcV2
                             c = 0;
                             for (j = 0; j < n; j++)
                             {
-                                if ((byte)(box.ChNum & 15) == 1 && j == ((box.Rev == 0) ? 9 + 1 : 9 + 2)) continue;
+                                if ((byte)(box.ChNum & 15) == 1 && j == 9 + 2) continue;
                                 if (box.Rev == 0 && j == 1) continue;
 
-                                byte dummy = (j > 1) ? (byte)(box.IntCmRtNo[j - 2]) : (byte)(box.RtNo[j]);
+                                int dummy = (j > 1) ? box.IntCmRtNo[j - 2] : box.RtNo[j];
                                 frm7.UpdateSlotPanel(lwbUnit.Id, (byte)(box.Id + 20), c, "", dummy, 1);
                                 c++;
                             }
