@@ -101,7 +101,7 @@ class Lwb:
         self.level, self.mon, self.loader, self.console = None, None, False, False
 
     def default(self):
-        self.sys = dict(pc=0, ads=0, loop=0, clkMstr=0, clkSrc=0, fs=0, lvlBM=0, lvl=[30, 40, 50], ids=[0, 1])
+        self.sys = dict(pc=0, ads=0, loop=0, clkMstr=0, clkSrc=0, fs=0, lvlBM=7, lvl=[30, 40, 50], ids=[0, 1])
         for uid in (0, 1):
             self.units[uid] = dict(type="LWB-16M", nos=6, fver=21, esver=0, pwver=0, smaj=3, smid=6, smin=0, sder=0,
                                    lock=0, serial=0x40, e2mask=0x7F, fdrthr=65535, monthr=65535, autono=0,

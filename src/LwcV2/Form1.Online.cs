@@ -218,6 +218,7 @@ namespace LwcV2
                 lst.Insert(DecText(g[0]), id);
                 LwbUnit u = lst.Units.Find(x => x.Id == id);
                 LdUnit(u, g);
+                if (id == byte.Parse(f[0])) AutoAssignNo = byte.Parse(g[14]);
                 u.SetNos(byte.Parse(g[1]));
                 for (byte sl = 0; sl < u.Nos; sl++)
                 {
@@ -369,29 +370,52 @@ namespace LwcV2
             throw new NotImplementedException();
         }
 
+        //UNIT を読み, フィールド field (UNIT 応答の位置) だけ変えて WUNIT
+        int SetUnitField(LwbUnit u, int field, int value)
+        {
+            string[] f;
+            int r = DevRequest("UNIT " + u.Id, out f);
+            if (r != 1) return r;
+            f[field] = value.ToString();
+            return DevRequest("WUNIT " + u.Id + " " + string.Join(" ", f[9], f[10], f[11], f[12], f[13], f[14], f[16]), out f);
+        }
+
         public int cmdSet1stRtNoByGrpRtng(byte aaNo_m1, int uidBits)
         {
-            throw new NotImplementedException();
+            int r = 1;
+            foreach (LwbUnit u in LWBs.Units)
+                if (r == 1 && (uidBits >> u.Id & 1) != 0) r = SetUnitField(u, 14, aaNo_m1);
+            return r;
         }
 
         public int cmdSetFdrOnThr(byte thr)
         {
-            throw new NotImplementedException();
+            int r = 1;
+            for (byte i = 0; i < LWBs.uNum && r == 1; i++)
+                if (FirmwareVersion(i, 255) >= 360) r = SetUnitField(LWBs.Units[i], 12, thr);
+            return r;
         }
 
         public int cmdSetMonCallThr(int thr)
         {
-            throw new NotImplementedException();
+            int r = 1;
+            for (byte i = 0; i < LWBs.uNum && r == 1; i++)
+                if (FirmwareVersion(i, 255) >= 360) r = SetUnitField(LWBs.Units[i], 13, thr);
+            return r;
         }
 
         public int cmdSetLvlColThr(int[] thr3)
         {
-            throw new NotImplementedException();
+            string[] f;
+            return DevRequest(string.Join(" ", "WSYS", sysParams.ClkMstrUnit, sysParams.ClkSrc, sysParams.Fs, string.Join(",", thr3)), out f);
         }
 
         public void GetLvlLedColorThr(ref byte variBM, ref int[] thr)
         {
-            throw new NotImplementedException();
+            string[] f;
+            if (DevRequest("SYS", out f) != 1) return;
+            variBM = byte.Parse(f[6]);
+            Ld(thr, f[7]);
         }
 
         public int SendDbgCmd(string cmd, ref string needfulPerm)
@@ -401,7 +425,8 @@ namespace LwcV2
 
         private void menuPrefPref_Click(object sender, EventArgs e)
         {
-            throw new NotImplementedException();
+            int chkBm = (menuPrefABup.Checked ? 1 : 0) | (menuPrefCpCpg.Checked ? 2 : 0) | (menuPrefE2m.Checked ? 4 : 0);
+            using (FrmPref f = new FrmPref(chkBm, AutoAssignNo)) f.ShowDialog(this);
         }
 
         private void menuToolFirm_Click(object sender, EventArgs e)

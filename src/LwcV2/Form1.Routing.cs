@@ -142,6 +142,7 @@ namespace LwcV2
             for (byte g = 1; g <= 12; g++) RtGrpLst.GrpMemberNumZero(g);
             foreach (ChItem c in AllItems(l).Where(x => x.HasGrp && x.Grp[x.Ch] != 0 && x.Rt[x.Pos] != 0))
                 if (RtGrpLst.AddGrpMember(c.Grp[c.Ch], c.Uid, c.Sb, c.Ch, c.Rt[c.Pos]) != 1) cnt++;
+            UpdateGrpGridView(255);
         }
 
         //ルーティングとグループの配列: 確定値と編集値
@@ -568,9 +569,21 @@ namespace LwcV2
             frm7.ResizeChLstAndDgv();
         }
 
+        //グループ監視: 1..12 そのグループ, 255 前回のグループ, 0 空
+        byte monGrp;
         public void UpdateGrpGridView(byte grp)
         {
-            throw new NotImplementedException();
+            if (grp != 255) monGrp = grp;
+            frmGrp.dgvGrp.Rows.Clear();
+            if (monGrp < 1 || monGrp > 12) return;
+            RtGroup g = RtGrpLst.Grps[monGrp - 1];
+            for (int i = 0; i < g.NumOfmem; i++)
+            {
+                GrpMem m = g.Member[i];
+                ChItem c = IdxOfUid[m.uid] == 255 ? null : ItemAt(m.uid, m.slot, m.ch, 0, true);
+                if (c == null) continue;
+                frmGrp.dgvGrp.Rows.Add("L" + monGrp, (m.uid + 1).ToString(), c.SbText, c.ChText, c.Name, m.rtno != 0 ? m.rtno.ToString() : "");
+            }
         }
 
         private void menuToolRouting_Click(object sender, EventArgs e)

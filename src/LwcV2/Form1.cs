@@ -114,7 +114,7 @@ namespace LwcV2
             menuToolCopyLWB.Enabled = false;
             menuToolWinSz.Enabled = false;
             //まだ動かない機能
-            foreach (ToolStripMenuItem m in new ToolStripMenuItem[] { menuToolFirm, menuToolFpga, menuPrefPref })
+            foreach (ToolStripMenuItem m in new ToolStripMenuItem[] { menuToolFirm, menuToolFpga })
                 m.Enabled = false;
             menuStrip1.Items.AddRange(new ToolStripItem[] { menuFile, menuOnline, menuTool, menuPref });
             menuStrip1.Dock = DockStyle.Top;
