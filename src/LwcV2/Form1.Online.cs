@@ -91,7 +91,7 @@ namespace LwcV2
         }
 
         //MOD 応答: type chnum ver ptm pad lmt vsbp rtno grp gain icrt icgain bxodr names
-        static void LdMod(Module m, string[] f)
+        static void LdMod(Module m, string[] f, bool setT = true)
         {
             m.ver = byte.Parse(f[2]);
             m.ptm_emp_pow_bxt = byte.Parse(f[3]);
@@ -100,18 +100,18 @@ namespace LwcV2
             m.vsbp = int.Parse(f[6]);
             Ld(m.rtno, f[7]); Ld(m.grp_exslt_dir, f[8]); Ld(m.gain_bxi, f[9]);
             Ld(m.intcmRtno, f[10]); Ld(m.intcmGain, f[11]); Ld(m.bxodr, f[12]); LdNames(m.name, f[13]);
-            SetModuleT(m);
+            if (setT) SetModuleT(m);
         }
 
         //BOX 応答: type slot chnum rev pad nofdr rtno grp gain icrt icgain names
-        static void LdBox(CcsBox b, string[] f)
+        static void LdBox(CcsBox b, string[] f, bool setT = true)
         {
             b.Rev = byte.Parse(f[3]);
             b.Pad = byte.Parse(f[4]);
             b.NoFdr = f[5] != "0";
             Ld(b.RtNo, f[6]); Ld(b.Grp, f[7]); Ld(b.Gain, f[8]);
             Ld(b.IntCmRtNo, f[9]); Ld(b.IntCmGain, f[10]); LdNames(b.Name, f[11]);
-            SetBoxT(b);
+            if (setT) SetBoxT(b);
         }
 
         //UNIT 応答: type nos fver esver pwver smaj smid smin sder lock serial e2mask fdrthr monthr autono boxIds name
@@ -365,9 +365,62 @@ namespace LwcV2
             timer1.Start();
         }
 
+        //HA ウィンドウ: マイクモジュール (type 1) のあるユニットとその ch
+        void RebuildMicWindow()
+        {
+            frmMic.MicWndwCompulsiveClose();
+            frmMic.Clear();
+            int bm = 0;
+            string[] names = new string[16];
+            foreach (LwbUnit u in LWBs.Units)
+            {
+                names[u.Id] = u.Name;
+                if (u.LwbMod.Any(m => m.type == 1)) bm |= 1 << u.Id;
+            }
+            frmMic.ResetMicPanels(bm, names);
+            foreach (LwbUnit u in LWBs.Units.Where(x => (bm >> x.Id & 1) != 0))
+                frmMic.AddMicChs(u.Id, u.LwbMod.Where(m => m.type == 1).SelectMany(m => m.name.Take(m.chnum)).ToArray());
+            frmMic.SetUsrHA_Params(usrSetMicParams);
+            frmMic.ChangeEnabledStsFrmMic(!CheckAndGetBusy(false), Mode);
+        }
+
+        static byte SetBit(byte v, int bit, bool on)
+        {
+            return (byte)(on ? v | 1 << bit : v & ~(1 << bit));
+        }
+
+        //プリセット usrSet (ゲイン | 0x100 +48V | 0x200 PAD | 0x400 リミッタ) をチェックされた ch へ
         public int CmdSetUsrMicParams(int usrSet, int id, bool[] checkedList, bool only48)
         {
-            throw new NotImplementedException();
+            LwbUnit u = LWBs.Units[IdxOfUid[id]];
+            int k = 0;
+            for (byte s = 0; s < u.Nos; s++)
+            {
+                Module m = u.LwbMod[s];
+                if (m.type != 1) continue;
+                bool touched = false;
+                for (int ch = 0; ch < m.chnum; ch++, k++)
+                {
+                    if (k >= checkedList.Length || !checkedList[k]) continue;
+                    touched = true;
+                    m.ptm_emp_pow_bxt = SetBit(m.ptm_emp_pow_bxt, ch, (usrSet & 0x100) != 0);
+                    if (only48) continue;
+                    m.pad_src_trm_nob = SetBit(m.pad_src_trm_nob, ch, (usrSet & 0x200) != 0);
+                    m.lmt_err_typ_rmt = SetBit(m.lmt_err_typ_rmt, ch, (usrSet & 0x400) != 0);
+                    m.gain_bxi[ch] = (byte)(usrSet & 0xFF);
+                }
+                if (!touched) continue;
+                int r = Mode != 0 ? WriteRecord(u, s, false) : 1;
+                if (r != 1)
+                {
+                    m.ptm_emp_pow_bxt = m.ptm_emp_pow_bxtT; m.pad_src_trm_nob = m.pad_src_trm_nobT; m.lmt_err_typ_rmt = m.lmt_err_typT;
+                    CopyArr(m.gain_bxiT, m.gain_bxi);
+                    return r;
+                }
+                m.ptm_emp_pow_bxtT = m.ptm_emp_pow_bxt; m.pad_src_trm_nobT = m.pad_src_trm_nob; m.lmt_err_typT = m.lmt_err_typ_rmt;
+                CopyArr(m.gain_bxi, m.gain_bxiT);
+            }
+            return 1;
         }
 
         //UNIT を読み, フィールド field (UNIT 応答の位置) だけ変えて WUNIT

@@ -217,7 +217,7 @@ namespace LwcV2
             return "ok";
         }
 
-        //モジュール (sb < 20) またはボックスを機器へ書く. rtT: ルーティングとグループは編集値. 応答を確定値に
+        //モジュール (sb < 20) またはボックスを機器へ書く. rtT: ルーティングとグループは編集値. 応答を確定値に (編集値はそのまま)
         int WriteRecord(LwbUnit u, int sb, bool rtT)
         {
             string[] f;
@@ -228,16 +228,14 @@ namespace LwcV2
                 r = DevRequest(string.Join(" ", "WMOD", u.Id, sb, m.ptm_emp_pow_bxt, m.pad_src_trm_nob, m.lmt_err_typ_rmt, m.vsbp,
                     L(rtT ? m.rtnoT : m.rtno), L(rtT ? m.grp_exslt_dirT : m.grp_exslt_dir), L(m.gain_bxi),
                     L(rtT ? m.intcmRtnoT : m.intcmRtno), L(m.intcmGain), L(m.bxodr), Names(m.name)), out f);
-                if (r != 1) return r;
-                Ld(m.rtno, f[7]); Ld(m.grp_exslt_dir, f[8]); Ld(m.intcmRtno, f[10]);
-                return 1;
+                if (r == 1) LdMod(m, f, false);
+                return r;
             }
             CcsBox b = u.Boxes.Find(x => x.Id == sb - 20);
             r = DevRequest(string.Join(" ", "WBOX", u.Id, b.Id, b.Pad, b.NoFdr ? 1 : 0, L(rtT ? b.RtNoT : b.RtNo),
                 L(rtT ? b.GrpT : b.Grp), L(b.Gain), L(rtT ? b.IntCmRtNoT : b.IntCmRtNo), L(b.IntCmGain), Names(b.Name)), out f);
-            if (r != 1) return r;
-            Ld(b.RtNo, f[6]); Ld(b.Grp, f[7]); Ld(b.IntCmRtNo, f[9]);
-            return 1;
+            if (r == 1) LdBox(b, f, false);
+            return r;
         }
 
         static string L<T>(T[] a)

@@ -273,6 +273,7 @@ namespace LwcV2
             UpdateLwbTree();
             RestructRoutingList(LWBs, false, false);
             RestructRtGrpUserList(LWBs, false, false, ref cnt);
+            RebuildMicWindow();
         }
 
         //構成が変わるときはルーティングウィンドウを閉じる

@@ -164,6 +164,7 @@ namespace LwcV2
             Mode = mode;
             menuOnlineConnect.Enabled = menuFileOpen.Enabled = mode == 0;
             menuOnlineDisconnect.Enabled = mode != 0;
+            frmMic.ChangeEnabledStsFrmMic(!CheckAndGetBusy(false), mode);
             frm2.SetContextMenu(Mode != 0 ? (byte)4 : (byte)0);
         }
 
