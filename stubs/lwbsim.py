@@ -15,6 +15,7 @@ Each request and reply is printed on stdout.
 import os
 import select
 import sys
+import time
 import tty
 
 SYS_F = "pc ads loop clkMstr clkSrc fs lvlBM lvl:L ids:L".split()
@@ -99,6 +100,7 @@ class Lwb:
         self.sys, self.units, self.mods, self.boxes = {}, {}, {}, {}
         self.alarms, self.events = [], []
         self.level, self.mon, self.loader, self.console = None, None, False, False
+        self.loading, self.records, self.image = None, 0, None   #file upload: kind ("us"/"uh"), count, (kind, records)
 
     def default(self):
         self.sys = dict(pc=0, ads=0, loop=0, clkMstr=0, clkSrc=0, fs=0, lvlBM=7, lvl=[30, 40, 50], ids=[0, 1])
@@ -164,12 +166,17 @@ class Lwb:
         return True
 
     def request(self, line):
-        t = line.split()
-        verb = t[0]
+        """Bursts answering one line: the debug console's, or one protocol reply."""
+        verb = line.split()[0]
         if self.console or (self.loader and verb != "SYS"):
             if not verb.isupper():
                 return self.debug(line)
             self.console = False
+        return [self.protocol(line) + "\r\n"]
+
+    def protocol(self, line):
+        t = line.split()
+        verb = t[0]
         try:
             if verb == "SYS" and self.loader:
                 self.console = True
@@ -221,9 +228,48 @@ class Lwb:
             return int(f[1]) == uid and 20 + int(f[3]) == sb
         return False
 
+    def units_shown(self):
+        """Display ids (id+1, two digits): the PC-connected unit first, then the others ascending."""
+        ids = sorted(self.units)
+        pc = self.sys["pc"] if self.sys["pc"] in ids else ids[0]
+        return ["%02d" % (i + 1) for i in [pc] + [i for i in ids if i != pc]]
+
     def debug(self, line):
-        """Debug console: each line is echoed."""
-        return line
+        """Debug console: each line is echoed, then answered; returns the bursts to send."""
+        echo = line + "\r\n"
+        if line == "rc":
+            return [echo + "0000 0000\r\n"]
+        if line in ("us", "uh"):
+            self.loading, self.records = line, 0
+            return [echo + "please send %s format file.\r\n" % ("motorola-s" if line == "us" else "intel-hex")]
+        if line == "monunits":
+            ids = [str(int(i)) for i in self.units_shown()]
+            return [echo + (ids[0] if len(ids) == 1 else ids[0] + ":" + " ".join(ids[1:])) + "\r\n"]
+        if line in ("ua", "up") and self.image and self.image[0] == {"ua": "us", "up": "uh"}[line]:
+            what = "rom" if line == "ua" else "fpga"
+            done = "\r\nError code : OK\r\n" if line == "ua" else "programming was completed.\r\n"
+            ids = self.units_shown()
+            self.console = self.loader = False
+            if len(ids) == 1:
+                return [echo + "start to update %s.\r\n" % what, done]
+            return ([echo + "my unit id is %s, and\r\nfollowing units also will be updated:\r\n%s\r\n" % (ids[0], ",".join(ids[1:]))]
+                    + ["unit %s received update file completely.\r\n" % i for i in ids[1:]]
+                    + ["start to update %s.\r\n" % what, done])
+        return [echo]
+
+    def upload(self, line):
+        """A line while a file is being received; returns bursts, or None when the line is no record."""
+        rec = line[:1] == "S" and line[1:2].isdigit() if self.loading == "us" else line[:1] == ":"
+        if not rec:
+            self.loading = None
+            return None
+        self.records += 1
+        if (self.loading == "us" and line[:2] in ("S7", "S8", "S9")) or line.upper() == ":00000001FF":
+            print("lwbsim: received %d records (%s)" % (self.records, self.loading), flush=True)
+            self.image, self.loading = (self.loading, self.records), None
+            return ["\r\nloading file was completed.\r\nplease type '%s'[Ent] for updating.\r\n"
+                    % ("ua" if self.image[0] == "us" else "up")]
+        return []
 
 
 def main():
@@ -244,7 +290,7 @@ def main():
     buf = ctl = b""
     try:
         while True:
-            r, _, _ = select.select([master, sys.stdin], [], [])
+            r, _, _ = select.select([master, sys.stdin], [], [], 0.3 if lwb.loading else None)
             if sys.stdin in r:
                 data = os.read(sys.stdin.fileno(), 4096)
                 if not data:
@@ -266,16 +312,23 @@ def main():
                         print(lwb.dump(), flush=True)
             if master in r:
                 buf += os.read(master, 4096)
-                while True:
-                    cut = min((i for i in (buf.find(b"\r"), buf.find(b"\n")) if i >= 0), default=-1)
-                    if cut < 0:
-                        break
-                    line, buf = buf[:cut].decode("latin-1").strip(), buf[cut + 1:]
-                    if not line:
-                        continue
-                    reply = lwb.request(line)
-                    print("> %s\n< %s" % (line, reply), flush=True)
-                    os.write(master, (reply + "\r\n").encode("latin-1"))
+            elif lwb.loading and buf and not r:
+                buf += b"\n"   #300 ms without data: a last record without line end
+            while True:
+                cut = min((i for i in (buf.find(b"\r"), buf.find(b"\n")) if i >= 0), default=-1)
+                if cut < 0:
+                    break
+                line, buf = buf[:cut].decode("latin-1").strip(), buf[cut + 1:]
+                if not line:
+                    continue
+                bursts = lwb.upload(line) if lwb.loading else None
+                if bursts is None:
+                    bursts = lwb.request(line)
+                    print("> %s\n< %s" % (line, "".join(bursts).strip()), flush=True)
+                for k, b in enumerate(bursts):
+                    if k:
+                        time.sleep(0.3)
+                    os.write(master, b.encode("latin-1"))
     finally:
         os.remove(path)
 

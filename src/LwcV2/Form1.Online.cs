@@ -253,7 +253,22 @@ namespace LwcV2
                 ShowForm5(ConstData.portComErrMsgs[0], InSqar(serialPort1.PortName), "F", SystemIcons.Error);
                 return;
             }
+            Reconnect();
+        }
+
+        //接続時の読み込み: OK → オンライン (Mode 2, SysSts 3), NG 16 → ブートローダー (SysSts 16)
+        void Reconnect()
+        {
             int r = ReadSystem();
+            if (r == -16)
+            {
+                ChangeMode(0);
+                SysSts = 16;
+                timer1.Start();
+                rxPump.Start();
+                frm4.AddStatusComment("The unit is in boot loader mode: " + InSqar(serialPort1.PortName), 17, "Yellow", false);
+                return;
+            }
             if (r != 1)
             {
                 if (r != -1) GoOffline();
@@ -281,15 +296,54 @@ namespace LwcV2
         void GoOffline()
         {
             timer1.Stop();
+            rxPump.Stop();
             if (serialPort1.IsOpen) serialPort1.Close();
             ChangeMode(0);
             SysSts = 0;
             CloseRoutingWindow();
         }
 
+        //SysSts 3: ポーリング, 16: ブートローダー, 20..25: ファームウェア更新 (firmUp は Form9 からの要求)
         private void timer1_Tick(object sender, EventArgs e)
         {
-            if (SysSts == 3 && !StopPolling && !MainBusy && RcvCmplt) Poll();
+            if (SysSts >= 20)
+            {
+                if (firmUp == 1) return;
+                rxPump.Stop();
+                firmUp = 0;
+                StopPolling = false;
+                Reconnect();
+            }
+            else if (SysSts == 16)
+            {
+                if (firmUp == 1) { firmUp = 0; SysSts = 22; timer1.Stop(); }
+                else if (firmUp == 3) { firmUp = 0; GoOffline(); }
+            }
+            else if (SysSts == 3)
+            {
+                if (firmUp == 1) { firmUp = 0; StopPolling = true; SysSts = 20; timer1.Stop(); rxPump.Start(); return; }
+                firmUp = 0;
+                if (!StopPolling && !MainBusy && RcvCmplt) Poll();
+            }
+        }
+
+        //更新中の受信を Form9 へ: 偶数 SysSts は置き換え, 奇数は追加 (応答がひと区切りしてから渡す)
+        Timer rxPump = new Timer { Interval = 50 };
+        string rxPending = "";
+        private void rxPump_Tick(object sender, EventArgs e)
+        {
+            string s = "";
+            try { if (serialPort1.BytesToRead > 0) s = serialPort1.ReadExisting(); }
+            catch (Exception ex) when (ex is IOException || ex is InvalidOperationException || ex is TimeoutException) { }
+            if (s != "") { rxPending += s; return; }
+            if (rxPending == "" || (SysSts % 2 == 0 && rxPending.Length < 2)) return;
+            Form9 f9 = (Form9)Application.OpenForms["Form9"];
+            if (f9 != null)
+            {
+                if (SysSts % 2 == 0) f9.txtFirmRcv.Text = rxPending;
+                else f9.txtFirmRcv.Text += rxPending;
+            }
+            rxPending = "";
         }
 
         //POLL: レベル値と警報イベント
@@ -471,9 +525,31 @@ namespace LwcV2
             Ld(thr, f[7]);
         }
 
+        //デバッグコマンド 1行 (応答は rxPump が Form9 へ). 1: 送信, -1: ポートが閉じている, -2: 送信エラー
         public int SendDbgCmd(string cmd, ref string needfulPerm)
         {
-            throw new NotImplementedException();
+            if (!serialPort1.IsOpen) return -1;
+            try { serialPort1.Write(cmd + "\r\n"); }
+            catch (Exception e) when (e is IOException || e is InvalidOperationException || e is TimeoutException) { return -2; }
+            return 1;
+        }
+
+        //Form9 (更新) をモーダルで: Tag = 表示ユニットID (PC 接続ユニットが先頭), ローダー時 "xx"
+        void OpenUpdateWindow(string text)
+        {
+            if (!((Mode != 0 && SysSts == 3) || SysSts == 16)) return;
+            string ids = "xx";
+            if (SysSts != 16)
+                ids = string.Concat(LWBs.Units.OrderBy(u => u.Id == sysParams.PcConnectedUnit ? -1 : u.Id).Select(u => (u.Id + 1).ToString("D2")));
+            using (Form9 f9 = new Form9())
+            {
+                f9.Text = text;
+                f9.Tag = ids;
+                f9.StartPosition = FormStartPosition.Manual;
+                f9.Location = new Point(Location.X + 60, Location.Y + 60);
+                updFrm = true;
+                f9.ShowDialog(this);
+            }
         }
 
         private void menuPrefPref_Click(object sender, EventArgs e)
@@ -484,12 +560,12 @@ namespace LwcV2
 
         private void menuToolFirm_Click(object sender, EventArgs e)
         {
-            throw new NotImplementedException();
+            OpenUpdateWindow("Firmware Update");
         }
 
         private void menuToolFpga_Click(object sender, EventArgs e)
         {
-            throw new NotImplementedException();
+            OpenUpdateWindow("FPGA Update");
         }
 
     }

@@ -74,7 +74,8 @@ namespace LwcV2
             for (byte g = 1; g <= 12; g++) RtGrpLst.Add(g);
             for (int i = 0; i < 256; i++) { RtLst.Rtgs[i] = new Routing(); RtLstBk.Rtgs[i] = new Routing(); }
             timer1.Tick += timer1_Tick;
-            Disposed += (s, e) => { timer1.Dispose(); serialPort1.Dispose(); };
+            rxPump.Tick += rxPump_Tick;
+            Disposed += (s, e) => { timer1.Dispose(); rxPump.Dispose(); serialPort1.Dispose(); };
         }
 
         private ToolStripMenuItem MenuItem(ToolStripMenuItem parent, string text, EventHandler click)
@@ -113,9 +114,6 @@ namespace LwcV2
             menuPrefE2m.CheckOnClick = menuPrefABup.CheckOnClick = menuPrefCpCpg.CheckOnClick = true;
             menuToolCopyLWB.Enabled = false;
             menuToolWinSz.Enabled = false;
-            //まだ動かない機能
-            foreach (ToolStripMenuItem m in new ToolStripMenuItem[] { menuToolFirm, menuToolFpga })
-                m.Enabled = false;
             menuStrip1.Items.AddRange(new ToolStripItem[] { menuFile, menuOnline, menuTool, menuPref });
             menuStrip1.Dock = DockStyle.Top;
             pnlMain.Dock = DockStyle.Fill;
