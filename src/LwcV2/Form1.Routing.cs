@@ -217,23 +217,27 @@ namespace LwcV2
             return "ok";
         }
 
-        //モジュール (sb < 20) またはボックスを機器へ書く. rtT: ルーティングとグループは編集値. 応答を確定値に (編集値はそのまま)
-        int WriteRecord(LwbUnit u, int sb, bool rtT)
+        //モジュール (sb < 20) またはボックスを機器へ書く. rtT: ルーティングとグループは編集値, allT: T のある項目すべて編集値.
+        //応答を確定値に (編集値はそのまま)
+        int WriteRecord(LwbUnit u, int sb, bool rtT, bool allT = false)
         {
+            rtT |= allT;
             string[] f;
             int r;
             if (sb < 20)
             {
                 Module m = u.LwbMod[sb];
-                r = DevRequest(string.Join(" ", "WMOD", u.Id, sb, m.ptm_emp_pow_bxt, m.pad_src_trm_nob, m.lmt_err_typ_rmt, m.vsbp,
-                    L(rtT ? m.rtnoT : m.rtno), L(rtT ? m.grp_exslt_dirT : m.grp_exslt_dir), L(m.gain_bxi),
-                    L(rtT ? m.intcmRtnoT : m.intcmRtno), L(m.intcmGain), L(m.bxodr), Names(m.name)), out f);
+                r = DevRequest(string.Join(" ", "WMOD", u.Id, sb, allT ? m.ptm_emp_pow_bxtT : m.ptm_emp_pow_bxt,
+                    allT ? m.pad_src_trm_nobT : m.pad_src_trm_nob, allT ? m.lmt_err_typT : m.lmt_err_typ_rmt, m.vsbp,
+                    L(rtT ? m.rtnoT : m.rtno), L(rtT ? m.grp_exslt_dirT : m.grp_exslt_dir), L(allT ? m.gain_bxiT : m.gain_bxi),
+                    L(rtT ? m.intcmRtnoT : m.intcmRtno), L(allT ? m.intcmGainT : m.intcmGain), L(m.bxodr), Names(allT ? m.nameT : m.name)), out f);
                 if (r == 1) LdMod(m, f, false);
                 return r;
             }
             CcsBox b = u.Boxes.Find(x => x.Id == sb - 20);
             r = DevRequest(string.Join(" ", "WBOX", u.Id, b.Id, b.Pad, b.NoFdr ? 1 : 0, L(rtT ? b.RtNoT : b.RtNo),
-                L(rtT ? b.GrpT : b.Grp), L(b.Gain), L(rtT ? b.IntCmRtNoT : b.IntCmRtNo), L(b.IntCmGain), Names(b.Name)), out f);
+                L(rtT ? b.GrpT : b.Grp), L(allT ? b.GainT : b.Gain), L(rtT ? b.IntCmRtNoT : b.IntCmRtNo), L(allT ? b.IntCmGainT : b.IntCmGain),
+                Names(allT ? b.NameT : b.Name)), out f);
             if (r == 1) LdBox(b, f, false);
             return r;
         }

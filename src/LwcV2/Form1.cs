@@ -145,6 +145,7 @@ namespace LwcV2
             Embed(frm2);
             frm3 = new Form3();
             Embed(frm3);
+            frm2.treeView1.AfterSelect += (s, ev) => ShowSelectionInForm3();
             frmGrp = new FormGrp();
             frmGrp.Show(this);
             frmGrp.Hide();

@@ -30,6 +30,7 @@ namespace LwcV2
             lbxLvlCh = new ListBox { Dock = DockStyle.Right, Width = 80 };
             lbxLvlCh.MouseClick += (s, e) => { if (lbxLvlCh.SelectedIndex >= 0) Acfrm13.frm3ChLblClicked(250, 250, (byte)lbxLvlCh.SelectedIndex); };
             tabControl2.TabPages[0].Controls.Add(lbxLvlCh);
+            InitChannelTabs();
             Controls.Add(tabControl2);
             Name = "Form3";
             Text = "System Configuration";
@@ -41,11 +42,6 @@ namespace LwcV2
         {
             e.Cancel = true;
             Hide();
-        }
-
-        public void ChangeBackColor(byte item, byte ch, bool changed)
-        {
-            throw new NotImplementedException();
         }
 
         public void ChangeBackColorOfChkBox(bool lkE2, byte idx, bool changed)
@@ -112,21 +108,6 @@ namespace LwcV2
         }
 
         public void SetToolTip2lblApp(bool box, byte lblIdx, string tip)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetTxtBoxAnm(byte ch, string name)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetTxtBoxInm(byte ch, string name)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetTxtModNam(byte ch, string name)
         {
             throw new NotImplementedException();
         }

@@ -1,0 +1,196 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace LwcV2
+{
+    //Form3 の "I/O Module" と "Box" タブ: 選んだモジュール / ボックスの ch 設定 (行 = 項目と ch)
+    public partial class Form3
+    {
+        public DataGridView dgvMod, dgvBox;
+        bool filling;
+
+        //行のキー (item, ch) は Tag に. item 255 = 表示だけの行
+        DataGridView ParamGrid(bool box)
+        {
+            DataGridView g = new DataGridView
+            {
+                Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false,
+                AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill, Name = box ? "dgvBox" : "dgvMod"
+            };
+            g.Columns.Add("Item", "Item");
+            g.Columns.Add("Value", "Value");
+            g.Columns[0].ReadOnly = true;
+            g.CellValueChanged += (s, e) => { if (!filling && e.RowIndex >= 0 && e.ColumnIndex == 1) CellEdited(g, e.RowIndex); };
+            return g;
+        }
+
+        Button TabButton(FlowLayoutPanel p, string name, string text, EventHandler click)
+        {
+            Button b = new Button { Name = name, Text = text, AutoSize = true };
+            b.Click += click;
+            p.Controls.Add(b);
+            return b;
+        }
+
+        void InitChannelTabs()
+        {
+            dgvMod = ParamGrid(false);
+            dgvBox = ParamGrid(true);
+            FlowLayoutPanel pm = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34 };
+            TabButton(pm, "btnModApply", ConstData.LwbStdText[8], (s, e) => Apply(false));
+            TabButton(pm, "btn48V", "+48V", (s, e) => ModControl(b => Acfrm13.frm3ContMicParamMod(0, b[1])));
+            TabButton(pm, "btnPad", "Pad", (s, e) => ModControl(b => Acfrm13.frm3ContMicParamMod(1, b[1])));
+            TabButton(pm, "btnLmt", "Lmt", (s, e) => ModControl(b => Acfrm13.frm3ContMicParamMod(2, b[1])));
+            TabButton(pm, "btnUp", "+1 dB", (s, e) => ModControl(b => Step(b, 0)));
+            TabButton(pm, "btnDn", "-1 dB", (s, e) => ModControl(b => Step(b, 1)));
+            TabButton(pm, "btnSrc", "SRC", (s, e) => ModControl(b => Acfrm13.frm3ContSrc(0)));
+            tabControl2.TabPages[0].Controls.Add(dgvMod);
+            tabControl2.TabPages[0].Controls.Add(pm);
+            FlowLayoutPanel pb = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34 };
+            TabButton(pb, "btnBoxApply", ConstData.LwbStdText[8], (s, e) => Apply(true));
+            TabButton(pb, "btnBxPad", "Pad", (s, e) => BoxControl(b => Acfrm13.frm3ContMicParamBox(1, b[1])));
+            TabButton(pb, "btnBxUp", "+1 dB", (s, e) => BoxControl(b => Step(b, 0)));
+            TabButton(pb, "btnBxDn", "-1 dB", (s, e) => BoxControl(b => Step(b, 1)));
+            tabControl2.TabPages[1].Controls.Add(dgvBox);
+            tabControl2.TabPages[1].Controls.Add(pb);
+            tabControl2.SelectedIndexChanged += (s, e) =>
+            {
+                Acfrm13.frm3UpperTabChanged(tabControl2.SelectedTab.Text);
+                if (tabControl2.SelectedIndex == 0) Acfrm13.frm3UpdateModule();
+                else if (tabControl2.SelectedIndex == 1) Acfrm13.frm3UpdateBox();
+            };
+        }
+
+        public void ClearParamRows(bool box)
+        {
+            (box ? dgvBox : dgvMod).Rows.Clear();
+        }
+
+        public void AddParamRow(bool box, byte item, byte ch, string label, string value)
+        {
+            filling = true;
+            DataGridView g = box ? dgvBox : dgvMod;
+            int r = g.Rows.Add(label, value);
+            g.Rows[r].Tag = new byte[] { item, ch };
+            g.Rows[r].ReadOnly = item == 255;
+            filling = false;
+        }
+
+        static bool IsBoxItem(byte item)
+        {
+            return item >= (byte)CHANGED_PNL_ITEM_E.CHG_PNL_BOX_BOX_RT_CH && item <= (byte)CHANGED_PNL_ITEM_E.BOX_ONLINE_CH_NAME;
+        }
+
+        DataGridViewRow ParamRow(byte item, byte ch)
+        {
+            return (IsBoxItem(item) ? dgvBox : dgvMod).Rows.Cast<DataGridViewRow>()
+                .FirstOrDefault(r => ((byte[])r.Tag)[0] == item && ((byte[])r.Tag)[1] == ch);
+        }
+
+        public void ChangeBackColor(byte item, byte ch, bool changed)
+        {
+            DataGridViewRow r = ParamRow(item, ch);
+            if (r != null) r.Cells[1].Style.BackColor = changed ? Color.Yellow : Color.Empty;
+        }
+
+        void SetParamText(byte item, byte ch, string text)
+        {
+            DataGridViewRow r = ParamRow(item, ch);
+            if (r == null) return;
+            filling = true;
+            r.Cells[1].Value = text;
+            filling = false;
+        }
+
+        public void SetTxtModNam(byte ch, string name)
+        {
+            SetParamText((byte)CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CHNAME, ch, name);
+        }
+
+        //Name の添字 n: 0, 1 はボックス ch, 2 以降はオンライン ch n-2
+        void SetBoxNameText(int n, string name)
+        {
+            if (n < 2) SetParamText((byte)CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CH_NAME, (byte)n, name);
+            else SetParamText((byte)CHANGED_PNL_ITEM_E.BOX_ONLINE_CH_NAME, (byte)(n - 2), name);
+        }
+
+        public void SetTxtBoxAnm(byte ch, string name)
+        {
+            SetBoxNameText(ch, name);
+        }
+
+        public void SetTxtBoxInm(byte ch, string name)
+        {
+            SetBoxNameText(ch + 1, name);
+        }
+
+        void CellEdited(DataGridView g, int row)
+        {
+            byte[] k = (byte[])g.Rows[row].Tag;
+            string text = Convert.ToString(g.Rows[row].Cells[1].Value);
+            int v;
+            bool num = int.TryParse(text, out v);
+            byte ch = k[1];
+            switch ((CHANGED_PNL_ITEM_E)k[0])
+            {
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CHNAME: Acfrm13.frm3ChangingModChName(ch, text); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CH_NAME: Acfrm13.frm3ChangingBoxChName(ch, text, true); break;
+                case CHANGED_PNL_ITEM_E.BOX_ONLINE_CH_NAME: Acfrm13.frm3ChangingBoxChName(ch, text, false); break;
+            }
+            if (!num) return;
+            switch ((CHANGED_PNL_ITEM_E)k[0])
+            {
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_RT_CH: Acfrm13.frm3ChangingModRouting(ch, v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_LS_RT_CH: Acfrm13.frm3ChangingModLsnRouting(ch, v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_GRP_CH: Acfrm13.frm3ChangingModGroup(ch, v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_GAIN: Acfrm13.frm3ChangingModGain(ch, (byte)v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CPGAIN: Acfrm13.frm3ChangingModCpGain(ch, (byte)v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_BOX_RT_CH: Acfrm13.frm3ChangingBoxRouting(ch, v, 0); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_RT_CH: Acfrm13.frm3ChangingBoxRouting(ch, v, 1); break;
+                case CHANGED_PNL_ITEM_E.BOX_ONLINE_RT_CH: Acfrm13.frm3ChangingBoxRouting(ch, v, 2); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_LS_RT_CH: Acfrm13.frm3ChangingBoxLsnRouting(ch, v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GRP_CH: Acfrm13.frm3ChangingBoxGroup(ch, v, true); break;
+                case CHANGED_PNL_ITEM_E.BOX_ONLINE_GRP_CH: Acfrm13.frm3ChangingBoxGroup(ch, v, false); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GAIN: Acfrm13.frm3ChangingBoxGain(ch, (byte)v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CPGAIN: Acfrm13.frm3ChangingBoxCpGain(ch, (byte)v); break;
+            }
+        }
+
+        void Apply(bool box)
+        {
+            if (Acfrm13.frm3ChkBusy2(true)) return;
+            Acfrm13.frm3ApplyStaEnd(0, 0);
+            if (box) Acfrm13.frm3ApplyPushedBox();
+            else Acfrm13.frm3ApplyPushedMod();
+            Acfrm13.frm3ApplyStaEnd(0, 2);
+            if (box) Acfrm13.frm3UpdateBox();
+            else Acfrm13.frm3UpdateModule();
+        }
+
+        //選ばれている行のキーで操作 (機器と通信中は何もしない)
+        void ModControl(Action<byte[]> act)
+        {
+            if (dgvMod.CurrentRow != null && !Acfrm13.frm3ChkBusy2(true)) act((byte[])dgvMod.CurrentRow.Tag);
+        }
+
+        void BoxControl(Action<byte[]> act)
+        {
+            if (dgvBox.CurrentRow != null && !Acfrm13.frm3ChkBusy2(true)) act((byte[])dgvBox.CurrentRow.Tag);
+        }
+
+        //ゲイン / CP ゲインの行で ±1 dB (dir 1 = 下げる)
+        static void Step(byte[] k, int dir)
+        {
+            byte cd = (byte)(k[1] << 1 | dir);
+            switch ((CHANGED_PNL_ITEM_E)k[0])
+            {
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_GAIN: Acfrm13.frm3Chg1dBModGain(cd); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CPGAIN: Acfrm13.frm3Chg1dBModCpGain(cd); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GAIN: Acfrm13.frm3Chg1dBBoxGain(cd); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CPGAIN: Acfrm13.frm3Chg1dBBoxCpGain(cd); break;
+            }
+        }
+    }
+}

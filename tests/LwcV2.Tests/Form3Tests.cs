@@ -1,0 +1,92 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace LwcV2.Tests
+{
+    public class Form3Tests
+    {
+        static Form3 F3 => (Form3)Application.OpenForms["Form3"];
+
+        static DataGridViewRow Row(DataGridView g, string item) =>
+            g.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == item);
+
+        //Connects to the stand-in (and goes offline again unless online) and selects unit 1 slot A (MIC IN).
+        static TestApp Start(Sim sim, bool online)
+        {
+            TestApp app = new TestApp();
+            app.Form1.serialPort1.PortName = sim.Path;
+            app.Menu("Online", "Online");
+            if (!online) app.Menu("Online", "Offline");
+            app.Form2.treeView1.SelectedNode = app.Form2.treeView1.Nodes[0].Nodes[0];
+            return app;
+        }
+
+        [Fact]
+        public void EditedModuleCellsAreMarkedAndApplyCommitsThem()
+        {
+            foreach (bool online in new[] { false, true })
+                using (Sim sim = new Sim())
+                using (TestApp app = Start(sim, online))
+                {
+                    Row(F3.dgvMod, "Name 1").Cells[1].Value = "Host";
+                    Row(F3.dgvMod, "Routing No. 1").Cells[1].Value = "5";
+                    Module m = app.Form1.LWBs.Units[0].LwbMod[0];
+                    Assert.Equal("Host", m.nameT[0]);
+                    Assert.Equal(5, m.rtnoT[0]);
+                    Assert.Equal("", m.name[0]);
+                    Assert.Equal(Color.Yellow, Row(F3.dgvMod, "Routing No. 1").Cells[1].Style.BackColor);
+                    Assert.Equal(Color.Empty, Row(F3.dgvMod, "Group 1").Cells[1].Style.BackColor);
+                    TestApp.Click(F3, "btnModApply");
+                    Assert.Equal("Host", m.name[0]);
+                    Assert.Equal(5, m.rtno[0]);
+                    Assert.Equal(Color.Empty, Row(F3.dgvMod, "Routing No. 1").Cells[1].Style.BackColor);
+                    Assert.Equal(0, app.Form1.RtLst.Rtgs[4].Src.Unit);   //routing number 5 has the channel as source
+                    if (online) Assert.Contains(sim.Dump(), l => l.StartsWith("MOD 0 0 1 4 0 0 0 0 0 5,0,0,0 0,0,0,0 72,72,72,72 - - - =Host,,,"));
+                }
+        }
+
+        [Fact]
+        public void PhantomPowerToggledOnlineReachesTheStandInAndTheDisplay()
+        {
+            using (Sim sim = new Sim())
+            using (TestApp app = Start(sim, true))
+            {
+                F3.dgvMod.CurrentCell = Row(F3.dgvMod, "Gain 3").Cells[1];
+                TestApp.Click(F3, "btn48V");
+                Assert.Contains(sim.Dump(), l => l.StartsWith("MOD 0 0 1 4 0 4 0 0 "));
+                Assert.Equal("+48V ON, Pad OFF, Lmt OFF", Row(F3.dgvMod, "HA 3").Cells[1].Value);
+                Assert.Equal("+48V OFF, Pad OFF, Lmt OFF", Row(F3.dgvMod, "HA 1").Cells[1].Value);
+            }
+        }
+
+        [Fact]
+        public void OneDecibelStepsStopAtTheirLimits()
+        {
+            using (Sim sim = new Sim())
+            using (TestApp app = Start(sim, false))
+            {
+                Module m = app.Form1.LWBs.Units[0].LwbMod[0];
+                F3.dgvMod.CurrentCell = Row(F3.dgvMod, "Gain 2").Cells[1];
+                TestApp.Click(F3, "btnUp");
+                Assert.Equal(72, m.gain_bxi[1]);
+                F3.dgvMod.CurrentCell = Row(F3.dgvMod, "Gain 2").Cells[1];
+                TestApp.Click(F3, "btnDn");
+                Assert.Equal(71, m.gain_bxi[1]);
+                Assert.Equal("71", Row(F3.dgvMod, "Gain 2").Cells[1].Value);
+
+                //box gain stays within 29..84 dB
+                app.Form2.treeView1.SelectedNode = app.Form2.treeView1.Nodes[0].Nodes[2].Nodes[0];
+                Assert.Equal(1, F3.tabControl2.SelectedIndex);
+                CcsBox b = app.Form1.LWBs.Units[0].Boxes[0];
+                F3.dgvBox.CurrentCell = Row(F3.dgvBox, "Gain (dB) 1").Cells[1];
+                TestApp.Click(F3, "btnBxDn");
+                Assert.Equal(101, b.Gain[0]);
+                F3.dgvBox.CurrentCell = Row(F3.dgvBox, "Gain (dB) 1").Cells[1];
+                TestApp.Click(F3, "btnBxUp");
+                Assert.Equal(102, b.Gain[0]);
+            }
+        }
+    }
+}
