@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace LwcV2
@@ -15,7 +16,8 @@ namespace LwcV2
         //ツリーで選んだモジュール / ボックスを Form3 のタブに
         void ShowSelectionInForm3()
         {
-            if (SeldSlot == 255) return;
+            if (frm3.tabControl2.SelectedIndex == 2) frm3.RefreshAppearance();
+            if (SeldSlot == 255 || frm3.tabControl2.SelectedIndex == 2) return;
             int tab = SeldBoxIdx != 255 ? 1 : 0;
             if (frm3.tabControl2.SelectedIndex != tab) frm3.tabControl2.SelectedIndex = tab;
             else if (tab == 1) UpdateBoxParams();
@@ -308,99 +310,296 @@ namespace LwcV2
             return SeldBoxIdx != 255 ? UpdateBoxParams() : UpdateModParams();
         }
 
+        //ボックスのスイッチ / フェーダー状態を読み直す (ホストモジュールとボックス)
         public int UpdateBoxSwFdrStatus(LwbUnit u)
         {
-            throw new NotImplementedException();
+            string[] f;
+            int r;
+            for (int s = 0; s < u.Nos && Mode != 0; s++)
+            {
+                if (u.LwbMod[s].type != 22) continue;
+                if ((r = DevRequest("MOD " + u.Id + " " + s, out f)) != 1) return r;
+                LdMod(u.LwbMod[s], f);
+            }
+            foreach (CcsBox b in u.Boxes.Where(x => Mode != 0))
+            {
+                if ((r = DevRequest("BOX " + u.Id + " " + b.Id, out f)) != 1) return r;
+                LdBox(b, f);
+            }
+            if (SeldBoxIdx != 255) UpdateBoxParams();
+            return 1;
         }
 
+        //ボックスのリモート ON/OFF: ボックス bxi のパネルのビット (lmt_err_typ_rmt)
         public int cmdGpiParamCont(byte uid, byte slot, byte bxi, byte p4, byte kind, byte onOff)
         {
-            throw new NotImplementedException();
+            LwbUnit u = LWBs.Units[IdxOfUid[uid]];
+            Module m = u.LwbMod[slot];
+            int pnl = Array.IndexOf(m.gain_bxi, bxi);
+            if (pnl < 0) return 0;
+            byte old = m.lmt_err_typ_rmt;
+            m.lmt_err_typ_rmt = m.lmt_err_typT = SetBit(m.lmt_err_typ_rmt, pnl, onOff != 0);
+            int r = SendCurrent(u, slot);
+            if (r != 1) m.lmt_err_typ_rmt = m.lmt_err_typT = old;
+            return r;
         }
 
+        //ユニットの絵: 画像が無いので空白
         public void UpdateLwbPicture()
         {
-            throw new NotImplementedException();
+            if (frm3.picApp.Image == null) frm3.picApp.Image = new Bitmap(frm3.picApp.Width, frm3.picApp.Height);
         }
 
         public void CopyLwbImg2ClipBoard()
         {
-            throw new NotImplementedException();
+            Bitmap bmp = new Bitmap(frm3.pnlApp.Width, frm3.pnlApp.Height);
+            frm3.pnlApp.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+            Clipboard.SetImage(bmp);
         }
 
+        bool dispShown;
+        //p が表示中なら消して true (表示切り替えの2回目)
         public bool ClearMonitorLabel(disp_param p, bool b)
         {
-            throw new NotImplementedException();
+            if (p == disp_param.KEEP_CURRENT_DISP || p != dispParam || !dispShown) return false;
+            frm3.MonAppLblVisi(false, 255, false);
+            frm3.MonAppLblVisi(true, 255, false);
+            dispShown = false;
+            return true;
         }
 
+        static string RtText(int rt)
+        {
+            return rt == 0 ? "" : rt.ToString();
+        }
+
+        static string GrpText(byte[] grp, int ch)
+        {
+            return grp != null && ch < grp.Length && grp[ch] != 0 ? "L" + grp[ch] : "";
+        }
+
+        //ユニットの絵の ch ラベル: ルーティング番号またはグループ (ラベル = スロット * spt + ch)
         public void ShowParamsOnLwbImg(LwbUnit u, disp_param p, bool update)
         {
-            throw new NotImplementedException();
+            int spt = u.Type == "LWB-64" ? 8 : 4;
+            frm3.AppSpt = spt;
+            frm3.MonAppLblVisi(false, 255, false);
+            for (int s = 0; s < u.Nos; s++)
+            {
+                Module m = u.LwbMod[s];
+                byte io = ConstData.IOTYPE_TBL[m.type];
+                for (int c = 0; io != 0 && c < m.chnum && c < spt; c++)
+                {
+                    bool input = io == 1 || io == 4 || (io == 3 && c < m.chnum / 2);
+                    string t = p == disp_param.DISP_PARAM_LINE_SELECTOR ? (input ? GrpText(m.grp_exslt_dir, c) : "")
+                        : RtText(io == 4 ? m.intcmRtno[c * 9] : m.rtno[c]);
+                    frm3.SetAppLblText(false, (byte)(s * spt + c), t);
+                }
+            }
+            dispShown = true;
         }
 
+        //選んだホストのボックスパネル (ラベル = パネル * 9 + ch)
         public void ShowParamsOnBoxImg(LwbUnit u, disp_param p, bool update)
         {
-            throw new NotImplementedException();
+            Module host = u.LwbMod[SeldSlot];
+            frm3.MonAppLblVisi(true, 255, false);
+            for (int pnl = 0; pnl < 4; pnl++)
+            {
+                CcsBox b = u.Boxes.Find(x => x.Id == host.gain_bxi[pnl]);
+                if (b == null) continue;
+                int ic = b.ChNum >> 4;
+                for (int i = 0; i < 9; i++)
+                {
+                    int rt;
+                    byte g = 0;
+                    if (b.Type >= 4) { if (i >= (b.ChNum & 0xF) + ic) continue; rt = b.RtNo[i]; g = b.Grp[i]; }
+                    else if (b.Type == 1) { if (i > 1 && i - 2 >= ic) continue; rt = i > 1 ? b.IntCmRtNo[(i - 2) * 9] : b.RtNo[i]; g = b.Grp[i]; }
+                    else { if (i == 0 || i - 1 >= ic) continue; rt = b.IntCmRtNo[(i - 1) * 9]; g = b.Grp[i + 1]; }
+                    frm3.SetAppLblText(true, (byte)(pnl * 9 + i), p == disp_param.DISP_PARAM_LINE_SELECTOR ? (g != 0 ? "L" + g : "") : RtText(rt));
+                }
+            }
         }
 
+        //ツールチップ: ルーティング番号の入力 (srcOnly でなければ出力も). "" なし
         public string strRtLst4Tip(int rtno, bool srcOnly)
         {
-            throw new NotImplementedException();
+            if (rtno < 1 || rtno > 256) return rtno == 0 ? "" : "err";
+            Routing rt = RtLst.Rtgs[rtno - 1];
+            Func<ChItem, string> txt = c => InSqar("Unit Id: " + (c.Uid + 1)) + InSqar(c.SbText) + InSqar("Ch: " + c.ChText) + " " + c.Name;
+            ChItem src = ItemOf(rt.Src, true);
+            string s = "Routing No. " + rtno + (rt.Name != "" ? " " + rt.Name : "") + (src != null ? "\r\n" + txt(src) : "");
+            if (srcOnly) return src != null ? txt(src) : ConstData.TextForFrm3[22];
+            foreach (RtCh d in rt.Dsn)
+            {
+                ChItem c = ItemOf(d, false);
+                if (c != null) s += "\r\n-> " + txt(c);
+            }
+            return s;
         }
 
+        //ツールチップ: グループのメンバー
         public string strGrpLst4Tip(byte grp)
         {
-            throw new NotImplementedException();
+            if (grp < 1 || grp > 12) return "";
+            RtGroup g = RtGrpLst.Grps[grp - 1];
+            string s = "Group L" + grp;
+            for (int i = 0; i < g.NumOfmem; i++)
+            {
+                GrpMem m = g.Member[i];
+                ChItem c = IdxOfUid[m.uid] == 255 ? null : ItemAt(m.uid, m.slot, m.ch, 0, true);
+                if (c != null) s += "\r\n" + InSqar("Unit Id: " + (m.uid + 1)) + InSqar(c.SbText) + InSqar("Ch: " + c.ChText) + " " + c.Name;
+            }
+            return s;
         }
 
+        //sysParams_tmp の時計設定を送る (オフラインは写すだけ). fsUpdated = 1: Fs が変わった
         public int SetTmpClkSettingsActually(bool loop, bool x, ref byte fsUpdated)
         {
-            throw new NotImplementedException();
+            byte fs = sysParams.Fs;
+            if (Mode != 0)
+            {
+                string[] f;
+                int r = DevRequest(string.Join(" ", "WSYS", sysParams_tmp.ClkMstrUnit, sysParams_tmp.ClkSrc, sysParams_tmp.Fs, L(sysParams.LvlThr)), out f);
+                if (r != 1) return r;
+                sysParams.ClkMstrUnit = byte.Parse(f[3]);
+                sysParams.ClkSrc = byte.Parse(f[4]);
+                sysParams.Fs = byte.Parse(f[5]);
+            }
+            else
+            {
+                sysParams.ClkMstrUnit = sysParams_tmp.ClkMstrUnit;
+                sysParams.ClkSrc = sysParams_tmp.ClkSrc;
+                sysParams.Fs = sysParams_tmp.Fs;
+            }
+            fsUpdated = (byte)(fs != sysParams.Fs ? 1 : 0);
+            return 1;
         }
 
+        //ユニットの値を変える (オンラインは WUNIT で). set はモデルへ直接
+        int SetUnit(LwbUnit u, int field, object value, Action set)
+        {
+            if (Mode != 0) return SetUnitField(u, field, value);
+            set();
+            return 1;
+        }
+
+        //uid 255: 書式 fmt を target (ファーム 330 未満はユニット番号, それ以外は ID ビット, 0 = 全部) へ.
+        //uid < 16: そのユニットをシリアルポートのユニットに, 238: なし
         public int cmdSetSerialFormat(byte fmt, byte uid, int target)
         {
-            throw new NotImplementedException();
+            bool byIdx = FirmwareVersion(255, sysParams.PcConnectedUnit) < 330;
+            for (int i = 0; i < LWBs.uNum; i++)
+            {
+                LwbUnit u = LWBs.Units[i];
+                byte ser;
+                if (uid != 255) ser = (byte)(u.Serial & ~1 | (u.Id == uid ? 1 : 0));
+                else if (byIdx ? i == target : target == 0 || (target >> u.Id & 1) != 0) ser = (byte)(fmt << 4 | u.Serial & 0x0F);
+                else continue;
+                if (ser == u.Serial) continue;
+                int r = SetUnit(u, 10, ser, () => u.Serial = ser);
+                if (r != 1) return r;
+            }
+            return 1;
         }
 
+        //編集されたユニット名を確定 (target: ID のビット, 65535 = 全部)
         public int ExecuteChangeUnitName(int target, ref bool unChg)
         {
-            throw new NotImplementedException();
+            foreach (LwbUnit u in LWBs.Units)
+            {
+                if ((target >> u.Id & 1) == 0 || u.NameT == u.Name) continue;
+                int r = SetUnit(u, 16, "=" + Enc(u.NameT), () => u.Name = u.NameT);
+                if (r != 1) return r;
+                u.NameT = u.Name;
+                unChg = true;
+                frmMic.ChgUnitName(u.Id, u.Name);
+                lwbTreeUnit[IdxOfUid[u.Id]].Text = "ID " + (u.Id + 1) + ": " + u.Name;
+                set_changed = true;
+            }
+            return 1;
         }
 
         public int cmdWrE2Mask(byte uid, byte mask)
         {
-            throw new NotImplementedException();
+            LwbUnit u = LWBs.Units[IdxOfUid[uid]];
+            return SetUnit(u, 11, mask, () => u.E2Mask = mask);
         }
 
         public int cmdWrKeyLock(byte on, int uidBits)
         {
-            throw new NotImplementedException();
+            foreach (LwbUnit u in LWBs.Units.Where(x => (uidBits >> x.Id & 1) != 0))
+            {
+                LwbUnit unit = u;
+                int r = SetUnit(u, 9, on, () => unit.Lock = on != 0);
+                if (r != 1) return r;
+            }
+            return 1;
+        }
+
+        //target (ID, 16 以上は全ユニット) のモジュールとボックスを変えて (確定値と編集値), オンラインは変わった記録を送る
+        int ChangeRecords(byte target, Func<Module, bool> mod, Func<CcsBox, bool> box)
+        {
+            foreach (LwbUnit u in LWBs.Units.Where(x => target >= 16 || x.Id == target))
+            {
+                for (int s = 0; s < u.Nos; s++)
+                    if (mod(u.LwbMod[s]) && Mode != 0 && WriteRecord(u, s, false) != 1) return -1;
+                foreach (CcsBox b in u.Boxes)
+                    if (box(b) && Mode != 0 && WriteRecord(u, 20 + b.Id, false) != 1) return -1;
+            }
+            int cnt = 0;
+            RestructRoutingList(LWBs, false, false);
+            RestructRtGrpUserList(LWBs, false, false, ref cnt);
+            return 1;
+        }
+
+        //配列を v にして変わったか
+        static bool Fill<T>(T v, params T[][] arrs)
+        {
+            bool chg = false;
+            foreach (T[] a in arrs.Where(x => x != null))
+                for (int i = 0; i < a.Length; i++)
+                    if (!Equals(a[i], v)) { a[i] = v; chg = true; }
+            return chg;
         }
 
         public int CmdDelAllRoutings(byte target)
         {
-            throw new NotImplementedException();
+            return ChangeRecords(target,
+                m => Fill(0, m.rtno, m.rtnoT, m.intcmRtno, m.intcmRtnoT) | Fill((byte)0, m.grp_exslt_dir, m.grp_exslt_dirT),
+                b => Fill(0, b.RtNo, b.RtNoT, b.IntCmRtNo, b.IntCmRtNoT) | Fill((byte)0, b.Grp, b.GrpT));
         }
 
         public int CmdDelOnlyAllGrpNos()
         {
-            throw new NotImplementedException();
+            return ChangeRecords(255, m => Fill((byte)0, m.grp_exslt_dir, m.grp_exslt_dirT), b => Fill((byte)0, b.Grp, b.GrpT));
         }
 
+        //ch パラメーター (HA, ゲイン, CP ゲイン, パッド) を初期値に
         public int CmdInitAllChParams(byte target)
         {
-            throw new NotImplementedException();
+            return ChangeRecords(target, m =>
+            {
+                bool chg = m.type == 1 && (Fill((byte)72, m.gain_bxi, m.gain_bxiT) | m.ptm_emp_pow_bxt != 0 | m.pad_src_trm_nob != 0 | m.lmt_err_typ_rmt != 0);
+                if (m.type == 1) m.ptm_emp_pow_bxt = m.ptm_emp_pow_bxtT = m.pad_src_trm_nob = m.pad_src_trm_nobT = m.lmt_err_typ_rmt = m.lmt_err_typT = 0;
+                return Fill((byte)0, m.intcmGain, m.intcmGainT) | chg;
+            }, b =>
+            {
+                bool chg = b.Pad != 0;
+                b.Pad = 0;
+                return Fill((byte)101, b.Gain, b.GainT) | Fill((byte)0, b.IntCmGain, b.IntCmGainT) | chg;
+            });
         }
 
+        //ch 名を消す
         public int InitNames(byte target, string tabName)
         {
-            throw new NotImplementedException();
+            return ChangeRecords(target, m => Fill("", m.name, m.nameT), b => Fill("", b.Name, b.NameT));
         }
 
         private void menuToolCopyLWB_Click(object sender, EventArgs e)
         {
-            throw new NotImplementedException();
+            CopyLwbImg2ClipBoard();
         }
     }
 }

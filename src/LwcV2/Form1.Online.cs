@@ -235,7 +235,12 @@ namespace LwcV2
                 }
             }
             LdSys(f);
-            for (int i = 0; i < 16; i++) unitTplgyMap[i] = i < ids.Length ? byte.Parse(ids[i]) : (byte)255;
+            arrowsDirMap = new byte[16];
+            for (int i = 0; i < 16; i++)
+            {
+                unitTplgyMap[i] = i < ids.Length ? byte.Parse(ids[i]) : (byte)255;
+                if (i < ids.Length - 1 || (i < ids.Length && sysParams.LoopConnection)) arrowsDirMap[i] = 1;
+            }
             LWBs = lst;
             return 1;
         }
@@ -477,14 +482,20 @@ namespace LwcV2
             return 1;
         }
 
-        //UNIT を読み, フィールド field (UNIT 応答の位置) だけ変えて WUNIT
-        int SetUnitField(LwbUnit u, int field, int value)
+        //UNIT を読み, フィールド field (UNIT 応答の位置) だけ変えて WUNIT. 応答のキーロック, シリアル, E2P マスク, 名前をモデルに
+        int SetUnitField(LwbUnit u, int field, object value)
         {
             string[] f;
             int r = DevRequest("UNIT " + u.Id, out f);
             if (r != 1) return r;
             f[field] = value.ToString();
-            return DevRequest("WUNIT " + u.Id + " " + string.Join(" ", f[9], f[10], f[11], f[12], f[13], f[14], f[16]), out f);
+            r = DevRequest("WUNIT " + u.Id + " " + string.Join(" ", f[9], f[10], f[11], f[12], f[13], f[14], f[16]), out f);
+            if (r != 1) return r;
+            u.Lock = f[9] != "0";
+            u.Serial = byte.Parse(f[10]);
+            u.E2Mask = byte.Parse(f[11]);
+            u.Name = DecText(f[16]);
+            return 1;
         }
 
         public int cmdSet1stRtNoByGrpRtng(byte aaNo_m1, int uidBits)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace LwcV2
@@ -274,6 +275,8 @@ namespace LwcV2
             RestructRoutingList(LWBs, false, false);
             RestructRtGrpUserList(LWBs, false, false, ref cnt);
             RebuildMicWindow();
+            frm3.SetUnitList(LWBs.Units.Select(u => "ID " + (u.Id + 1) + ": " + u.Name).ToArray());
+            frm3.UpdateTopologyMap(unitTplgyMap, null, sysParams.LoopConnection, false);
         }
 
         //構成が変わるときはルーティングウィンドウを閉じる

@@ -91,6 +91,11 @@ namespace LwcV2
 
         public void ChangeBackColor(byte item, byte ch, bool changed)
         {
+            if (item == (byte)CHANGED_PNL_ITEM_E.CHG_PNL_UNIT_NAME)
+            {
+                if (ch < 16) txtName[ch].BackColor = changed ? Color.Yellow : Color.Empty;
+                return;
+            }
             DataGridViewRow r = ParamRow(item, ch);
             if (r != null) r.Cells[1].Style.BackColor = changed ? Color.Yellow : Color.Empty;
         }

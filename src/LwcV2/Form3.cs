@@ -31,6 +31,8 @@ namespace LwcV2
             lbxLvlCh.MouseClick += (s, e) => { if (lbxLvlCh.SelectedIndex >= 0) Acfrm13.frm3ChLblClicked(250, 250, (byte)lbxLvlCh.SelectedIndex); };
             tabControl2.TabPages[0].Controls.Add(lbxLvlCh);
             InitChannelTabs();
+            InitSystemTabs();
+            InitAppearanceTab();
             Controls.Add(tabControl2);
             Name = "Form3";
             Text = "System Configuration";
@@ -42,11 +44,6 @@ namespace LwcV2
         {
             e.Cancel = true;
             Hide();
-        }
-
-        public void ChangeBackColorOfChkBox(bool lkE2, byte idx, bool changed)
-        {
-            throw new NotImplementedException();
         }
 
         //ルーティング編集中, HA 適用中は操作不可
@@ -62,11 +59,6 @@ namespace LwcV2
         {
         }
 
-        public int CnvtSerData2CbxIdx(byte serData, byte fver)
-        {
-            throw new NotImplementedException();
-        }
-
         //Form7 ユニットID欄の背景 (画像が無いので空の画像)
         Image uidImg, uidImgDark;
         public Image GetFrm7ChLstUidImage(bool dark)
@@ -80,76 +72,6 @@ namespace LwcV2
             lbxLvlCh.Items.Clear();
             for (int i = 0; i < chnum; i++) lbxLvlCh.Items.Add("Ch " + (i + 1));
             lbxLvlCh.SelectedIndex = set && ch < chnum ? ch : -1;
-        }
-
-        public void MonAppLblVisi(bool box, byte idx, bool visible)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void MonPnlButtonColor(bool on, disp_param p)
-        {
-            throw new NotImplementedException();
-        }
-
-        public string SerialFormatText(byte fmt)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetFsAndClkSrc(byte clkSrc, byte fs)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetTextOfCbxSysCmr(int uidx)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetToolTip2lblApp(bool box, byte lblIdx, string tip)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void ShowHideE2MaskSetting(bool show, byte uNum)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void UpdateTopologyMap(byte[] map, Point[] pos, bool loop, bool reset)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void resetCheckBoxChecked()
-        {
-            throw new NotImplementedException();
-        }
-
-        public void updateE2MaskSetting(byte uidx, byte e2mask)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void updateKeyLockStsDisplay(byte uidx, bool locked)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void updateSerialFmtRdb(byte serialFmt, byte mfgProgVer, byte mode, int fw, byte sverMaj)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void updateSerialSet_UnitName(byte uidx, string name, byte serial, byte mode, byte fver)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void updateUnitStsDisplay(byte uidx, byte id, bool pcConnected, byte mode)
-        {
-            throw new NotImplementedException();
         }
 
     }

@@ -88,5 +88,83 @@ namespace LwcV2.Tests
                 Assert.Equal(102, b.Gain[0]);
             }
         }
+
+        static TabPage Tab(string text) => F3.tabControl2.TabPages.Cast<TabPage>().First(t => t.Text == text);
+
+        static T Ctl<T>(string name) where T : Control => (T)F3.Controls.Find(name, true)[0];
+
+        [Fact]
+        public void UnitRenamedAndLockedOnlineReachesTheStandIn()
+        {
+            using (Sim sim = new Sim())
+            using (TestApp app = Start(sim, true))
+            {
+                F3.tabControl2.SelectedTab = Tab("Unit Status");
+                Ctl<TextBox>("txtName1").Text = "Stage B";
+                Assert.Equal(Color.Yellow, Ctl<TextBox>("txtName1").BackColor);
+                Ctl<CheckBox>("chkLock1").Checked = true;
+                TestApp.Click(F3, "btnUntApply");
+                Assert.Contains(sim.Dump(), l => l.StartsWith("UNIT 1 =LWB-16M 6 21 0 0 3 6 0 0 1 64 127 65535 65535 0 - =Stage%20B"));
+                Assert.Equal("Stage B", app.Form1.LWBs.Units[1].Name);
+                Assert.True(app.Form1.LWBs.Units[1].Lock);
+                Assert.Equal("ID 2: Stage B", app.Form2.treeView1.Nodes[1].Text);
+            }
+        }
+
+        [Fact]
+        public void ClockChangeWithAnotherSamplingRateRebuildsTheChannelLists()
+        {
+            using (Sim sim = new Sim())
+            using (TestApp app = Start(sim, false))
+            {
+                app.Menu("Tool", "Routing List");
+                Form7 f7 = (Form7)Application.OpenForms["Form7"];
+                Assert.Equal(128, f7.SPList.Sltpnls[2].LbxChInfo.Items.Count);   //D: MADI at 48 kHz
+                F3.tabControl2.SelectedTab = Tab("System");
+                Ctl<ComboBox>("cbxFs").SelectedIndex = 1;
+                TestApp.Click(F3, "btnClkApply");
+                Assert.Equal(1, app.Form1.sysParams.Fs);
+                Assert.Equal(64, f7.SPList.Sltpnls[2].LbxChInfo.Items.Count);
+            }
+        }
+
+        [Fact]
+        public void DeleteAllRoutingsClearsRoutingNumbersAndTheFileName()
+        {
+            using (Sim sim = new Sim())
+            using (TestApp app = Start(sim, false))
+            {
+                Module m = app.Form1.LWBs.Units[0].LwbMod[0];
+                m.rtno[1] = m.rtnoT[1] = 9;
+                m.grp_exslt_dir[1] = m.grp_exslt_dirT[1] = 3;
+                app.Form1.Filename = "/tmp/saved.lwc";
+                app.Form1.set_changed = false;
+                F3.tabControl2.SelectedTab = Tab("System");
+                app.WithDialog("MessageBoxForm", f => f.DialogResult = DialogResult.Yes, () => TestApp.Click(F3, "btnDelRt"));
+                Assert.Equal(0, m.rtno[1]);
+                Assert.Equal(0, m.rtnoT[1]);
+                Assert.Equal(0, m.grp_exslt_dir[1]);
+                Assert.Equal("", app.Form1.Filename);
+                Assert.Equal(255, app.Form1.RtLst.Rtgs[8].Src.Unit);
+            }
+        }
+
+        [Fact]
+        public void AppearanceLabelsShowTheRoutingNumbersOfTheSelectedUnit()
+        {
+            using (Sim sim = new Sim())
+            using (TestApp app = Start(sim, false))
+            {
+                app.Form1.LWBs.Units[0].LwbMod[0].rtno[2] = 12;
+                app.Form1.LWBs.Units[1].LwbMod[0].rtno[0] = 30;
+                F3.tabControl2.SelectedTab = Tab("Appearance");
+                Assert.Equal("12", F3.lblApp[2].Text);
+                Assert.Equal("", F3.lblApp[0].Text);
+                Assert.False(F3.lblApp[4 * 4].Visible);   //slot E is empty
+                app.Form2.treeView1.SelectedNode = app.Form2.treeView1.Nodes[1];
+                Assert.Equal("30", F3.lblApp[0].Text);
+                Assert.False(F3.lblApp[2 * 4].Visible);
+            }
+        }
     }
 }
