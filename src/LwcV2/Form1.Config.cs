@@ -78,7 +78,9 @@ namespace LwcV2
                     ParamRow(false, Form3.CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CPGAIN, ch * 8 + k - 1, "CP gain " + k + c, m.intcmGainT[ch * 9 + k], m.intcmGain[ch * 9 + k]);
                 }
             }
-            if (m.type == 23) frm3.AddParamRow(false, 255, 0, "SRC", OnOff(m.pad_src_trm_nob, 0));
+            if (m.type == 23) frm3.AddParamRow(false, 255, 0, "SRC", OnOff(m.pad_src_trm_nob, 0) + ", MADI params " + Convert.ToString(m.lmt_err_typ_rmt, 2).PadLeft(8, '0'));
+            for (int i = 0; m.type == 22 && i < 4; i++) frm3.AddParamRow(false, Form3.ITEM_BOX_ORDER, (byte)i, "Box output order " + (i + 1), m.bxodr[i].ToString());
+            if (m.type == 22) frm3.AddParamRow(false, Form3.ITEM_LOOPBACK, 0, "Loopback", m.vsbp.ToString());
             Acfrm13.frm3UpdateLvlCh(SeldUnit, SeldSlot, 0);
             return 1;
         }
@@ -100,13 +102,16 @@ namespace LwcV2
             Action<int, bool, bool> chRows = (n, rt, inp) =>
             {
                 bool bc = n < 2;
-                string c = " " + (n + 1);
+                string c = bc ? " " + (b.Type == 4 ? (n + 1).ToString() : "M" + (n + 1)) : " " + (b.Type == 4 ? (n + 1).ToString() : "IC " + (n - 1));
                 ParamRow(true, bc ? Form3.CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CH_NAME : Form3.CHANGED_PNL_ITEM_E.BOX_ONLINE_CH_NAME, bc ? n : n - 2, "Name" + c, b.NameT[n], b.Name[n]);
                 if (rt) ParamRow(true, bc ? Form3.CHANGED_PNL_ITEM_E.CHG_PNL_BOX_BOX_RT_CH : Form3.CHANGED_PNL_ITEM_E.BOX_ONLINE_RT_CH, bc ? n : n - 2, "Routing No." + c, b.RtNoT[n], b.RtNo[n]);
                 if (inp) ParamRow(true, bc ? Form3.CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GRP_CH : Form3.CHANGED_PNL_ITEM_E.BOX_ONLINE_GRP_CH, bc ? n : n - 2, "Group" + c, b.GrpT[n], b.Grp[n]);
                 if (inp && bc) ParamRow(true, Form3.CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GAIN, n, "Gain (dB)" + c, b.GainT[n] - 72, b.Gain[n] - 72);
                 if (inp && bc) frm3.AddParamRow(true, 255, (byte)n, "Pad" + c, OnOff(b.Pad, n));
             };
+            Module host = SeldLwb.LwbMod[b.Slt];
+            int pnl = Array.IndexOf(host.gain_bxi, b.Id);
+            frm3.AddParamRow(true, Form3.ITEM_INFO, 0, "Remote", OnOff(host.lmt_err_typ_rmt, pnl) + (b.NoFdr ? "" : ", fader"));
             if (b.Type == 4)
             {
                 for (int n = 0; n < (b.ChNum & 0xF) + (b.ChNum >> 4) && n < 10; n++) chRows(n, true, n < (b.ChNum & 0xF));
@@ -115,7 +120,7 @@ namespace LwcV2
             for (int n = 0; b.Type == 1 && n < (b.Rev != 0 ? 2 : 1); n++) chRows(n, true, true);
             for (int k = 0; k < b.ChNum >> 4; k++)
             {
-                string c = " " + (k + 1);
+                string c = " IC " + (k + 1);
                 chRows(k + 2, false, true);
                 ParamRow(true, Form3.CHANGED_PNL_ITEM_E.CHG_PNL_BOX_RT_CH, k, "Talk routing No." + c, b.IntCmRtNoT[k * 9], b.IntCmRtNo[k * 9]);
                 for (int j = 1; j <= 8; j++)

@@ -9,7 +9,10 @@ namespace LwcV2
     public partial class Form3
     {
         public DataGridView dgvMod, dgvBox;
+        public Label lblModInfo, lblBoxInfo;
         bool filling;
+        //表示だけの行 255, ホストモジュールのボックス出力順 253 (ch = 順番), ループバック 254
+        public const byte ITEM_INFO = 255, ITEM_BOX_ORDER = 253, ITEM_LOOPBACK = 254;
 
         //行のキー (item, ch) は Tag に. item 255 = 表示だけの行
         DataGridView ParamGrid(bool box)
@@ -23,6 +26,7 @@ namespace LwcV2
             g.Columns.Add("Value", "Value");
             g.Columns[0].ReadOnly = true;
             g.CellValueChanged += (s, e) => { if (!filling && e.RowIndex >= 0 && e.ColumnIndex == 1) CellEdited(g, e.RowIndex); };
+            g.CurrentCellChanged += (s, e) => RowInfo(box);
             return g;
         }
 
@@ -46,15 +50,23 @@ namespace LwcV2
             TabButton(pm, "btnUp", "+1 dB", (s, e) => ModControl(b => Step(b, 0)));
             TabButton(pm, "btnDn", "-1 dB", (s, e) => ModControl(b => Step(b, 1)));
             TabButton(pm, "btnSrc", "SRC", (s, e) => ModControl(b => Acfrm13.frm3ContSrc(0)));
+            TabButton(pm, "btnMadi", "MADI param", (s, e) => ModControl(b => { if (b[1] < 8) Acfrm13.frm3ContMADI_Param(b[1]); }));
+            TabButton(pm, "btnModRefresh", "Refresh", (s, e) => ModControl(b => Acfrm13.frm3RefreshMicRemoteDisp()));
+            lblModInfo = new Label { Dock = DockStyle.Bottom, Height = 22 };
             tabControl2.TabPages[0].Controls.Add(dgvMod);
             tabControl2.TabPages[0].Controls.Add(pm);
+            tabControl2.TabPages[0].Controls.Add(lblModInfo);
             FlowLayoutPanel pb = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34 };
             TabButton(pb, "btnBoxApply", ConstData.LwbStdText[8], (s, e) => Apply(true));
             TabButton(pb, "btnBxPad", "Pad", (s, e) => BoxControl(b => Acfrm13.frm3ContMicParamBox(1, b[1])));
             TabButton(pb, "btnBxUp", "+1 dB", (s, e) => BoxControl(b => Step(b, 0)));
             TabButton(pb, "btnBxDn", "-1 dB", (s, e) => BoxControl(b => Step(b, 1)));
+            TabButton(pb, "btnBxRemote", "Remote", (s, e) => BoxControl(b => ToggleRemote()));
+            TabButton(pb, "btnBoxRefresh", "Refresh", (s, e) => BoxControl(b => Acfrm13.frm3RefreshMicRemoteDisp()));
+            lblBoxInfo = new Label { Dock = DockStyle.Bottom, Height = 22 };
             tabControl2.TabPages[1].Controls.Add(dgvBox);
             tabControl2.TabPages[1].Controls.Add(pb);
+            tabControl2.TabPages[1].Controls.Add(lblBoxInfo);
             tabControl2.SelectedIndexChanged += (s, e) =>
             {
                 Acfrm13.frm3UpperTabChanged(tabControl2.SelectedTab.Text);
@@ -74,7 +86,7 @@ namespace LwcV2
             DataGridView g = box ? dgvBox : dgvMod;
             int r = g.Rows.Add(label, value);
             g.Rows[r].Tag = new byte[] { item, ch };
-            g.Rows[r].ReadOnly = item == 255;
+            g.Rows[r].ReadOnly = item == ITEM_INFO;
             filling = false;
         }
 
@@ -138,6 +150,14 @@ namespace LwcV2
             int v;
             bool num = int.TryParse(text, out v);
             byte ch = k[1];
+            if (num && k[0] == ITEM_LOOPBACK) Acfrm13.frm3RecordVsbp(v);
+            if (num && k[0] == ITEM_BOX_ORDER)
+            {
+                byte[] odr = new byte[4];
+                foreach (DataGridViewRow r in g.Rows.Cast<DataGridViewRow>().Where(x => ((byte[])x.Tag)[0] == ITEM_BOX_ORDER))
+                    odr[((byte[])r.Tag)[1]] = byte.Parse(Convert.ToString(r.Cells[1].Value));
+                Acfrm13.frm3UpdateBoxOrder(odr);
+            }
             switch ((CHANGED_PNL_ITEM_E)k[0])
             {
                 case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CHNAME: Acfrm13.frm3ChangingModChName(ch, text); break;
@@ -183,6 +203,43 @@ namespace LwcV2
         void BoxControl(Action<byte[]> act)
         {
             if (dgvBox.CurrentRow != null && !Acfrm13.frm3ChkBusy2(true)) act((byte[])dgvBox.CurrentRow.Tag);
+        }
+
+        //選ばれている行の補足: リッスンの入力元, グループのメンバー数
+        void RowInfo(bool box)
+        {
+            DataGridView g = box ? dgvBox : dgvMod;
+            Label info = box ? lblBoxInfo : lblModInfo;
+            info.Text = "";
+            if (g.CurrentRow == null || g.CurrentRow.Tag == null) return;
+            byte[] k = (byte[])g.CurrentRow.Tag;
+            switch ((CHANGED_PNL_ITEM_E)k[0])
+            {
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_LS_RT_CH:
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_LS_RT_CH:
+                    string[] src = new string[128];
+                    byte n = Acfrm13.frm3GetSrcChStrs(box ? "Box" : "I/O Module", src);
+                    if (n != 255 && k[1] < n * 8) info.Text = "Source: " + src[k[1]];
+                    break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_GRP_CH:
+                    info.Text = "Group members: " + Acfrm13.frm3GetSeldModGrpMemList(k[1]);
+                    break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GRP_CH:
+                case CHANGED_PNL_ITEM_E.BOX_ONLINE_GRP_CH:
+                    byte bc = (byte)(k[0] == (byte)CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GRP_CH ? k[1] : k[1] + 2);
+                    info.Text = "Group members: " + Acfrm13.frm3GetSeldBoxGrpMemList(bc);
+                    break;
+            }
+        }
+
+        //選んだボックスのリモート ON/OFF (ホストのパネル番号で)
+        void ToggleRemote()
+        {
+            byte sltbx = 255, typ = 0;
+            Acfrm13.frm3GetSeldDeviceInfo(ref sltbx, ref typ);
+            if (sltbx < 20 || sltbx == 255) return;
+            for (byte p = 0; p < 4; p++)
+                if (Acfrm13.frm3GetBoxId(p) == (sltbx - 20).ToString("X1")) Acfrm13.frm3ClickBtnAppBx(p);
         }
 
         //ゲイン / CP ゲインの行で ±1 dB (dir 1 = 下げる)

@@ -80,10 +80,10 @@ namespace LwcV2.Tests
                 app.Form2.treeView1.SelectedNode = app.Form2.treeView1.Nodes[0].Nodes[2].Nodes[0];
                 Assert.Equal(1, F3.tabControl2.SelectedIndex);
                 CcsBox b = app.Form1.LWBs.Units[0].Boxes[0];
-                F3.dgvBox.CurrentCell = Row(F3.dgvBox, "Gain (dB) 1").Cells[1];
+                F3.dgvBox.CurrentCell = Row(F3.dgvBox, "Gain (dB) M1").Cells[1];
                 TestApp.Click(F3, "btnBxDn");
                 Assert.Equal(101, b.Gain[0]);
-                F3.dgvBox.CurrentCell = Row(F3.dgvBox, "Gain (dB) 1").Cells[1];
+                F3.dgvBox.CurrentCell = Row(F3.dgvBox, "Gain (dB) M1").Cells[1];
                 TestApp.Click(F3, "btnBxUp");
                 Assert.Equal(102, b.Gain[0]);
             }
