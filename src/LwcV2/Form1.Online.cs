@@ -478,6 +478,7 @@ namespace LwcV2
                 }
                 m.ptm_emp_pow_bxtT = m.ptm_emp_pow_bxt; m.pad_src_trm_nobT = m.pad_src_trm_nob; m.lmt_err_typT = m.lmt_err_typ_rmt;
                 CopyArr(m.gain_bxi, m.gain_bxiT);
+                if (u.Id == SeldUnit && s == SeldSlot && SeldBoxIdx == 255) UpdateMicParamMod(IdxOfUid[id], s, 0, true, null);
             }
             return 1;
         }
