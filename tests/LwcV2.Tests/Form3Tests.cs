@@ -16,8 +16,7 @@ namespace LwcV2.Tests
         static TestApp Start(Sim sim, bool online)
         {
             TestApp app = new TestApp();
-            app.Form1.serialPort1.PortName = sim.Path;
-            app.Menu("Online", "Online");
+            app.Connect(sim);
             if (!online) app.Menu("Online", "Offline");
             app.Form2.treeView1.SelectedNode = app.Form2.treeView1.Nodes[0].Nodes[0];
             return app;

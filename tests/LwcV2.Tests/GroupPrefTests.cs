@@ -37,8 +37,7 @@ namespace LwcV2.Tests
             using (Sim sim = new Sim())
             using (TestApp app = new TestApp())
             {
-                app.Form1.serialPort1.PortName = sim.Path;
-                app.Menu("Online", "Online");
+                app.Connect(sim);
                 app.WithDialog("FrmPref", f =>
                 {
                     f.Controls.OfType<NumericUpDown>().ElementAt(1).Value = 50;

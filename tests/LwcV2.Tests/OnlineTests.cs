@@ -6,12 +6,6 @@ namespace LwcV2.Tests
 {
     public class OnlineTests
     {
-        static void Connect(TestApp app, Sim sim)
-        {
-            app.Form1.serialPort1.PortName = sim.Path;
-            app.Menu("Online", "Online");
-        }
-
         static Form5 Dialog(string tag)
         {
             Sim.Until(() => Application.OpenForms.OfType<Form5>().Any(f => (string)f.Tag == tag));
@@ -26,7 +20,7 @@ namespace LwcV2.Tests
             using (Sim sim = new Sim())
             using (TestApp app = new TestApp())
             {
-                Connect(app, sim);
+                app.Connect(sim);
                 Form1 f1 = app.Form1;
                 Assert.Equal(2, f1.Mode);
                 Assert.Equal(3, f1.SysSts);
@@ -54,7 +48,7 @@ namespace LwcV2.Tests
             using (Sim sim = new Sim())
             using (TestApp app = new TestApp())
             {
-                Connect(app, sim);
+                app.Connect(sim);
                 sim.Send("event E21-0-1");
                 Form5 f = Dialog("E21-0-1");
                 Assert.EndsWith("[Unit Id: 1][Slot: B]", Text(f));
@@ -82,7 +76,7 @@ namespace LwcV2.Tests
             using (Sim sim = new Sim())
             using (TestApp app = new TestApp())
             {
-                Connect(app, sim);
+                app.Connect(sim);
                 sim.Send("event W0-0-0-2");
                 TestApp.Click(Dialog("W0-0-0-2"), "btnErrOptn");
                 Form1 f1 = app.Form1;
@@ -107,7 +101,7 @@ namespace LwcV2.Tests
             using (Sim sim = new Sim())
             using (TestApp app = new TestApp())
             {
-                Connect(app, sim);
+                app.Connect(sim);
                 System.Diagnostics.Process.Start("kill", "-STOP " + sim.Process.Id).WaitForExit();
                 Form5 f = Dialog("F");
                 Assert.StartsWith(ConstData.portComErrMsgs[4], Text(f));

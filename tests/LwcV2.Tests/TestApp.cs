@@ -38,6 +38,13 @@ namespace LwcV2.Tests
             ((ToolStripMenuItem)Form1.MainMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == top))
                 .DropDownItems.Cast<ToolStripItem>().First(i => i.Text == item).PerformClick();
 
+        //Online > Online against the stand-in.
+        public void Connect(Sim sim)
+        {
+            Form1.serialPort1.PortName = sim.Path;
+            Menu("Online", "Online");
+        }
+
         public static void Click(Form f, string button) =>
             ((Button)f.Controls.Find(button, true)[0]).PerformClick();
 

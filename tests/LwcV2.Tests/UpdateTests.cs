@@ -39,8 +39,7 @@ namespace LwcV2.Tests
             using (Sim sim = new Sim())
             using (TestApp app = new TestApp())
             {
-                app.Form1.serialPort1.PortName = sim.Path;
-                app.Menu("Online", "Online");
+                app.Connect(sim);
                 string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                 Directory.CreateDirectory(dir);
                 app.Form1.newFirmPath = Path.Combine(dir, name);
@@ -59,8 +58,7 @@ namespace LwcV2.Tests
             using (Sim sim = new Sim())
             using (TestApp app = new TestApp())
             {
-                app.Form1.serialPort1.PortName = sim.Path;
-                app.Menu("Online", "Online");
+                app.Connect(sim);
                 app.Form1.newFirmPath = Path.GetTempFileName();
                 RunUpdate(app, "Firmware Update...", true);
                 Assert.False(app.Form1.StopPolling);
