@@ -8,9 +8,11 @@ namespace LwcV2
     //構成ウィンドウ (Form3) の裏側
     public partial class Form1
     {
-        public void EnblCpyPstOutChSetteing(bool a, bool b)
+        //出力 ch 設定のコピー / 貼り付けメニュー
+        public void EnblCpyPstOutChSetteing(bool copy, bool paste)
         {
-            throw new NotImplementedException();
+            frm3.mnuChCopy.Enabled = copy;
+            frm3.mnuChPaste.Enabled = paste;
         }
 
         //ツリーで選んだモジュール / ボックスを Form3 のタブに
@@ -78,6 +80,7 @@ namespace LwcV2
                     ParamRow(false, Form3.CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CPGAIN, ch * 8 + k - 1, "CP gain " + k + c, m.intcmGainT[ch * 9 + k], m.intcmGain[ch * 9 + k]);
                 }
             }
+            EnblCpyPstOutChSetteing(ic, ic && frm3.mnuChPaste.Enabled);
             if (m.type == 23) frm3.AddParamRow(false, 255, 0, "SRC", OnOff(m.pad_src_trm_nob, 0) + ", MADI params " + Convert.ToString(m.lmt_err_typ_rmt, 2).PadLeft(8, '0'));
             for (int i = 0; m.type == 22 && i < 4; i++) frm3.AddParamRow(false, Form3.ITEM_BOX_ORDER, (byte)i, "Box output order " + (i + 1), m.bxodr[i].ToString());
             if (m.type == 22) frm3.AddParamRow(false, Form3.ITEM_LOOPBACK, 0, "Loopback", m.vsbp.ToString());
@@ -117,6 +120,7 @@ namespace LwcV2
                 for (int n = 0; n < (b.ChNum & 0xF) + (b.ChNum >> 4) && n < 10; n++) chRows(n, true, n < (b.ChNum & 0xF));
                 return 1;
             }
+            EnblCpyPstOutChSetteing(b.ChNum >> 4 != 0, b.ChNum >> 4 != 0 && frm3.mnuChPaste.Enabled);
             for (int n = 0; b.Type == 1 && n < (b.Rev != 0 ? 2 : 1); n++) chRows(n, true, true);
             for (int k = 0; k < b.ChNum >> 4; k++)
             {

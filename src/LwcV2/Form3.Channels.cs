@@ -10,6 +10,9 @@ namespace LwcV2
     {
         public DataGridView dgvMod, dgvBox;
         public Label lblModInfo, lblBoxInfo;
+        //出力 (リッスン) ch の設定のコピー / 貼り付け: リッスンのルーティング番号と CP ゲイン 8 個ずつ
+        public ToolStripMenuItem mnuChCopy, mnuChPaste;
+        int[] clipRt, clipCp;
         bool filling;
         //表示だけの行 255, ホストモジュールのボックス出力順 253 (ch = 順番), ループバック 254
         public const byte ITEM_INFO = 255, ITEM_BOX_ORDER = 253, ITEM_LOOPBACK = 254;
@@ -27,6 +30,7 @@ namespace LwcV2
             g.Columns[0].ReadOnly = true;
             g.CellValueChanged += (s, e) => { if (!filling && e.RowIndex >= 0 && e.ColumnIndex == 1) CellEdited(g, e.RowIndex); };
             g.CurrentCellChanged += (s, e) => RowInfo(box);
+            g.ContextMenuStrip = cmsCh;
             return g;
         }
 
@@ -38,8 +42,13 @@ namespace LwcV2
             return b;
         }
 
+        ContextMenuStrip cmsCh = new ContextMenuStrip();
+
         void InitChannelTabs()
         {
+            mnuChCopy = new ToolStripMenuItem("Copy output channel settings", null, (s, e) => CopyPasteCh(false)) { Enabled = false };
+            mnuChPaste = new ToolStripMenuItem("Paste output channel settings", null, (s, e) => CopyPasteCh(true)) { Enabled = false };
+            cmsCh.Items.AddRange(new ToolStripItem[] { mnuChCopy, mnuChPaste });
             dgvMod = ParamGrid(false);
             dgvBox = ParamGrid(true);
             FlowLayoutPanel pm = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34 };
@@ -69,6 +78,7 @@ namespace LwcV2
             tabControl2.TabPages[1].Controls.Add(lblBoxInfo);
             tabControl2.SelectedIndexChanged += (s, e) =>
             {
+                Acfrm13.frm3DisableCpyPstMenu();
                 Acfrm13.frm3UpperTabChanged(tabControl2.SelectedTab.Text);
                 if (tabControl2.SelectedIndex == 0) Acfrm13.frm3UpdateModule();
                 else if (tabControl2.SelectedIndex == 1) Acfrm13.frm3UpdateBox();
@@ -230,6 +240,42 @@ namespace LwcV2
                     info.Text = "Group members: " + Acfrm13.frm3GetSeldBoxGrpMemList(bc);
                     break;
             }
+        }
+
+        //選ばれている行のインターカム ch のリッスン設定をコピー, または別の ch へ貼り付け (CP ゲインは Pref > Copy CP Gain のとき)
+        void CopyPasteCh(bool paste)
+        {
+            bool box = tabControl2.SelectedIndex == 1;
+            DataGridView g = box ? dgvBox : dgvMod;
+            if (g.CurrentRow == null) return;
+            byte[] k = (byte[])g.CurrentRow.Tag;
+            CHANGED_PNL_ITEM_E it = (CHANGED_PNL_ITEM_E)k[0];
+            int ic = it == CHANGED_PNL_ITEM_E.CHG_PNL_MOD_LS_RT_CH || it == CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CPGAIN || it == CHANGED_PNL_ITEM_E.CHG_PNL_BOX_LS_RT_CH ? k[1] / 8
+                : it == CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CPGAIN ? k[1] / 9 : it == CHANGED_PNL_ITEM_E.CHG_PNL_MOD_RT_CH || it == CHANGED_PNL_ITEM_E.CHG_PNL_BOX_RT_CH ? k[1] : -1;
+            if (ic < 0) return;
+            byte ls = (byte)(box ? CHANGED_PNL_ITEM_E.CHG_PNL_BOX_LS_RT_CH : CHANGED_PNL_ITEM_E.CHG_PNL_MOD_LS_RT_CH);
+            byte cp = (byte)(box ? CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CPGAIN : CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CPGAIN);
+            for (int j = 1; j <= 8; j++)
+            {
+                byte lsCh = (byte)(ic * 8 + j - 1), cpCh = (byte)(box ? ic * 9 + j : ic * 8 + j - 1);
+                DataGridViewRow rl = ParamRow(ls, lsCh), rc = ParamRow(cp, cpCh);
+                if (rl == null || rc == null) return;
+                if (!paste)
+                {
+                    if (j == 1) { clipRt = new int[9]; clipCp = new int[9]; }
+                    clipRt[j] = int.Parse(Convert.ToString(rl.Cells[1].Value));
+                    clipCp[j] = int.Parse(Convert.ToString(rc.Cells[1].Value));
+                    continue;
+                }
+                SetParamText(ls, lsCh, clipRt[j].ToString());
+                if (box) Acfrm13.frm3ChangingBoxLsnRouting(lsCh, clipRt[j]);
+                else Acfrm13.frm3ChangingModLsnRouting(lsCh, clipRt[j]);
+                if (!Acfrm13.frm3GetCpCpgStatus()) continue;
+                SetParamText(cp, cpCh, clipCp[j].ToString());
+                if (box) Acfrm13.frm3ChangingBoxCpGain(cpCh, (byte)clipCp[j]);
+                else Acfrm13.frm3ChangingModCpGain(cpCh, (byte)clipCp[j]);
+            }
+            if (!paste) mnuChPaste.Enabled = true;
         }
 
         //選んだボックスのリモート ON/OFF (ホストのパネル番号で)
