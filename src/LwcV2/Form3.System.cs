@@ -13,7 +13,7 @@ namespace LwcV2
         TextBox[] txtName = new TextBox[16];
         CheckBox[] chkLock = new CheckBox[16];
         CheckBox[,] chkE2 = new CheckBox[16, 7];
-        byte[] unitSerial = new byte[16], unitE2 = new byte[16];
+        byte[] unitE2 = new byte[16];
         int pcIdx;
         ComboBox cbxSerUnit;
         //System
@@ -102,6 +102,11 @@ namespace LwcV2
             {
                 if (tabControl2.SelectedIndex == 3) Acfrm13.frm3UpdateUnitStatus();
                 else if (tabControl2.SelectedIndex == 4) Acfrm13.frm3UpdateSystemParams(true, true);
+                else if (tabControl2.SelectedIndex == 5 && Acfrm13.frm3DoUpdateOpticLines())
+                {
+                    Acfrm13.frm3UpdateSystemParams(false, true);
+                    Acfrm13.frm3ResetUnitPos();
+                }
             };
         }
 
@@ -123,7 +128,7 @@ namespace LwcV2
             int lockBits = 0;
             for (int u = 0; u < 16; u++)
             {
-                serFmts[u] = (byte)(unitSerial[u] >> 4);
+                if (lblId[u].Visible) serFmts[u] = (byte)(Acfrm13.frm3GetSerialFormat((byte)u) >> 4);
                 if (chkLock[u].Checked) lockBits |= 1 << u;
                 e2Masks[u] = (byte)(unitE2[u] & 0x80);
                 for (int k = 0; k < 7; k++) if (!chkE2[u, k].Checked) e2Masks[u] |= (byte)(0x40 >> k);
@@ -240,7 +245,6 @@ namespace LwcV2
             filling = true;
             txtName[uidx].Text = name;
             txtName[uidx].BackColor = Color.Empty;
-            unitSerial[uidx] = serial;
             if (uidx == 0) cbxSerUnit.SelectedIndex = 0;
             if ((serial & 1) != 0 && cbxSerUnit.SelectedIndex == 0 && uidx + 1 < cbxSerUnit.Items.Count) cbxSerUnit.SelectedIndex = uidx + 1;
             filling = false;
