@@ -56,7 +56,6 @@ namespace LwcV2
             f.LocChgdByFrm1 = true;
             f.Location = frm5Pt;
             f.LocChgdByFrm1 = false;
-            foreach (Button b in f.Controls.OfType<Button>()) b.Height = 23;    //Mono: 21 では文字が消える
             f.makeNewDialog(mainMsg, suppMsg, tag, 0, AppNameWarning, icon.ToBitmap());
             f.Show(this);
         }

@@ -17,7 +17,7 @@ namespace LwcV2
             public int[] Rt, RtT;               //ルーティング配列 (確定値, 編集値) と位置
             public int Pos;
             public byte[] Grp, GrpT;            //グループ配列 (Ch で参照, 無ければ null)
-            public string[] Names, NamesT;
+            public string[] Names;
             public int NameIdx;
             public string Label, SbText, ChText;
             public string Name { get { return Names[NameIdx] ?? ""; } }
@@ -36,7 +36,7 @@ namespace LwcV2
                 {
                     Uid = u.Id, Sb = (byte)sb, Ch = (byte)ch, Subch = (byte)sub, Input = inp, Label = label,
                     Rt = io == 4 ? m.intcmRtno : m.rtno, RtT = io == 4 ? m.intcmRtnoT : m.rtnoT, Pos = io == 4 ? ch * 9 + sub : ch,
-                    Grp = m.grp_exslt_dir, GrpT = m.grp_exslt_dirT, Names = m.name, NamesT = m.nameT,
+                    Grp = m.grp_exslt_dir, GrpT = m.grp_exslt_dirT, Names = m.name,
                     NameIdx = m.type == 13 ? ch * 2 + (sub == 0 ? 0 : 1) : ch, SbText = sbText, ChText = (ch + 1).ToString()
                 };
                 if (io == 4)
@@ -65,7 +65,7 @@ namespace LwcV2
             {
                 Uid = u.Id, Sb = (byte)sb, Ch = (byte)ch, Subch = (byte)sub, Input = inp, Label = label,
                 Rt = ch >= 2 && b.Type < 4 ? b.IntCmRtNo : b.RtNo, RtT = ch >= 2 && b.Type < 4 ? b.IntCmRtNoT : b.RtNoT,
-                Pos = ch >= 2 && b.Type < 4 ? (ch - 2) * 9 + sub : ch, Grp = b.Grp, GrpT = b.GrpT, Names = b.Name, NamesT = b.NameT,
+                Pos = ch >= 2 && b.Type < 4 ? (ch - 2) * 9 + sub : ch, Grp = b.Grp, GrpT = b.GrpT, Names = b.Name,
                 NameIdx = ch, SbText = bText, ChText = chText
             };
             if (b.Type == 4)

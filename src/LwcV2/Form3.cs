@@ -54,9 +54,12 @@ namespace LwcV2
             lbxLvlCh.Enabled = enbl && mode != 0;
         }
 
-        //ユニット名ラベルの背景画像: 画像が無いので何もしない
+        //ユニット名ラベルの背景画像 (画像が無いので空の画像), ユニットのある行だけ
+        Image unameImg;
         public void ChgUnameBkgdImg(byte uNum, byte mode, bool e2m)
         {
+            if (unameImg == null) unameImg = new Bitmap(80, 20);
+            for (int u = 0; u < 16; u++) lblId[u].BackgroundImage = u < uNum ? unameImg : null;
         }
 
         //Form7 ユニットID欄の背景 (画像が無いので空の画像)

@@ -103,7 +103,7 @@ namespace LwcV2
 			btnErrOK.DialogResult = DialogResult.OK;
 			btnErrOK.Location = new Point(203, 72);
 			btnErrOK.Name = "btnErrOK";
-			btnErrOK.Size = new Size(88, 21);
+			btnErrOK.Size = new Size(88, 23);
 			btnErrOK.TabIndex = 2;
 			btnErrOK.Text = "OK";
 			btnErrOK.TextAlign = ContentAlignment.TopCenter;
@@ -112,7 +112,7 @@ namespace LwcV2
 			btnErrOptn.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
 			btnErrOptn.Location = new Point(58, 72);
 			btnErrOptn.Name = "btnErrOptn";
-			btnErrOptn.Size = new Size(88, 21);
+			btnErrOptn.Size = new Size(88, 23);
 			btnErrOptn.TabIndex = 4;
 			btnErrOptn.TextAlign = ContentAlignment.TopCenter;
 			btnErrOptn.UseVisualStyleBackColor = true;
