@@ -327,7 +327,7 @@ def main():
                     print("> %s\n< %s" % (line, "".join(bursts).strip()), flush=True)
                 for k, b in enumerate(bursts):
                     if k:
-                        time.sleep(0.3)
+                        time.sleep(1.5)   #ua/up transcript: a unit's line per 1 s tick of Form9's timFirm
                     os.write(master, b.encode("latin-1"))
     finally:
         os.remove(path)

@@ -524,6 +524,7 @@ namespace LwcV2
                 unChg = true;
                 frmMic.ChgUnitName(u.Id, u.Name);
                 lwbTreeUnit[IdxOfUid[u.Id]].Text = "ID " + (u.Id + 1) + ": " + u.Name;
+                SetUnitListOfFrm3();
                 set_changed = true;
             }
             return 1;

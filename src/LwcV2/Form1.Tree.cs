@@ -275,8 +275,15 @@ namespace LwcV2
             RestructRoutingList(LWBs, false, false);
             RestructRtGrpUserList(LWBs, false, false, ref cnt);
             RebuildMicWindow();
-            frm3.SetUnitList(LWBs.Units.Select(u => "ID " + (u.Id + 1) + ": " + u.Name).ToArray());
+            SetUnitListOfFrm3();
             frm3.UpdateTopologyMap(unitTplgyMap, null, sysParams.LoopConnection, false);
+        }
+
+        //Form3 の時計マスター / シリアルポートのユニット一覧 (構成の変更, ユニット名の変更)
+        void SetUnitListOfFrm3()
+        {
+            frm3.SetUnitList(LWBs.Units.Select(u => "ID " + (u.Id + 1) + ": " + u.Name).ToArray());
+            frm3.SetTextOfCbxSysCmr(LWBs.Units.FindIndex(u => u.Id == sysParams.ClkMstrUnit));
         }
 
         //構成が変わるときはルーティングウィンドウを閉じる

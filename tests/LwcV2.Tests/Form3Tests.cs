@@ -107,6 +107,7 @@ namespace LwcV2.Tests
                 Assert.Equal("Stage B", app.Form1.LWBs.Units[1].Name);
                 Assert.True(app.Form1.LWBs.Units[1].Lock);
                 Assert.Equal("ID 2: Stage B", app.Form2.treeView1.Nodes[1].Text);
+                Assert.Equal("ID 2: Stage B", Ctl<ComboBox>("cbxSysCmr").Items[1]);
             }
         }
 

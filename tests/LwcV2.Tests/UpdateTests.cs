@@ -45,7 +45,7 @@ namespace LwcV2.Tests
                 app.Form1.newFirmPath = Path.Combine(dir, name);
                 File.WriteAllText(app.Form1.newFirmPath, file);
                 string log = RunUpdate(app, item, false);
-                Assert.Contains("Unit ID=2", log);
+                Assert.Contains("was received: Unit ID=2", log);
                 Assert.Contains("lwbsim: received " + received, sim.Lines);
                 Assert.Contains("> UNIT 1", sim.Lines.SkipWhile(l => !l.StartsWith("lwbsim: received")));
                 Assert.Equal(2, app.Form1.LWBs.uNum);
