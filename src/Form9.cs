@@ -853,7 +853,7 @@ namespace LwcV2
                                 }
                                 Acfrm19.frm9IncrementSysSts();
                                 this.txtFirmRcv.Text = "";
-                                bufStr = "us\r\nplease send motorola-s format file.\r\n";
+                                bufStr = ReplaceStr_us_To_uh("us\r\nplease send motorola-s format file.\r\n");
                                 result = OpenSelectFirmwareDialog(macSts);
                                 if (result == 0)
                                 {
@@ -872,7 +872,7 @@ namespace LwcV2
                         case 13:
                             btnFirmCc.Enabled = false;
                             fudSts++;
-                            result = Acfrm19.frm9SndDbgCmd("us");
+                            result = Acfrm19.frm9SndDbgCmd(ReplaceStr_us_To_uh("us"));
                             if (result != 1)
                             {
                                 errF = true;

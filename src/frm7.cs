@@ -1443,6 +1443,7 @@ namespace LwcV2
 							{
 								msg = Acfrm17.frm7GetWarMsg(15, ref chTmpStr, false);
 								Acfrm17.frm7ShowWarDialog(msg, 1, 2, true);
+								AddDelCellValueChgdHdlr(true);
 								return;
 							}
 						}
@@ -1454,6 +1455,7 @@ namespace LwcV2
 						{
 							msg = Acfrm17.frm7GetWarMsg(16, ref chTmpStr, false);
 							Acfrm17.frm7ShowWarDialog(msg, 1, 2, true);
+							AddDelCellValueChgdHdlr(true);
 							return;
 						}
 						rtno = rtno + 1;
@@ -1554,6 +1556,7 @@ namespace LwcV2
 							if (result != 0 && result != 1)
 							{
 								Acfrm17.frm7ShowWarDialog(Acfrm17.frm7GetWarMsg(122, ref chTmpStr, false), 1, 4, false);
+								AddDelCellValueChgdHdlr(true);
 								return;
 							}
 							UpdateSlotPanel(unit2, slt_bx2, ch2, "", rtno, 1);

@@ -72,7 +72,14 @@ namespace LwcV2
         //Pref > Auto Backup のときだけ autobackup.lwc に書く
         public void SaveFileAuto(bool a, bool b)
         {
-            if (menuPrefABup.Checked) WriteConfig(Path.Combine(Application.StartupPath, "autobackup.lwc"));
+            try
+            {
+                if (menuPrefABup.Checked) WriteConfig(Path.Combine(Application.StartupPath, "autobackup.lwc"));
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                frm4.AddStatusComment(e.Message, 17, "OrangeRed", false);
+            }
         }
 
         public void ResetFileNameAndChanged()
@@ -163,7 +170,16 @@ namespace LwcV2
         //ファイルを読み, Form8 で選んだキーワードだけを反映
         public void OpenFile(string path)
         {
-            string[][] lines = File.ReadAllLines(path).Select(x => x.Split('\t')).ToArray();
+            string[][] lines;
+            try
+            {
+                lines = File.ReadAllLines(path).Select(x => x.Split('\t')).ToArray();
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                frm4.AddStatusComment(e.Message, 17, "OrangeRed", false);
+                return;
+            }
             int present = 0;
             foreach (string[] t in lines)
                 if (Array.IndexOf(KeyWords, t[0]) >= 0) present |= 1 << Array.IndexOf(KeyWords, t[0]);
@@ -288,6 +304,7 @@ namespace LwcV2
             string twin = mb == "lmt_err_typ_rmt" ? "lmt_err_typT" : mb + "T";
             var f = target.GetType().GetField(mb);
             var p = target.GetType().GetProperty(mb);
+            if (f == null && p == null) return;
             Type type = f != null ? f.FieldType : p.PropertyType;
             if (type.IsArray)
             {

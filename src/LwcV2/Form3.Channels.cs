@@ -164,9 +164,10 @@ namespace LwcV2
             if (num && k[0] == ITEM_BOX_ORDER)
             {
                 byte[] odr = new byte[4];
+                bool all = true;
                 foreach (DataGridViewRow r in g.Rows.Cast<DataGridViewRow>().Where(x => ((byte[])x.Tag)[0] == ITEM_BOX_ORDER))
-                    odr[((byte[])r.Tag)[1]] = byte.Parse(Convert.ToString(r.Cells[1].Value));
-                Acfrm13.frm3UpdateBoxOrder(odr);
+                    all &= byte.TryParse(Convert.ToString(r.Cells[1].Value), out odr[((byte[])r.Tag)[1]]);
+                if (all) Acfrm13.frm3UpdateBoxOrder(odr);
             }
             switch ((CHANGED_PNL_ITEM_E)k[0])
             {
@@ -180,16 +181,16 @@ namespace LwcV2
                 case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_RT_CH: Acfrm13.frm3ChangingModRouting(ch, v); break;
                 case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_LS_RT_CH: Acfrm13.frm3ChangingModLsnRouting(ch, v); break;
                 case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_GRP_CH: Acfrm13.frm3ChangingModGroup(ch, v); break;
-                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_GAIN: Acfrm13.frm3ChangingModGain(ch, (byte)v); break;
-                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CPGAIN: Acfrm13.frm3ChangingModCpGain(ch, (byte)v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_GAIN: if (v == (byte)v) Acfrm13.frm3ChangingModGain(ch, (byte)v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_CPGAIN: if (v == (byte)v) Acfrm13.frm3ChangingModCpGain(ch, (byte)v); break;
                 case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_BOX_RT_CH: Acfrm13.frm3ChangingBoxRouting(ch, v, 0); break;
                 case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_RT_CH: Acfrm13.frm3ChangingBoxRouting(ch, v, 1); break;
                 case CHANGED_PNL_ITEM_E.BOX_ONLINE_RT_CH: Acfrm13.frm3ChangingBoxRouting(ch, v, 2); break;
                 case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_LS_RT_CH: Acfrm13.frm3ChangingBoxLsnRouting(ch, v); break;
                 case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GRP_CH: Acfrm13.frm3ChangingBoxGroup(ch, v, true); break;
                 case CHANGED_PNL_ITEM_E.BOX_ONLINE_GRP_CH: Acfrm13.frm3ChangingBoxGroup(ch, v, false); break;
-                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GAIN: Acfrm13.frm3ChangingBoxGain(ch, (byte)v); break;
-                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CPGAIN: Acfrm13.frm3ChangingBoxCpGain(ch, (byte)v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_GAIN: if (v == (byte)v) Acfrm13.frm3ChangingBoxGain(ch, (byte)v); break;
+                case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CPGAIN: if (v == (byte)v) Acfrm13.frm3ChangingBoxCpGain(ch, (byte)v); break;
             }
         }
 
@@ -263,8 +264,11 @@ namespace LwcV2
                 if (!paste)
                 {
                     if (j == 1) { clipRt = new int[9]; clipCp = new int[9]; }
-                    clipRt[j] = int.Parse(Convert.ToString(rl.Cells[1].Value));
-                    clipCp[j] = int.Parse(Convert.ToString(rc.Cells[1].Value));
+                    if (!int.TryParse(Convert.ToString(rl.Cells[1].Value), out clipRt[j]) || !int.TryParse(Convert.ToString(rc.Cells[1].Value), out clipCp[j]))
+                    {
+                        mnuChPaste.Enabled = false;
+                        return;
+                    }
                     continue;
                 }
                 SetParamText(ls, lsCh, clipRt[j].ToString());

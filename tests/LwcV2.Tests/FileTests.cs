@@ -94,6 +94,7 @@ namespace LwcV2.Tests
         {
             string path;
             using (TestApp app = new TestApp()) path = SaveSample(app);
+            File.AppendAllText(path, "MIC\t0\t0\tmemberOfAnotherVersion\t1\n");   //skipped
             using (TestApp app = new TestApp())
             {
                 Form1 f1 = app.Form1;
@@ -130,10 +131,11 @@ namespace LwcV2.Tests
                 Assert.Equal("", f1.Filename);
                 Assert.True(f1.set_changed);
 
-                //a file without keywords changes nothing
+                //a file without keywords, or one that cannot be read, changes nothing
                 string other = Path.GetTempFileName();
                 File.WriteAllText(other, "hello\tworld\n");
                 f1.OpenFile(other);
+                f1.OpenFile(other + ".missing");
                 Assert.Equal("Other", f1.LWBs.Units.Single().Name);
                 Assert.Null(Application.OpenForms["Form8"]);
             }

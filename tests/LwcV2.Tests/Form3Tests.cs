@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -44,6 +45,46 @@ namespace LwcV2.Tests
                     Assert.Equal(0, app.Form1.RtLst.Rtgs[4].Src.Unit);   //routing number 5 has the channel as source
                     if (online) Assert.Contains(sim.Dump(), l => l.StartsWith("MOD 0 0 1 4 0 0 0 0 0 5,0,0,0 0,0,0,0 72,72,72,72 - - - =Host,,,"));
                 }
+        }
+
+        [Fact]
+        public void CellsWithValuesOutsideAByteAreNotApplied()
+        {
+            using (Sim sim = new Sim())
+            using (TestApp app = Start(sim, false))
+            {
+                Row(F3.dgvMod, "Gain 1").Cells[1].Value = "300";
+                Assert.Equal(72, app.Form1.LWBs.Units[0].LwbMod[0].gain_bxiT[0]);
+                app.Form2.treeView1.SelectedNode = app.Form2.treeView1.Nodes[0].Nodes[2];   //C: COMM.
+                Row(F3.dgvMod, "Box output order 1").Cells[1].Value = "300";
+                Row(F3.dgvMod, "Box output order 2").Cells[1].Value = "1";
+                Assert.Equal(new byte[] { 255, 255, 255, 255 }, app.Form1.LWBs.Units[0].LwbMod[2].bxodr);
+                Row(F3.dgvMod, "Box output order 1").Cells[1].Value = "0";
+                Assert.Equal(new byte[] { 0, 1, 255, 255 }, app.Form1.LWBs.Units[0].LwbMod[2].bxodr);
+            }
+        }
+
+        [Fact]
+        public void ListenSettingsOfAnOutputChannelAreCopiedAndPasted()
+        {
+            using (Sim sim = new Sim())
+            using (TestApp app = Start(sim, false))
+            {
+                app.Form2.treeView1.SelectedNode = app.Form2.treeView1.Nodes[0].Nodes[1];   //B: 2W INTCM S
+                Row(F3.dgvMod, "Listen 3 1").Cells[1].Value = "7";
+                F3.dgvMod.CurrentCell = Row(F3.dgvMod, "Routing No. 1").Cells[1];
+                F3.mnuChCopy.PerformClick();
+                F3.dgvMod.CurrentCell = Row(F3.dgvMod, "Routing No. 2").Cells[1];
+                F3.mnuChPaste.PerformClick();
+                Assert.Equal(7, app.Form1.LWBs.Units[0].LwbMod[1].intcmRtnoT[9 + 3]);
+                Assert.Equal("7", Row(F3.dgvMod, "Listen 3 2").Cells[1].Value);
+
+                //a cell that holds no number copies nothing
+                Row(F3.dgvMod, "Listen 2 1").Cells[1].Value = "x";
+                F3.dgvMod.CurrentCell = Row(F3.dgvMod, "Routing No. 1").Cells[1];
+                F3.mnuChCopy.PerformClick();
+                Assert.False(F3.mnuChPaste.Enabled);
+            }
         }
 
         [Fact]
@@ -139,6 +180,8 @@ namespace LwcV2.Tests
                 m.grp_exslt_dir[1] = m.grp_exslt_dirT[1] = 3;
                 app.Form1.Filename = "/tmp/saved.lwc";
                 app.Form1.set_changed = false;
+                app.Form1.menuPrefABup.Checked = true;
+                string backup = Path.Combine(Application.StartupPath, "autobackup.lwc");
                 F3.tabControl2.SelectedTab = Tab("System");
                 app.WithDialog("MessageBoxForm", f => f.DialogResult = DialogResult.Yes, () => TestApp.Click(F3, "btnDelRt"));
                 Assert.Equal(0, m.rtno[1]);
@@ -146,6 +189,19 @@ namespace LwcV2.Tests
                 Assert.Equal(0, m.grp_exslt_dir[1]);
                 Assert.Equal("", app.Form1.Filename);
                 Assert.Equal(255, app.Form1.RtLst.Rtgs[8].Src.Unit);
+                Assert.Contains("ART\t0\t0\trtno\t0\t9\t", File.ReadAllText(backup));
+
+                //a backup that cannot be written is reported, the routings are deleted all the same
+                File.Delete(backup);
+                Directory.CreateDirectory(backup);
+                m.rtno[1] = m.rtnoT[1] = 9;
+                try
+                {
+                    app.WithDialog("MessageBoxForm", f => f.DialogResult = DialogResult.Yes, () => TestApp.Click(F3, "btnDelRt"));
+                }
+                finally { Directory.Delete(backup); }
+                Assert.Equal(0, m.rtno[1]);
+                Assert.Contains(backup, ((Form4)Application.OpenForms["Form4"]).richTextBox1.Text);
             }
         }
 

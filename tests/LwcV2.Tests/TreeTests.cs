@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -81,6 +82,26 @@ namespace LwcV2.Tests
                 Assert.Equal(120, box.Gain[0]);
                 Assert.Equal(1, b.LwbMod[2].pad_src_trm_nob);
                 Assert.Equal("3: AUDIO BOX", Tree(app)[2].Nodes[2].Nodes[0].Text);
+            }
+        }
+
+        [Fact]
+        public void MouseDownOnALastUnitWithoutSlotsSelectsIt()
+        {
+            string state = Path.GetTempFileName();
+            File.WriteAllLines(state, new[] { "SYS 0 0 0 0 0 0 7 30,40,50 0,1",
+                "UNIT 0 =LWB-16M 6 21 0 0 3 6 0 0 0 64 127 65535 65535 0 - =Studio",
+                "UNIT 1 =LWB-16M 0 21 0 0 3 6 0 0 0 64 127 65535 65535 0 - =Empty" }
+                .Concat(Enumerable.Range(0, 6).Select(s => "MOD 0 " + s + " 0 0 0 0 0 0 0 - - - - - - -")));
+            using (Sim sim = new Sim(state))
+            using (TestApp app = new TestApp())
+            {
+                app.Connect(sim);
+                app.Menu("Online", "Offline");
+                TreeView tv = app.Form2.treeView1;
+                Assert.Empty(tv.Nodes[1].Nodes);
+                app.Form2.TreeViewMouseDown(tv.Nodes[1].Bounds.Y + 1);
+                Assert.Same(tv.Nodes[1], tv.SelectedNode);
             }
         }
 

@@ -32,13 +32,15 @@ namespace LwcV2.Tests
         }
 
         [Theory]
-        [InlineData("Firmware Update...", "PGC5522.mot", "S00600004844521B\nS1130000285F245F2212226A000424290008237C2A\nS9030000FC\n", "3 records (us)")]
-        [InlineData("FPGA Update...", "fpga.mcs", ":020000040000FA\n:10000000FFFFFFFFAA995566200000003003E001B3\n:00000001FF", "3 records (uh)")]
-        public void UpdateRunsThroughTheStandInToRestartAndGoesBackOnline(string item, string name, string file, string received)
+        [InlineData("Firmware Update...", "PGC5522.mot", "S00600004844521B\nS1130000285F245F2212226A000424290008237C2A\nS9030000FC\n", "3 records (us)", false)]
+        [InlineData("FPGA Update...", "fpga.mcs", ":020000040000FA\n:10000000FFFFFFFFAA995566200000003003E001B3\n:00000001FF", "3 records (uh)", false)]
+        [InlineData("FPGA Update...", "fpga.mcs", ":020000040000FA\n:10000000FFFFFFFFAA995566200000003003E001B3\n:00000001FF", "3 records (uh)", true)]
+        public void UpdateRunsThroughTheStandInToRestartAndGoesBackOnline(string item, string name, string file, string received, bool loader)
         {
             using (Sim sim = new Sim())
             using (TestApp app = new TestApp())
             {
+                if (loader) sim.Send("loader");   //the units are in their boot loader
                 app.Connect(sim);
                 string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                 Directory.CreateDirectory(dir);

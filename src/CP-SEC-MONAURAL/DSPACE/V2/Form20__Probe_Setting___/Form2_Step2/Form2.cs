@@ -854,7 +854,7 @@ namespace LwcV2
             if (node != 0)
             {
                 //最後のツリーは拡張されいてるかな？
-                if (treeView1.Nodes[node - 1].IsExpanded != false)
+                if (treeView1.Nodes[node - 1].IsExpanded != false && treeView1.Nodes[node - 1].Nodes.Count != 0)
                 {
                     //最後のツリーの最後のモジュールは拡張されているかな？
                     num = treeView1.Nodes[node - 1].Nodes.Count;
