@@ -69,6 +69,7 @@ namespace LwcV2
             {
                 components.Dispose();
             }
+            if (disposing && reader != null) reader.Close();
             base.Dispose(disposing);
         }
 
@@ -397,7 +398,7 @@ namespace LwcV2
                     {
                         reader = new System.IO.StreamReader(ofDlg.FileName, System.Text.Encoding.GetEncoding(0));
                     }
-                    catch (System.IO.IOException err)
+                    catch (System.Exception err) when (err is System.IO.IOException || err is System.UnauthorizedAccessException)
                     {
                         catchedErrStr = err.Message;
                         errF = true;
@@ -426,7 +427,7 @@ namespace LwcV2
                 {
                     reader = new System.IO.StreamReader(newFirmPath);
                 }
-                catch (System.IO.IOException err)
+                catch (System.Exception err) when (err is System.IO.IOException || err is System.UnauthorizedAccessException)
                 {
                     catchedErrStr = err.Message;
                     errF = true;
@@ -631,6 +632,7 @@ namespace LwcV2
     								+ "please type 'up'[Ent] for updating.\r\n";
                             }
                             string allMotStr = this.reader.ReadToEnd();
+                            this.reader.Close();
                             result = SendMotFileEachByte(allMotStr);
                             if (result != 1)
                             {

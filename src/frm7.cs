@@ -3029,13 +3029,13 @@ namespace LwcV2
 				}
 				try
 				{
-					b = (byte)int.Parse(incompleteTxt);
+					b = byte.Parse(incompleteTxt);
 					if (b < 1 || 12 < b)
 					{
 						flag = true;
 					}
 				}
-				catch (FormatException)
+				catch (Exception ex) when (ex is FormatException || ex is OverflowException)
 				{
 					flag = true;
 				}
@@ -3485,6 +3485,7 @@ namespace LwcV2
 			{
 				page = 0;
 			}
+			font.Dispose(); font2.Dispose(); pen.Dispose(); pen2.Dispose();
 		}
 
 		private void lblChLstUid_Click(object sender, EventArgs e)

@@ -275,7 +275,7 @@ namespace LwcV2
             }
             if (r != 1)
             {
-                if (r != -1) GoOffline();
+                GoOffline();
                 return;
             }
             fV = (byte)(FirmwareVersion(255, sysParams.PcConnectedUnit) >= 330 ? 1 : 0);

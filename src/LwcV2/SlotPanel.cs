@@ -393,6 +393,7 @@ namespace LwcV2
 
 			//実例を描く
 			e.Graphics.DrawString(lbxChInfo.Items[e.Index].ToString(), info_font, text_color, info_rect, StringFormat.GenericDefault);
+			info_font.Dispose();
 			e.DrawFocusRectangle();
 
 			GC.KeepAlive(this);

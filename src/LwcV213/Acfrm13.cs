@@ -1698,6 +1698,7 @@ namespace LwcV2
                                 }
                                 while (++bitfld < 7);
                             }
+                            else break;
                         }
                     }
                     while (++cnt < frm1.LWBs.uNum);

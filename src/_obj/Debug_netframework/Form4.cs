@@ -133,7 +133,7 @@ namespace LwcV2
 			{
 				if (!lastStr.EndsWith("\r"))
 				{
-					text = "\r";
+					text = "\r" + text;
 				}
 				text = text + ("(" + DateTime.Now.ToString() + ") ");
 			}
