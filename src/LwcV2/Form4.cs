@@ -26,7 +26,6 @@ namespace LwcV2
 				InitializeComponent();
 				MyInitializeComponent();
 				richTextBox1.LanguageOption = RichTextBoxLanguageOptions.UIFonts;
-				GC.KeepAlive(this);
 				flag = true;
 			}
 			finally
@@ -65,7 +64,6 @@ namespace LwcV2
 			{
 				container.Dispose();
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void InitializeComponent()
@@ -157,33 +155,28 @@ namespace LwcV2
 			{
 			}
 			lastStr = text;
-			GC.KeepAlive(this);
 		}
 
 		private void Form4_Move(object sender, EventArgs e)
 		{
 			Acfrm14.frm4IsResized();
-			GC.KeepAlive(this);
 		}
 
 		private void Form4_Resize(object sender, EventArgs e)
 		{
 			Acfrm14.frm4IsResized();
-			GC.KeepAlive(this);
 		}
 
 		private void richTextBox1_Resize(object sender, EventArgs e)
 		{
 			Size size = this.ClientSize;
 			richTextBox1.Size = new Size(size.Width, size.Height);
-			GC.KeepAlive(this);
 		}
 
 		private void Form4_Cancel(object sender, CancelEventArgs e)
 		{
 			e.Cancel = true;
 			Acfrm14.frm4IsClosed();
-			GC.KeepAlive(this);
 		}
 	}
 }

@@ -71,7 +71,6 @@ namespace LwcV2
 			{
 				container.Dispose();
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void InitializeComponent()
@@ -257,7 +256,6 @@ namespace LwcV2
 			int num10 = (int)b2 * num6;
 			lblErr.Size = new Size(lblErr.Width, num10);
 			this.Size = new Size(500, num10 + 75);
-			GC.KeepAlive(this);
 		}
 
 		private void btnErrOptn_Click(object sender, EventArgs e)
@@ -288,7 +286,6 @@ namespace LwcV2
 				loc.Y = this.Bounds.Y;
 				Acfrm15.frm5LocationChanged(loc);
 			}
-			GC.KeepAlive(this);
 		}
 	}
 }

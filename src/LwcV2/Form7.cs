@@ -169,7 +169,6 @@ namespace LwcV2
 			{
 				components.Dispose();
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void InitializeComponent()
@@ -643,7 +642,6 @@ namespace LwcV2
 			cbxFrm7.Items.AddRange(items);
 			cbxFrm7.SelectedIndex = 0;
 			pageSetupDialog1.PageSettings.Margins = new Margins(10, 10, 15, 10);
-			GC.KeepAlive(this);
 		}
 
 		private void InitUnitIDPanels()
@@ -686,7 +684,6 @@ namespace LwcV2
 		public void Form7_pnlChLstFocus()
 		{
 			pnlChLst.Focus();
-			GC.KeepAlive(this);
 		}
 
 		private void lblRtUid_Click(object sender, EventArgs e)
@@ -727,7 +724,6 @@ namespace LwcV2
 			}
 			while (num < 16);
 			cbxChLstUid.Items.Clear();
-			GC.KeepAlive(this);
 		}
 
 		public void SetUnitLbl(int idx, byte uid, byte pnlCnt)
@@ -750,7 +746,6 @@ namespace LwcV2
 			lblRtUid[idx].Location = new Point(0, num);
 			lblRtUid[idx].Visible = true;
 			cbxChLstUid.Items.Add(num2.ToString());
-			GC.KeepAlive(this);
 		}
 
 		public void ClearAllSelected(int exceptionID)
@@ -772,7 +767,6 @@ namespace LwcV2
 			{
 				cbxChLstUid.Visible = false;
 			}
-			GC.KeepAlive(this);
 		}
 
 		private bool EditedInRtWindow()
@@ -798,7 +792,6 @@ namespace LwcV2
 			}
 			if (num == dgvRtLst.RowCount)
 			{
-				GC.KeepAlive(this);
 				return false;
 			}
 			return true;
@@ -855,17 +848,12 @@ namespace LwcV2
 				Acfrm17.frm7CloseComment();
 				break;
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void Form7_Cancel(object sender, CancelEventArgs e)
 		{
 			e.Cancel = true;
-			if (Acfrm17.frm7ChkBusy2(true))
-			{
-				GC.KeepAlive(this);
-			}
-			else
+			if (!Acfrm17.frm7ChkBusy2(true))
 			{
 				RoutingWindowClose(false);
 			}
@@ -971,7 +959,6 @@ namespace LwcV2
 				Point location6 = new Point(535, bounds5.Y);
 				btnFrm7Cc.Location = location6;
 			}
-			GC.KeepAlive(this);
 			return true;
 		}
 
@@ -981,13 +968,11 @@ namespace LwcV2
 			{
 				Acfrm17.frm7Resized();
 			}
-			GC.KeepAlive(this);
 		}
 
 		private string GetTrgChStrings(byte unit, byte slt_bx, byte idx)
 		{
 			string uidSltChStr = Acfrm17.frm7GetUidSltChStr(unit, slt_bx, idx);
-			GC.KeepAlive(this);
 			return uidSltChStr;
 		}
 
@@ -1001,7 +986,6 @@ namespace LwcV2
 			{
 				dgvRtLst.CellValueChanged -= dgvRtLst_CellValueChanged;
 			}
-			GC.KeepAlive(this);
 		}
 
 		private int GetInputRow(int row, bool plus)
@@ -1018,7 +1002,6 @@ namespace LwcV2
 				}
 				if (dgvRtLst.Rows[idx].Cells["RtNo"].Value != "")
 				{
-					GC.KeepAlive(this);
 					return idx;
 				}
 				nextRow++;
@@ -1080,7 +1063,6 @@ namespace LwcV2
 			}
 			int result = (num * 100 + slt_bx) * 200000;
 			unit = unitIdx;
-			GC.KeepAlive(this);
 			return result;
 		}
 
@@ -1105,7 +1087,6 @@ namespace LwcV2
 				}
 				while (num < dgvRtLst.RowCount);
 			}
-			GC.KeepAlive(this);
 			return num;
 		}
 
@@ -1152,12 +1133,10 @@ namespace LwcV2
 			string chStr = dgvRtLst.Rows[row].Cells[chCol].Value as string;
 			if (chStr == null)
 			{
-				GC.KeepAlive(this);
 				return -1;
 			}
 			if (chStr == "")
 			{
-				GC.KeepAlive(this);
 				return -1;
 			}
 			uid = int.Parse(dgvRtLst.Rows[row].Cells[uidCol].Value as string) - 1;
@@ -1180,7 +1159,6 @@ namespace LwcV2
 					subch = int.Parse(subChStr);
 				}
 			}
-			GC.KeepAlive(this);
 			return DetectChIndexfromDgv(io_type, slt_bx, type, subch, chnum, ver_rev, chStr, ref ch);
 		}
 
@@ -1667,7 +1645,6 @@ namespace LwcV2
 		{
 			DataGridViewRow dataGridViewRow = dgvRtLst.Rows[row];
 			dgvRtLst.Rows.Remove(dataGridViewRow);
-			GC.KeepAlive(this);
 		}
 
 		private void RemoveChFrmDgvRtLst(int row, bool ioType, int rowAdd, int cntOut)
@@ -1833,14 +1810,12 @@ namespace LwcV2
 					}
 				}
 			}
-			GC.KeepAlive(this);
 			return result;
 		}
 
 		private void SetGrpCellStyle(int row, FontStyle style)
 		{
 			dgvRtLst.Rows[row].Cells["Grp"].Style.Font = new Font(dgvRtLst.Font, style);
-			GC.KeepAlive(this);
 		}
 
 		public void DelRtNosNameOnDgv(int rtno)
@@ -1857,7 +1832,6 @@ namespace LwcV2
 					dgvRtLst.Rows[num].Cells["SrcNm"].Value = "";
 				}
 			}
-			GC.KeepAlive(this);
 		}
 
 		private int DetectRow4TheRtNo(int rtno, int rowStart, bool over)
@@ -1885,7 +1859,6 @@ namespace LwcV2
 				}
 				while (num < dgvRtLst.RowCount);
 			}
-			GC.KeepAlive(this);
 			return num;
 		}
 
@@ -1905,7 +1878,6 @@ namespace LwcV2
 					}
 				}
 			}
-			GC.KeepAlive(this);
 			return num;
 		}
 
@@ -1924,7 +1896,6 @@ namespace LwcV2
 			byte chnum = 0;
 			if (dgvRtLst.SelectedCells.Count == 0)
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 			Array.Resize(ref chgdRtNoLst, 0);
@@ -1948,7 +1919,6 @@ namespace LwcV2
 					}
 					else if (colIdx != 9 && colIdx != 10)
 					{
-						GC.KeepAlive(this);
 						return;
 					}
 				}
@@ -2108,7 +2078,6 @@ namespace LwcV2
 				}
 			}
 			UpdateStatusOfEachRow();
-			GC.KeepAlive(this);
 		}
 
 		private byte DetectChIdOnDgv(int row)
@@ -2141,7 +2110,6 @@ namespace LwcV2
 			{
 				result = (byte)(int.Parse(text) - 1);
 			}
-			GC.KeepAlive(this);
 			return result;
 		}
 
@@ -2177,7 +2145,6 @@ namespace LwcV2
 			dgvRtLst.Rows[row].DefaultCellStyle.BackColor = color;
 			dgvRtLst.Rows[row].Cells["RtSts"].Value = imgLstRts.Images[sts];
 			dgvRtLst.Rows[row].Cells["RtSts"].Tag = sts;
-			GC.KeepAlive(this);
 		}
 
 		public void SetDgvRtlstRowColorInit(int row, int rtno, byte srcUid, int dsnNum)
@@ -2215,20 +2182,17 @@ namespace LwcV2
 		public void ClearDgvRtLst()
 		{
 			dgvRtLst.Rows.Clear();
-			GC.KeepAlive(this);
 		}
 
 		public void ExecuteAddDgvRtLstRow(object[] data)
 		{
 			dgvRtLst.Rows.Add(data);
-			GC.KeepAlive(this);
 		}
 
 		public int GetFirstRowIdx()
 		{
 			int firstDisplayedScrollingRowIndex = dgvRtLst.FirstDisplayedScrollingRowIndex;
 			int result = (firstDisplayedScrollingRowIndex >= 0) ? firstDisplayedScrollingRowIndex : 0;
-			GC.KeepAlive(this);
 			return result;
 		}
 
@@ -2237,7 +2201,6 @@ namespace LwcV2
 			try
 			{
 				dgvRtLst.FirstDisplayedScrollingRowIndex = vsbar;
-				GC.KeepAlive(this);
 			}
 			catch (ArgumentOutOfRangeException ex)
 			{
@@ -2295,7 +2258,6 @@ namespace LwcV2
 			}
 			if (num2 != dgvRtLst.SelectedCells.Count)
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 			Rectangle bounds = Bounds;
@@ -2333,7 +2295,6 @@ namespace LwcV2
 					}
 				}
 			}
-			GC.KeepAlive(this);
 		}
 
 		public bool GetRtEditOnSts()
@@ -2354,7 +2315,6 @@ namespace LwcV2
 				lblRtMode.ForeColor = color;
 				btnRtApply.Enabled = false;
 			}
-			GC.KeepAlive(this);
 		}
 
 		private bool ChgEditMonitorSts(bool edit, bool need_rrg)
@@ -2377,7 +2337,6 @@ namespace LwcV2
 			{
 				if (Acfrm17.frm7EditPushed(need_rrg, true))
 				{
-					GC.KeepAlive(this);
 					return true;
 				}
 				rtEdit = true;
@@ -2391,14 +2350,12 @@ namespace LwcV2
 				Color whiteSmoke = Color.WhiteSmoke;
 				BackColor = whiteSmoke;
 			}
-			GC.KeepAlive(this);
 			return false;
 		}
 
 		public void SetTxt_lblRtOdr(string txt)
 		{
 			lblRtOdr.Text = txt;
-			GC.KeepAlive(this);
 		}
 
 		private bool SetOrBackWaitCursorFrm7(bool set, ref Cursor tmpCursor)
@@ -2425,14 +2382,12 @@ namespace LwcV2
 			SrcNm.ReadOnly = readOnly;
 			DsnNm.ReadOnly = readOnly;
 			Grp.ReadOnly = readOnly;
-			GC.KeepAlive(this);
 		}
 
 		private void BtnRtMode_Clicked()
 		{
 			if (Acfrm17.frm7ChkBusy2(true))
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 			Cursor tmpCursor = null;
@@ -2510,12 +2465,10 @@ namespace LwcV2
 		{
 			if (Acfrm17.frm7ChkBusy2(true))
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 			if (Acfrm17.frm7ChkGrpMemCount() != 1)
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 			Acfrm17.frm7ApplyFinished();
@@ -2562,7 +2515,6 @@ namespace LwcV2
 				}
 			}
 			btnRtMode.Enabled = btnModeSts;
-			GC.KeepAlive(this);
 			return true;
 		}
 
@@ -2590,7 +2542,6 @@ namespace LwcV2
 			}
 			if (b3 == splist.pNum)
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 			if ((byte)(chgbm & 1) != 0)
@@ -2632,7 +2583,6 @@ namespace LwcV2
 				}
 				catch (ArgumentOutOfRangeException)
 				{
-					GC.KeepAlive(this);
 					return;
 				}
 				b3 = 0;
@@ -2646,7 +2596,6 @@ namespace LwcV2
 				}
 				slotPanel.LbxChInfo.Items[idx] = text.Substring(0, b3 + 6) + name;
 			}
-			GC.KeepAlive(this);
 		}
 
 		public void UpdateSltPnlHeight(int code, int htdiff)
@@ -2695,7 +2644,6 @@ namespace LwcV2
 				Point location = new Point(-horizontalScroll, bounds3.Y + htdiff);
 				lblRtUid[b5].Location = location;
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void dgvRtLst_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
@@ -2708,7 +2656,6 @@ namespace LwcV2
 			{
 				dgvRtLst.Rows[rowIndex].Cells[columnIndex].Selected = true;
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void dgvRtLst_CellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
@@ -2761,7 +2708,6 @@ namespace LwcV2
 					dgvRtLst.ClearSelection();
 				}
 			}
-			GC.KeepAlive(this);
 		}
 
 		public void ChgChNameOnDgv(byte uid, byte slt_bx, byte ch, byte subch, string newName, bool loadingNow)
@@ -2775,7 +2721,6 @@ namespace LwcV2
 			byte type = 0;
 			if (dgvRtLst.RowCount == 0)
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 			int rtno = Acfrm17.frm7GetRtNo(uid, slt_bx, ch, subch, ref isSourceFrm11Lst);
@@ -2803,7 +2748,6 @@ namespace LwcV2
 					{
 						if ((dgvRtLst.RowCount == num && loadingNow) || (dgvRtLst.Rows[num].Cells["RtNo"].Value != "" && (int)dgvRtLst.Rows[num].Cells["RtNo"].Value != rtno))
 						{
-							GC.KeepAlive(this);
 							return;
 						}
 						if (DetectIntUcharValuesFrmDgv(num, false, ref uid_old, ref slt_bx_old, ref type, ref chnum, ref ch_old, ref subch_old) != -1 && uid == uid_old && slt_bx == slt_bx_old && ch == ch_old)
@@ -2815,7 +2759,6 @@ namespace LwcV2
 					dgvRtLst.Rows[num].Cells["DsnNm"].Value = newName;
 				}
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void UpdateChNameFrm7(byte uid, byte slt_bx, byte ch, byte subch, byte chnum, byte type, int idx, string newName, byte rev)
@@ -3012,7 +2955,6 @@ namespace LwcV2
 			if (dgvRtLst.Rows[row].Cells["SrcUid"].Value == "")
 			{
 				dgvRtLst.Rows[row].Cells["Grp"].Value = null;
-				GC.KeepAlive(this);
 				return;
 			}
 			string incompleteTxt = (string)dgvRtLst.Rows[row].Cells["Grp"].Value;
@@ -3105,7 +3047,6 @@ namespace LwcV2
 			{
 				dgvRtLst.MultiSelect = false;
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void dgvRtLst_DragOver(object sender, DragEventArgs e)
@@ -3119,14 +3060,12 @@ namespace LwcV2
 		private void dgvRtLst_DragEnter(object sender, DragEventArgs e)
 		{
 			dgvRtLst.MultiSelect = false;
-			GC.KeepAlive(this);
 		}
 
 		private void BtnRtOderClick()
 		{
 			if (Acfrm17.frm7ChkBusy2(true))
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 			if (rtEdit && EditedInRtWindow())
@@ -3146,7 +3085,6 @@ namespace LwcV2
 			{
 				string chTmpStr2 = null;
 				Acfrm17.frm7ShowWarDialog(Acfrm17.frm7GetWarMsg(122, ref chTmpStr2, false), 1, 4, false);
-				GC.KeepAlive(this);
 			}
 			else if (rtEdit)
 			{
@@ -3167,13 +3105,11 @@ namespace LwcV2
 			{
 				if (dialogResult != DialogResult.No)
 				{
-					GC.KeepAlive(this);
 					return;
 				}
 				needRRGpUpdate = true;
 			}
 			Acfrm17.frm7CopyChName2NRN(needRRGpUpdate);
-			GC.KeepAlive(this);
 		}
 
 		private void btnRtOrder_Click(object sender, EventArgs e)
@@ -3188,11 +3124,7 @@ namespace LwcV2
 
 		private void btnFrm7Cc_Click(object sender, EventArgs e)
 		{
-			if (Acfrm17.frm7ChkBusy2(true))
-			{
-				GC.KeepAlive(this);
-			}
-			else
+			if (!Acfrm17.frm7ChkBusy2(true))
 			{
 				RoutingWindowClose(false);
 			}
@@ -3204,7 +3136,6 @@ namespace LwcV2
 			{
 				btnRtApply.Select();
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void Form7_KeyPress(object sender, KeyPressEventArgs e)
@@ -3251,7 +3182,6 @@ namespace LwcV2
 			else
 			{
 				MessageBox.Show(Acfrm17.frm7GetWarMsg(2, ref chTmpStr, true), chTmpStr, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
-				GC.KeepAlive(this);
 				return false;
 			}
 			Margins margins = pageSetupDialog1.PageSettings.Margins;
@@ -3293,7 +3223,6 @@ namespace LwcV2
 				break;
 			}
 			cbxFrm7.SelectedIndex = 0;
-			GC.KeepAlive(this);
 		}
 
 		private void printDocument1_PrintPage(object sender, PrintPageEventArgs e)
@@ -3500,7 +3429,6 @@ namespace LwcV2
 				cbxChLstUid.Focus();
 				cbxChLstUid.DroppedDown = true;
 			}
-			GC.KeepAlive(this);
 		}
 
 		private void cbxChLstUid_SelectedIndexChanged(object sender, EventArgs e)
@@ -3512,19 +3440,16 @@ namespace LwcV2
 				pnlChLst.ScrollControlIntoView(lblRtUid[cbxChLstUid.SelectedIndex]);
 			}
 			cbxChLstUid.Visible = false;
-			GC.KeepAlive(this);
 		}
 
 		private void lblChLstUid_MouseEnter(object sender, EventArgs e)
 		{
 			lblChLstUid.BackgroundImage = Acfrm17.frm7GetChLstUidImg(true);
-			GC.KeepAlive(this);
 		}
 
 		private void lblChLstUid_MouseLeave(object sender, EventArgs e)
 		{
 			lblChLstUid.BackgroundImage = Acfrm17.frm7GetChLstUidImg(false);
-			GC.KeepAlive(this);
 		}
 
 		private void Form7_Deactivate(object sender, EventArgs e)
@@ -3543,7 +3468,6 @@ namespace LwcV2
 			}
 			if (num != splist.Sltpnls.Count || num == 0)
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 			int num2 = 0;
@@ -3566,7 +3490,6 @@ namespace LwcV2
 			{
 				splist.Sltpnls[num2].LbxChInfo.ClearSelected();
 			}
-			GC.KeepAlive(this);
 		}
 
 		protected override void Dispose(bool disposing)

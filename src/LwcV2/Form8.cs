@@ -66,7 +66,6 @@ namespace LwcV2 {
 		private void ev() {
 			IContainer container = this.components;
 			if (container != null) container.Dispose();
-			GC.KeepAlive(this);
 		}
 
 		private void InitializeComponent() {
@@ -335,7 +334,6 @@ namespace LwcV2 {
 			this.chkKeySave.Text = Acfrm18.frm8GetText4MyControl(16);
 			this.btnKeyCc.Text = Acfrm18.frm8GetText4MyControl(50);
 			this.btnKeyNRN.Text = Acfrm18.frm8GetText4MyControl(17);
-			GC.KeepAlive(this);
 		}
 
 		public void EnblDsblKeyWord(int EnblKeyBM, int ChkSvdKeyBm, [MarshalAs(UnmanagedType.U1)] bool keywd_saved) {
@@ -366,7 +364,6 @@ namespace LwcV2 {
 			} else {
 				this.btnKeyNRN.Enabled = false;
 			}
-			GC.KeepAlive(this);
 		}
 
 		public int GetChkBoxStatus(ref bool checked_save) {
@@ -377,7 +374,6 @@ namespace LwcV2 {
 					result |= 1 << (int)ui_cb;
 			}
 			checked_save = this.chkKeySave.Checked;
-			GC.KeepAlive(this);
 			return result;
 		}
 
@@ -389,7 +385,6 @@ namespace LwcV2 {
 			}
 			bool enbl_save = ((this.ChkSvdKeyBM != chk_kbm) ? true : false);
 			this.chkKeySave.Enabled = enbl_save;
-			GC.KeepAlive(this);
 		}
 
 		[HandleProcessCorruptedStateExceptions]

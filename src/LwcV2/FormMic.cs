@@ -108,7 +108,6 @@ public class FormMic : Form
 
                 groupBox?.Dispose();
             }
-            GC.KeepAlive(this);
         }
     }
 
@@ -118,7 +117,6 @@ public class FormMic : Form
 
         container?.Dispose();
 
-        GC.KeepAlive(this);
     }
 
     private void InitializeComponent()
@@ -502,7 +500,6 @@ public class FormMic : Form
 
             j = flag;
         }
-        GC.KeepAlive(this);
     }
 
     private void FormMic_Cancel(object __unnamed000, CancelEventArgs e)
@@ -510,14 +507,12 @@ public class FormMic : Form
         e.Cancel = true;
         if (AcfrmMic.frmMicChkBusy2(true))
         {
-            GC.KeepAlive(this);
             return;
         }
         Hide();
 
         AcfrmMic.frmMicCloseComment();
 
-        GC.KeepAlive(this);
     }
 
     public void MicWndwCompulsiveClose()
@@ -697,7 +692,6 @@ public class FormMic : Form
 
             grpMic[num].Text = "Unit ID " + (num2) + ": " + name;
 
-            GC.KeepAlive(this);
         }
     }
 
@@ -731,7 +725,6 @@ public class FormMic : Form
         {
             chkMicCh[num][chIdx_inUnit].Text = name;
 
-            GC.KeepAlive(this);
         }
     }
 
@@ -787,7 +780,6 @@ public class FormMic : Form
 
         pnlMic[num].PerformLayout();
 
-        GC.KeepAlive(this);
     }
 
     private void ChangeBtnText(ref Button btn, bool on_off)
@@ -817,7 +809,6 @@ public class FormMic : Form
 
             btn.BackColor = Color.Transparent;
         }
-        GC.KeepAlive(this);
     }
 
     private void ShowSelectedPattern(int pat)
@@ -846,7 +837,6 @@ public class FormMic : Form
 
         numMicGan.Value = value;
 
-        GC.KeepAlive(this);
     }
 
     public void SetUsrHA_Params(int[] ha_params)
@@ -857,7 +847,6 @@ public class FormMic : Form
         }
         radMicPat[0].Checked = true;
 
-        GC.KeepAlive(this);
     }
 
     private void radMicPat_CheckedChanged(object sender, EventArgs e)
@@ -881,7 +870,6 @@ public class FormMic : Form
 
         btnMic48Only.Enabled = enabled;
 
-        GC.KeepAlive(this);
     }
 
     private void btnMic48_Click(object sender, EventArgs e)
@@ -890,7 +878,6 @@ public class FormMic : Form
 
         ChangeBtnText(ref btnMic48, (byte)x != 0);
 
-        GC.KeepAlive(this);
     }
 
     private void btnMicPad_Click(object sender, EventArgs e)
@@ -899,7 +886,6 @@ public class FormMic : Form
 
         ChangeBtnText(ref btnMicPad, (byte)num != 0);
 
-        GC.KeepAlive(this);
     }
 
     private void btnMicLmt_Click(object sender, EventArgs e)
@@ -908,7 +894,6 @@ public class FormMic : Form
 
         ChangeBtnText(ref btnMicLmt, (byte)num != 0);
 
-        GC.KeepAlive(this);
     }
 
     private int PresetPattern(bool only48)
@@ -965,7 +950,6 @@ public class FormMic : Form
         }
         if (AcfrmMic.frmMicChkBusy2(true))
         {
-            GC.KeepAlive(this);
             return;
         }
         AcfrmMic.frmMicReqForm3EnblSts(false);
@@ -1003,7 +987,6 @@ public class FormMic : Form
 
         AcfrmMic.frmMicReqForm3EnblSts(true);
 
-        GC.KeepAlive(this);
     }
 
     private void btnMicApply_Click(object sender, EventArgs e)
@@ -1026,7 +1009,6 @@ public class FormMic : Form
         {
             chkMicUnit[i].Checked = flag;
         }
-        GC.KeepAlive(this);
     }
 
     private void chkMicUnit_CheckedChanged(object sender, EventArgs e)
@@ -1043,7 +1025,6 @@ public class FormMic : Form
         {
             chkMicCh[num][i].Checked = flag;
         }
-        GC.KeepAlive(this);
     }
 
     private void FormMic_LocationChanged(object sender, EventArgs e)
@@ -1060,7 +1041,6 @@ public class FormMic : Form
 
         AcfrmMic.frmMicLocationChanged(point);
 
-        GC.KeepAlive(this);
     }
 
     [HandleProcessCorruptedStateExceptions]

@@ -158,7 +158,6 @@ namespace LwcV2
 
 			lbxChInfo.DrawItem += new DrawItemEventHandler(this.lbxChInfo_DrawItem);
 
-			GC.KeepAlive(this);
 		}
 
 
@@ -192,7 +191,6 @@ namespace LwcV2
 
 			pnlSltBase.ResumeLayout(false);
 			pnl.ResumeLayout(false);
-			GC.KeepAlive(this);
 		}
 
 		//---------------------------------------------------
@@ -230,7 +228,6 @@ namespace LwcV2
 
 				Acfrm17.frm7LbxChInfo_MouseDown((int)lbx.Tag);
 			}
-			GC.KeepAlive(this);
 		}
 
 
@@ -257,7 +254,6 @@ namespace LwcV2
 				}
 			}
 
-			GC.KeepAlive(this);
 		}
 		//------------------------------------
 		// チャンネルリストボックスマウス移動
@@ -278,7 +274,6 @@ namespace LwcV2
 											  2,
 											  true);
 					lbxChInfo.ClearSelected();
-					GC.KeepAlive(this);
 					return;
 				}
 
@@ -337,7 +332,6 @@ namespace LwcV2
 				}
 			}
 
-			GC.KeepAlive(this);
 		}
 		//--------------------------------------
 		// チャンネルリストボックスの描画
@@ -350,7 +344,6 @@ namespace LwcV2
 
 			if (GetRoutedChBitMap((int)lb.Tag, ref rtd_ch_bm, ref tmp_ch_bm))
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 
@@ -358,7 +351,6 @@ namespace LwcV2
 
 			if (e.Index < 0)
 			{
-				GC.KeepAlive(this);
 				return;
 			}
 
@@ -396,7 +388,6 @@ namespace LwcV2
 			info_font.Dispose();
 			e.DrawFocusRectangle();
 
-			GC.KeepAlive(this);
 		}
 
 		#region イベントハンドラ
@@ -408,22 +399,18 @@ namespace LwcV2
 			btnChOpen.Text = open ? "-" : "+";
 			pnlSltBase.Height = h; lblSltBoxID.Height = h; lblMdBxType.Height = h; btnChOpen.Height = h; lbxChInfo.Height = h;
 			SltPnlExtendedChg((int)lbxChInfo.Tag, diff);
-			GC.KeepAlive(this);
 		}
 		private void pnlSltBase_Click(object sender, EventArgs e)
 		{
 			FocusPnlChLst();
-			GC.KeepAlive(this);
 		}
 		private void lblSltBoxID_Click(object sender, EventArgs e)
 		{
 			FocusPnlChLst();
-			GC.KeepAlive(this);
 		}
 		private void lblMdBxType_Click(object sender, EventArgs e)
 		{
 			FocusPnlChLst();
-			GC.KeepAlive(this);
 		}
 		#endregion
 
@@ -665,14 +652,12 @@ namespace LwcV2
 			Rectangle rc = pnlSltBase.Bounds;
 			int h = rc.Height;
 			pnlSltBase.Location = new Point(30-hs_value, y);
-			GC.KeepAlive(this);
 			return (h + y);
 		}
 
 		public int GetSeldChsCnt()
 		{
 			int ret_val = this.lbxChInfo.SelectedItems.Count;
-			GC.KeepAlive(this);
 			return ret_val;
 		}
 
@@ -685,7 +670,6 @@ namespace LwcV2
 			{
 				idx[i] = this.lbxChInfo.SelectedIndices[i];
 			}
-			GC.KeepAlive(this);
 			return;
 		}
 
@@ -740,13 +724,11 @@ namespace LwcV2
 				if (pnl != null) pnl.Dispose();
 			}
 			this.sltpnls.Clear();
-			GC.KeepAlive(this);
 		}
 
 		public void Add(SlotPanel sltpnl)
 		{
 			this.sltpnls.Add(sltpnl);
-			GC.KeepAlive(this);
 		}
 
 		public int Add(ref Panel parent_pnl, int code, string sltbxStr, string typeStr, string[] ch_names, byte type)
@@ -755,9 +737,7 @@ namespace LwcV2
 			int code_ed = (this.sltpnls.Count + (code * 1000));
 			sltp = new SlotPanel(ref parent_pnl,  this.sltpnls.Count, code_ed, sltbxStr, typeStr, ch_names, type);
 			this.sltpnls.Add( sltp );
-			GC.KeepAlive(this);
 			int ret_val = this.sltpnls.Count;
-			GC.KeepAlive(this);
 			return ret_val;
 		}
 
@@ -767,7 +747,6 @@ namespace LwcV2
 			{
 				this.sltpnls[i].LbxChInfo.Refresh();
 			}
-			GC.KeepAlive(this);
 		}
 
 		/* アクセサ */
@@ -781,7 +760,6 @@ namespace LwcV2
 			get
 			{
 				byte ret_val = (byte)this.sltpnls.Count;
-				GC.KeepAlive(this);
 				return ret_val;
 			}
 		}

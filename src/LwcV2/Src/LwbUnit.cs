@@ -171,13 +171,11 @@ namespace LwcV2
         public void Clear()
         {
             this.boxes.Clear();
-            GC.KeepAlive(this);
         }
         //LWBボックスをリストに追加
         public void Add(CcsBox box)
         {
             boxes.Add(box);
-            GC.KeepAlive(this);
         }
 
         //LWBボックスをリストに追加
@@ -186,13 +184,11 @@ namespace LwcV2
             CcsBox box = new CcsBox(type, id, slt, bcch);
 
             boxes.Add(box);
-            GC.KeepAlive(this);
         }
         //LWBボックスをリストから削除
         public void Remove(CcsBox box)
         {
             boxes.Remove(box);
-            GC.KeepAlive(this);
         }
         //LWBボックスをリストから削除
         public void Remove(byte type, byte id)
@@ -205,7 +201,6 @@ namespace LwcV2
                     break;
                 }
             }
-            GC.KeepAlive(this);
         }
 
         //ボックス定義情報の取得 task 2014/03/13
@@ -301,13 +296,11 @@ namespace LwcV2
             get
             {
                 byte n = (byte)this.boxes.Count;
-                GC.KeepAlive(this);
                 return (n);
             }
             set
             {
                 int n = this.boxes.Count;
-                GC.KeepAlive(this);
             }
         }
 
@@ -335,7 +328,6 @@ namespace LwcV2
         public void Clear()
         {
             units.Clear();
-            GC.KeepAlive(this);
         }
 
         //機器番号idの機器が登録されているかどうかをチェック ccs取得、新規作成時にのみ使用
@@ -355,7 +347,6 @@ namespace LwcV2
             if (i == uNum)
             {
                 units.Add(unit);
-                GC.KeepAlive(this);
             }
         }
 
@@ -365,14 +356,12 @@ namespace LwcV2
             LwbUnit unit = new LwbUnit();
 
             units.Add(unit);
-            GC.KeepAlive(this);
         }
 
         //機器構成リストに機器构成ユニットを追加
         public void Add(LwbUnit unit)
         {
             units.Add(unit);
-            GC.KeepAlive(this);
         }
 
         //機器構成リストに機器构成ユニットを追加
@@ -381,14 +370,12 @@ namespace LwcV2
             LwbUnit unit = new LwbUnit(type, id);
 
             units.Add(unit);
-            GC.KeepAlive(this);
         }
 
         //機器構成リストから、ユニットを削除
         public void Remove(LwbUnit unit)
         {
             units.Remove(unit);
-            GC.KeepAlive(this);
         }
         //機器構成リストから、ユニットを削除
         public void Remove(string type, byte id)
@@ -401,7 +388,6 @@ namespace LwcV2
                     break;
                 }
             }
-            GC.KeepAlive(this);
         }
         //機器構成リストから、ユニットを取得
         public List<LwbUnit> Units
@@ -415,7 +401,6 @@ namespace LwcV2
             get
             {
                 byte n = (byte)this.units.Count;
-                GC.KeepAlive(this);
                 return (n);
             }
         }

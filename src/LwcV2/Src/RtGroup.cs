@@ -62,14 +62,12 @@ namespace LwcV2
         public void Clear()
         {
             grps.Clear();
-            GC.KeepAlive(this);
         }
 
         //ルーティンググループリストにルーティンググループを追加
         public void Add(RtGroup grp)
         {
             grps.Add(grp);
-            GC.KeepAlive(this);
         }
 
         //ルーティンググループリストにルーティンググループを追加
@@ -78,14 +76,12 @@ namespace LwcV2
             RtGroup grp = new RtGroup(grpno);
 
             grps.Add(grp);
-            GC.KeepAlive(this);
         }
 
         //ルーティンググループリストから、ルーティンググループを削除
         public void Remove(RtGroup grp)
         {
             grps.Remove(grp);
-            GC.KeepAlive(this);
         }
 
         public void Remove(byte grpno)
@@ -98,7 +94,6 @@ namespace LwcV2
                     break;
                 }
             }
-            GC.KeepAlive(this);
         }
 
         //　　グループにメンバー追加
@@ -124,7 +119,6 @@ namespace LwcV2
                 grps[mem].Member[num].ch = ch;
                 grps[mem].Member[num].rtno = rtno;
                 grps[mem].NumOfmem++;
-                GC.KeepAlive(this);
                 return 1;		//正常
             }
             else
@@ -151,7 +145,6 @@ namespace LwcV2
 
             if (delptr == grps[mem].NumOfmem)
             {	//見つからない
-                GC.KeepAlive(this);
                 return -2;
             }
 
@@ -170,7 +163,6 @@ namespace LwcV2
             }
             grps[mem].Member[grps[mem].NumOfmem - 1].uid = 255;
             grps[mem].NumOfmem--;
-            GC.KeepAlive(this);
             return 1;			//正常
         }
         //　　グループメンバ数を０に
@@ -183,13 +175,11 @@ namespace LwcV2
             catch (ArgumentOutOfRangeException)
             {
             }
-            GC.KeepAlive(this);
         }
         //　　指定グループのメンバ数
         public byte NumOfMemberOfTheGroup(byte grpno)
         {
             byte num = grps[grpno - 1].NumOfmem;
-            GC.KeepAlive(this);
             return (num);
         }
 
