@@ -19,7 +19,6 @@ namespace LwcV2
             Form1 form1 = (Form1)Application.OpenForms["Form1"];
             if (end_and_chg == 2)
                 form1.set_changed = true;
-            ConstData cdata = new ConstData();
             Form4 f4 = (Form4)Application.OpenForms["Form4"];
 
             string comment = null;
@@ -124,7 +123,7 @@ namespace LwcV2
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             disp_param tmpParam;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit unt = new LwbUnit();
+            LwbUnit unt;
 
             if (frm1.SeldUnit == byte.MaxValue)
                 return _param;
@@ -171,7 +170,6 @@ namespace LwcV2
         public static void frm3SelectSlotonApp(int slt16, int slt64)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit unt = new LwbUnit();
             if (frm1.SeldUnit != byte.MaxValue)
             {
                 int slt;
@@ -196,7 +194,6 @@ namespace LwcV2
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             Form2 frm2 = (Form2)Application.OpenForms["Form2"];
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit unt = new LwbUnit();
 
             if (frm1.SeldUnit != byte.MaxValue && frm1.SeldSlot != byte.MaxValue)
             {
@@ -247,11 +244,8 @@ namespace LwcV2
             byte buf1;
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             string tooltip;
-            ConstData cdata = new ConstData();
 
             int rtnum = default;
-            LwbUnit lwbunt1 = new LwbUnit();
-            LwbUnit lwb = new LwbUnit();
             byte SPT_CH_1 = new byte();
             int seldUid;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
@@ -314,17 +308,14 @@ namespace LwcV2
             byte offset, cnt;
 
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            int dum;
+            int seldUid;
             byte i;
             string tooltip;
             byte tgBxi;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwbunt2 = new LwbUnit();
-            LwbUnit lwb = new LwbUnit();
-            CcsBox box = new CcsBox();
 
-            dum = frm1.SeldUnit;
-            lwbunt = frm1.LWBs.Units[frm1.IdxOfUid[dum]];
+            seldUid = frm1.SeldUnit;
+            lwbunt = frm1.LWBs.Units[frm1.IdxOfUid[seldUid]];
             tgBxi = lwbunt.LwbMod[frm1.SeldSlot].ptm_emp_pow_bxt;
             offset = 0;
             cnt = 0;
@@ -402,10 +393,10 @@ namespace LwcV2
         public static void frm3UpdateBoxOrder(byte[] bxodr)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit unt = new LwbUnit();
-            int ug;
-            ug = frm1.SeldUnit;
-            unt = frm1.LWBs.Units[frm1.IdxOfUid[ug]];
+            LwbUnit unt;
+            int seldUid;
+            seldUid = frm1.SeldUnit;
+            unt = frm1.LWBs.Units[frm1.IdxOfUid[seldUid]];
             if (unt.LwbMod[frm1.SeldSlot].type == 22)
             {
                 byte cnt = 0;
@@ -419,18 +410,15 @@ namespace LwcV2
         public static string frm3GetBoxId(byte pnlid)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            ConstData cdata = new ConstData();
-            LwbUnit unt = new LwbUnit();
             byte boxindex;
-            int ug;
-            ug = frm1.SeldUnit;
-            boxindex = frm1.LWBs.Units[frm1.IdxOfUid[ug]].LwbMod[frm1.SeldSlot].gain_bxi[pnlid];
+            int seldUid;
+            seldUid = frm1.SeldUnit;
+            boxindex = frm1.LWBs.Units[frm1.IdxOfUid[seldUid]].LwbMod[frm1.SeldSlot].gain_bxi[pnlid];
             return frm1.BoxIdStr(boxindex);
         }
         public static int frm3ClickBtnAppBx(byte pnlid)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit unt = new LwbUnit();
             int result = 0;
             LwbUnit lwbunt;
             byte seldbxi, chgbx_onoff;
@@ -465,7 +453,6 @@ namespace LwcV2
             int offset, cnt;
 
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwb = new LwbUnit();
             int seldUid;
 
             if (frm1.SeldUnit != byte.MaxValue && frm1.SeldSlot != byte.MaxValue)
@@ -503,13 +490,11 @@ namespace LwcV2
         }
         public static void frm3ChangingModLsnRouting(byte ch, int rtno)
         {
-            ConstData cdata = new ConstData();
 
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             LwbUnit lwbunt;
             byte Type, CH_INDEX;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwb = new LwbUnit();
             int curRt = default;
             int seldUid;
 
@@ -537,7 +522,6 @@ namespace LwcV2
         public static void frm3ChangingModGroup(byte ch, int grp)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit unt = new LwbUnit();
             int seldUid;
             seldUid = frm1.SeldUnit;
             LwbUnit lwbunt = frm1.LWBs.Units[frm1.IdxOfUid[seldUid]];
@@ -558,7 +542,6 @@ namespace LwcV2
         public static void frm3ContMicParamMod(byte param, byte ch)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit lwbunt = new LwbUnit();
             byte[] update = default;
             byte uid;
 
@@ -602,7 +585,6 @@ namespace LwcV2
             byte CH_INDEX;
 
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwb = new LwbUnit();
             int seldUid;
 
             seldUid = frm1.SeldUnit;
@@ -641,7 +623,6 @@ namespace LwcV2
             byte slt;
             LwbUnit unit;
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit lwbunt = new LwbUnit();
             byte CH_INDEX;
             byte Type;
             byte CH, cmnum;
@@ -676,7 +657,6 @@ namespace LwcV2
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             LwbUnit lwbunt;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwb = new LwbUnit();
             int seldUid;
             seldUid = frm1.SeldUnit;
             lwbunt = frm1.LWBs.Units[frm1.IdxOfUid[seldUid]];
@@ -698,7 +678,6 @@ namespace LwcV2
         public static void frm3ContSrc(byte param)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit lwb = new LwbUnit();
             LwbUnit lwbunt;
             byte UID;
 
@@ -721,7 +700,6 @@ namespace LwcV2
         public static void frm3ContMADI_Param(byte param)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit lwb = new LwbUnit();
             byte uid;
             LwbUnit unt;
 
@@ -775,12 +753,10 @@ namespace LwcV2
             if (frm1.SeldUnit != byte.MaxValue && frm1.SeldSlot != byte.MaxValue
                                                && frm3.tabControl2.SelectedTab.Text == "I/O Module")
             {
-                int lug;
-                lug = frm1.SeldUnit;
-                Ch = frm1.LWBs.Units[frm1.IdxOfUid[lug]].LwbMod[frm1.SeldSlot].chnum;
-                int lug2;
-                lug2 = frm1.SeldUnit;
-                if (frm1.LWBs.Units[frm1.IdxOfUid[lug2]].LwbMod[frm1.SeldSlot].type ==
+                int seldUid;
+                seldUid = frm1.SeldUnit;
+                Ch = frm1.LWBs.Units[frm1.IdxOfUid[seldUid]].LwbMod[frm1.SeldSlot].chnum;
+                if (frm1.LWBs.Units[frm1.IdxOfUid[seldUid]].LwbMod[frm1.SeldSlot].type ==
                     13) Ch <<= 1;
                 if (frm1.LvlUnit == frm1.SeldUnit && frm1.LvlSlot == frm1.SeldSlot)
                     bset = true;
@@ -791,10 +767,9 @@ namespace LwcV2
 
         public static byte frm3GetSrcChStrs(string tabStr, string[] srcStr)
         {
-            ConstData cdata = new ConstData();
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit lwbunt = new LwbUnit();
-            CcsBox box = new CcsBox();
+            LwbUnit lwbunt;
+            CcsBox box;
 
             byte chnum = 0;
             string srcbuf;
@@ -914,8 +889,6 @@ namespace LwcV2
             CcsBox box;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit lwb = new LwbUnit();
-            CcsBox box2 = new CcsBox();
             int intcmIdx;
             int seldUid;
             int onlineIdx;
@@ -964,8 +937,6 @@ namespace LwcV2
 
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
 
-            LwbUnit lwb = new LwbUnit();
-            CcsBox box2 = new CcsBox();
             int seldUid;
             seldUid = frm1.SeldUnit;
             box = frm1.LWBs.Units[frm1.IdxOfUid[seldUid]].Boxes[frm1.SeldBoxIdx];
@@ -987,8 +958,6 @@ namespace LwcV2
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
 
-            LwbUnit lwb = new LwbUnit();
-            CcsBox box2 = new CcsBox();
             int seldUid;
             int onlineIdx;
             seldUid = frm1.SeldUnit;
@@ -1019,8 +988,6 @@ namespace LwcV2
         public static void frm3ContMicParamBox(byte param, byte ch)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit lwbunt = new LwbUnit();
-            CcsBox box = new CcsBox();
 
             LwbUnit unit;
             CcsBox bunit;
@@ -1038,8 +1005,6 @@ namespace LwcV2
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             CcsBox box;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwb = new LwbUnit();
-            CcsBox box2 = new CcsBox();
 
             int seldUid;
             seldUid = frm1.SeldUnit;
@@ -1058,8 +1023,6 @@ namespace LwcV2
             byte CH_INDEX;
             CcsBox box;
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit lwb = new LwbUnit();
-            CcsBox box2 = new CcsBox();
 
             int cl;
             LwbUnit unit;
@@ -1091,8 +1054,6 @@ namespace LwcV2
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             CcsBox box;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwb = new LwbUnit();
-            CcsBox box2 = new CcsBox();
 
             int seldUid;
             seldUid = frm1.SeldUnit;
@@ -1118,8 +1079,6 @@ namespace LwcV2
             int seldUid;
             CcsBox box;
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            LwbUnit lwb = new LwbUnit();
-            CcsBox box2 = new CcsBox();
             int[] update = default;
 
             update = new int[4];
@@ -1154,7 +1113,6 @@ namespace LwcV2
             CcsBox box;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
-            CcsBox box2 = new CcsBox();
             string chname;
             byte chindex;
             int seldUid;
@@ -1203,7 +1161,7 @@ namespace LwcV2
             byte cnt;
             byte ch;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwbunt = new LwbUnit();
+            LwbUnit lwbunt;
 
             if (updClk)
             {
@@ -1278,7 +1236,6 @@ namespace LwcV2
 
         public static int frm3ChangeClockSetting(int mstrUidx, byte clkSrc, byte fs)
         {
-            ConstData cdata = new ConstData();
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             int result;
             int il;
@@ -1333,7 +1290,6 @@ namespace LwcV2
 
         public static int frm3DelAllRoutings(byte target)
         {
-            ConstData cdata = new ConstData();
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             int result;
             string message=null;
@@ -1372,7 +1328,6 @@ namespace LwcV2
         }
         public static int frm3InitAllChParams(byte target, [MarshalAs(UnmanagedType.U1)] bool needMsg, [MarshalAs(UnmanagedType.U1)] bool bakup)
         {
-            ConstData cdata = new ConstData();
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             string message=null;
             int result;
@@ -1417,7 +1372,6 @@ namespace LwcV2
         {
             int result;
             Cursor cursOldRef=null;
-            ConstData cdata = new ConstData();
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
             Form4 f4 = (Form4)Application.OpenForms["Form4"];
@@ -1490,11 +1444,10 @@ namespace LwcV2
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             byte possible_bit_field = default;
-            LwbUnit unt = new LwbUnit();
+            LwbUnit unt;
             byte cnt;
             int result;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            ConstData cdata = new ConstData();
 
             bool e2m_panel_set;
             if (frm1.Mode == 0)
@@ -1578,11 +1531,9 @@ namespace LwcV2
             int fh = default;
             int[] keylkgrp = new int[6];
             byte fi = default, bitfld;
-            ConstData cdata = new ConstData();
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             byte cnt;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwbunt = new LwbUnit();
 
             byte sernew;
             LwbUnit unit;
@@ -1767,7 +1718,6 @@ namespace LwcV2
             LwbUnit unit;
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
-            LwbUnit lwbunt = new LwbUnit();
 
             if (LkE2)
             {

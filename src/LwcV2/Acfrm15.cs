@@ -10,7 +10,6 @@ namespace LwcV2
         public static int frm5ErrDlgOptnButton(string tagStr)
         {
             byte d = 0, i = 0, r = 0, u = 0;
-            ConstData data = new ConstData();
 
             Form1 instance = (Form1) System.Windows.Forms.Application.OpenForms["Form1"];
 
@@ -152,7 +151,6 @@ namespace LwcV2
 
         public static string frm5GetStrMsg(byte msg_id)
         {
-            ConstData data = new ConstData();
             string message;
      
 

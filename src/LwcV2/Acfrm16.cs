@@ -16,7 +16,6 @@ namespace LwcV2
 
         public static string frm6GetText4MyControl(byte text_id)
         {
-            ConstData data = new ConstData();
             string text;
             
             if (text_id == 0)

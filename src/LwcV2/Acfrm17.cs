@@ -67,9 +67,8 @@ namespace LwcV2
         // from Form7()
         public static void frm7GetSltBxIDandType(byte uid, string strSltBx, ref byte slt_bx, ref byte type, ref byte chnum, ref byte ver_rev)
         {
-            ConstData cd = new ConstData();
-            LwbUnit lwbUnit = new LwbUnit();
-            CcsBox box = new CcsBox();
+            LwbUnit lwbUnit;
+            CcsBox box;
 
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             lwbUnit = frm1.LWBs.Units[frm1.IdxOfUid[uid]];
@@ -258,7 +257,6 @@ namespace LwcV2
         //from Form7()->frm1.cs.
         public static int frm7ApplyPushed()
         {
-            ConstData cd = new ConstData();
             int ret;
             Form4 frm4 = (Form4)Application.OpenForms["Form4"];
 
@@ -302,7 +300,6 @@ namespace LwcV2
         //from Form7()->frm3.cs
         public static void frm7ApplyFinished()
         {
-            ConstData cd = new ConstData();
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             Form4 frm4 = (Form4)Application.OpenForms["Form4"];
 
@@ -313,7 +310,6 @@ namespace LwcV2
         //from Form7()
         public static string frm7GetWarMsg(byte msg_idx, ref string appName, [MarshalAs(UnmanagedType.U1)] bool warning)
         {
-            ConstData cd = new ConstData();
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
 
             if (warning == true) appName = frm1.AppNameWarning;
@@ -337,7 +333,6 @@ namespace LwcV2
         //from Form7()
         public static string frm7Str4Control(byte text_id)
         {
-            ConstData cd = new ConstData();
 
             if (text_id < 40)
             {
@@ -394,7 +389,6 @@ namespace LwcV2
         public static void frm7CloseComment()
         {
             Form4 frm4 = (Form4)Application.OpenForms["Form4"];
-            ConstData cd = new ConstData();
             String comJp = ConstData.CurrStsStrs[61];
             comJp = comJp.Replace("LWB-LWC", "Routing");
             frm4.AddStatusComment(comJp, 17, "Whitesmoke", false);
@@ -413,9 +407,6 @@ namespace LwcV2
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             Form7 frm7 = (Form7)Application.OpenForms["Form7"];
 
-            LwbUnit lwb = new LwbUnit();
-            CcsBox bx = new CcsBox();
-            ConstData cd = new ConstData();
 
             for (k = 0; k < frm1.LWBs.uNum; k++)
             {
@@ -502,8 +493,8 @@ namespace LwcV2
             FormMic frmMic = (FormMic)Application.OpenForms["FormMic"];
             FormGrp frmGrp = (FormGrp)Application.OpenForms["FormGrp"];
 
-            LwbUnit lwbUnit = new LwbUnit();
-            CcsBox box = new CcsBox();
+            LwbUnit lwbUnit;
+            CcsBox box;
 
             byte modType, chNo, chType;
             byte i, j;
@@ -573,13 +564,12 @@ namespace LwcV2
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
 
-            ConstData cd = new ConstData();
 
             byte modType;
             CcsBox box;
             int rtno;
 
-            LwbUnit lwbUnit = new LwbUnit();
+            LwbUnit lwbUnit;
             lwbUnit = frm1.LWBs.Units[frm1.IdxOfUid[uid]];
             rtno = 0; // to avoid error (neccesary.).
             input = false;
@@ -652,7 +642,6 @@ namespace LwcV2
         //from Form7()
         public static string frm7GetUidSltChStr(byte unit, byte sltbx, byte chIdx)
         {
-            ConstData cd = new ConstData();
             LwbUnit lwbUnit;
             CcsBox box = new CcsBox();
             byte _ch;
@@ -715,7 +704,6 @@ namespace LwcV2
 
         public static int frm7Abc2Dec(string abcStr)
         {
-            ConstData cd = new ConstData();
 
             byte i;
             for (i = 0; i < ConstData.ASCII_ABC.Length; i++) if (ConstData.ASCII_ABC[i] == abcStr) break;
@@ -725,7 +713,6 @@ namespace LwcV2
         //from Form7()->Form1.cs()
         public static byte frm7ChkCmmBxMicCh(string chStr)
         {
-            ConstData cd = new ConstData();
 
             byte uChar;
             if (chStr == ConstData.LwbStdText[4]) uChar = 0;

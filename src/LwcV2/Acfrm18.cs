@@ -10,7 +10,6 @@ namespace LwcV2
     {
         public static string frm8GetText4MyControl(byte text_id)
         {
-            ConstData fixedParams = new ConstData();
 
             if (text_id < 50)
             {

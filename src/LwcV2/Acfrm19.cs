@@ -46,7 +46,6 @@ namespace LwcV2
         {
             //updFrm   LWCが分岐元であるか
 
-            ConstData cdt = new ConstData(); //自アプリクラス型メモリ
             Form1 form1 = (Form1)Application.OpenForms["Form1"];
 
             //プロパティアクセス
@@ -182,7 +181,6 @@ namespace LwcV2
         public static string frm9GetFrmUpMsg(byte msgId)
         {
             string sts;
-            ConstData cdt = new ConstData();
             Form1 form1 = (Form1)Application.OpenForms["Form1"];
 
             sts = ConstData.FrmUpMsg[msgId];
@@ -232,7 +230,6 @@ namespace LwcV2
         public static string frm9GetText4MyControl(byte text_id)
         {
             string sts;
-            ConstData cdt = new ConstData();
 
             if (text_id < 50)
             { //HA

@@ -25,7 +25,6 @@ namespace LwcV2
         /// </summary>
         public static void frmGrpCloseComment()
         {
-            ConstData cdt = new ConstData(); //自アプリクラス型メモリ
             Form4 form4 = (Form4)Application.OpenForms["Form4"];
 
             string text1 = ConstData.CurrStsStrs[61];//定型文を取ってくる
@@ -46,7 +45,6 @@ namespace LwcV2
         public static string frmGrpGetText4MyControl(byte text_id)
         { //自作コントロールクラス
             string text1;//返し値用文字
-            ConstData cdt = new ConstData(); //自アプリクラス型メモリ
 
             switch (text_id)
             {

@@ -48,7 +48,6 @@ namespace LwcV2
         /// <returns></returns>
         public static string frmMicGetString(byte strId)
         {
-            ConstData cdt = new ConstData();
             string sts;
 
             switch (strId)
@@ -82,7 +81,6 @@ namespace LwcV2
         public static void frmMicCloseComment()
         {
             Form4 form4 = (Form4)Application.OpenForms["Form4"];
-            ConstData cdt = new ConstData();
             string text1 = ConstData.CurrStsStrs[61];
 
             text1 = text1.Replace("LWB-LWC", "HA Control");
@@ -97,7 +95,6 @@ namespace LwcV2
         {
             Form1 form1 = (Form1)Application.OpenForms["Form1"];
             Form4 form4 = (Form4)Application.OpenForms["Form4"];
-            ConstData cdt = new ConstData(); //自アプリ定数クラス
 
             form1.set_changed = true;
             form4.AddStatusComment(ConstData.CurrStsStrs[20], 17, "Whitesmoke");
@@ -163,7 +160,6 @@ namespace LwcV2
         public static void frmMicParamsSetFinished()
         {
             Form4 form4 = (Form4)Application.OpenForms["Form4"];
-            ConstData cdt = new ConstData();
             form4.AddStatusComment(ConstData.CurrStsStrs[59], 17, "Lightgreen");
         }
         //////////////////////////////////////////////////////////////////////////

@@ -12,7 +12,6 @@ namespace LwcV2
         {
             //Form1.frm
             Form1 form1 = (Form1)Application.OpenForms["Form1"];
-            new LwbUnit();//受け皿クラス先行定義
                           //フォームパブリック型メモリ
             form1.SetPrefMenuChkStatus(chkBm);//呼び戻し元チェック状態を受ける
             Form1.AutoAssignNo = aaNo_m1;
@@ -135,7 +134,6 @@ namespace LwcV2
         //(frmPref)
         public static string frmPrefGetText(byte txtId)
         {
-            ConstData cdt = new ConstData();
             string sts;
             //Form1.frm
             Form1 form1 = (Form1)Application.OpenForms["Form1"];
@@ -211,7 +209,7 @@ namespace LwcV2
         /// <returns></returns>
         public static byte frmPrefGetFdrThr()
         {
-            LwbUnit lwb = new LwbUnit();
+            LwbUnit lwb;
             byte commaOrNoDispIndex = 0;
             byte b2 = 0;
             int num5 = 65535;
@@ -265,7 +263,7 @@ namespace LwcV2
         /// <returns></returns>
         public static sbyte frmPrefGetMonCallThr()
         {
-            LwbUnit lwb = new LwbUnit();
+            LwbUnit lwb;
             byte commaOrNoDispIndex = 0;
             byte b = 0;
             int num = 65535;
@@ -340,7 +338,6 @@ namespace LwcV2
             byte b2 = 0;
             //Form1.frm
             Form1 form1 = (Form1)Application.OpenForms["Form1"];
-            new LwbUnit();
             new CcsBox();
             if (0 < form1.LWBs.uNum)
             {
@@ -391,7 +388,6 @@ namespace LwcV2
         /// </summary>
         public static void frmPrefCloseComment()
         {
-            ConstData cdt = new ConstData();
             Form4 form4 = (Form4)Application.OpenForms["Form4"];
             string text1 = ConstData.CurrStsStrs[61];
             text1 = text1.Replace("LWB-LWC", "Preference");

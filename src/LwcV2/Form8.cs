@@ -63,7 +63,7 @@ namespace LwcV2 {
 			}
 		}
 
-		private void ev() {
+		private void DisposeComponents() {
 			IContainer container = this.components;
 			if (container != null) container.Dispose();
 		}
@@ -391,7 +391,7 @@ namespace LwcV2 {
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
 			if (disposing)
 				try {
-					ev();
+					DisposeComponents();
 					return;
 				} finally {
 					base.Dispose(true);

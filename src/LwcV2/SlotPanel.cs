@@ -427,11 +427,10 @@ namespace LwcV2
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static Boolean GetRoutedChBitMap(int code, ref int[] rtd_ch_bm, ref int[] tmp_ch_bm)
 		{
-			ConstData fixedParams = new ConstData();
 
 			Form1 form1 = (Form1)Application.OpenForms["Form1"];
-			LwbUnit lwbu = new LwbUnit();
-			CcsBox ccsbox = new CcsBox();
+			LwbUnit lwbu;
+			CcsBox ccsbox;
 
 			byte cd_uid, cd_mdl, cd_type, type, chnum;
 			byte i;

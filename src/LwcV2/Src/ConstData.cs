@@ -124,9 +124,5 @@ namespace LwcV2
         //0:なし 1:入力 2:出力 3:入出力 4:インターカム
         public static readonly byte[] IOTYPE_TBL = {
             0, 1, 1, 2, 1, 2, 4, 3, 0, 0, 0, 0, 4, 4, 0, 0, 0, 0, 0, 0, 0, 0, 0, 3, 0 };
-
-        public ConstData()
-        {
-        }
     }
 }

@@ -295,12 +295,10 @@ namespace LwcV2
         {
             get
             {
-                byte n = (byte)this.boxes.Count;
-                return (n);
+                return (byte)this.boxes.Count;
             }
             set
             {
-                int n = this.boxes.Count;
             }
         }
 
@@ -400,8 +398,7 @@ namespace LwcV2
         {
             get
             {
-                byte n = (byte)this.units.Count;
-                return (n);
+                return (byte)this.units.Count;
             }
         }
 
