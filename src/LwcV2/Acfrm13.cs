@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Concurrent;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 using System.Reflection;
 
 namespace LwcV2
 {
     class Acfrm13
     {
-        [return: MarshalAs(UnmanagedType.U1)]
-        public static bool frm3ChkBusy2([MarshalAs(UnmanagedType.U1)] bool get)
+        public static bool frm3ChkBusy2(bool get)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             return frm1.CheckAndGetBusy(get);
@@ -117,7 +115,7 @@ namespace LwcV2
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             frm1.UpdateLwbPicture();
         }
-        public static disp_param frm3ShowParamsOnImg(disp_param _param, [MarshalAs(UnmanagedType.U1)] bool update, [MarshalAs(UnmanagedType.U1)] bool need_rrl)
+        public static disp_param frm3ShowParamsOnImg(disp_param _param, bool update, bool need_rrl)
         {
             Cursor cursOldRef=null;
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
@@ -562,7 +560,6 @@ namespace LwcV2
             if (frm1.ContMicParamMod(param, unit, frm1.SeldSlot, ch) == 1)
                 frm1.UpdateMicParamMod(uid, frm1.SeldSlot, param, true, update);
         }
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool frm3ChangingModGain(byte ch, byte gain)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
@@ -575,7 +572,6 @@ namespace LwcV2
         }
 
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool frm3ChangingModCpGain(byte ch, byte gain)
         {
             int num = default;
@@ -626,7 +622,7 @@ namespace LwcV2
             byte CH_INDEX;
             byte Type;
             byte CH, cmnum;
-            int gmd;
+            int down;
 
             int seldUid;
             seldUid = frm1.SeldUnit;
@@ -642,11 +638,11 @@ namespace LwcV2
                     CH_INDEX =
                         (byte)((int)((CH) & 7) + (int)(((CH) >> 3) * 9) + 1);
                     cmnum = CH_INDEX;
-                    gmd = chAndDir % 2;
+                    down = chAndDir % 2;
 
-                    if (gmd != 0 && unit.LwbMod[slt].intcmGainT[cmnum] != 0)
+                    if (down != 0 && unit.LwbMod[slt].intcmGainT[cmnum] != 0)
                         unit.LwbMod[slt].intcmGainT[cmnum] -= 1;
-                    else if (gmd == 0 && unit.LwbMod[slt].intcmGainT[cmnum] != 60)
+                    else if (down == 0 && unit.LwbMod[slt].intcmGainT[cmnum] != 60)
                         unit.LwbMod[slt].intcmGainT[cmnum] += 1;
                     frm1.ApplyIntcmGainChgMod(unit, slt, true, ~(1 << CH_INDEX));
                     break;
@@ -855,7 +851,6 @@ namespace LwcV2
 
             return chnum;
         }
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool frm3GetCpCpgStatus()
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
@@ -951,7 +946,7 @@ namespace LwcV2
                     (byte)Form3.CHANGED_PNL_ITEM_E.CHG_PNL_BOX_LS_RT_CH, ch, true);
         }
 
-        public static void frm3ChangingBoxGroup(byte ch, int grp, [MarshalAs(UnmanagedType.U1)] bool boxCh)
+        public static void frm3ChangingBoxGroup(byte ch, int grp, bool boxCh)
         {
             CcsBox box;
 
@@ -1024,31 +1019,27 @@ namespace LwcV2
             CcsBox box;
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
 
-            int cl;
+            int down;
             LwbUnit unit;
 
-            byte bcl, ccl;
-            int il;
-            il = frm1.SeldUnit;
-            unit = frm1.LWBs.Units[frm1.IdxOfUid[il]];
+            int seldUid;
+            seldUid = frm1.SeldUnit;
+            unit = frm1.LWBs.Units[frm1.IdxOfUid[seldUid]];
             box = unit.Boxes[frm1.SeldBoxIdx];
             CH_INDEX = (byte)(chAndDir >> 1);
-            cl = chAndDir % 2;
-            if (cl != 0 && box.GainT[CH_INDEX] != 101)
+            down = chAndDir % 2;
+            if (down != 0 && box.GainT[CH_INDEX] != 101)
             {
-                ccl = (byte)(box.GainT[CH_INDEX] - 1);
-                box.GainT[CH_INDEX] = ccl;
+                box.GainT[CH_INDEX] -= 1;
             }
-            else if (cl == 0 && box.GainT[CH_INDEX] != 156)
+            else if (down == 0 && box.GainT[CH_INDEX] != 156)
             {
-                bcl = (byte)(box.GainT[CH_INDEX] + 1);
-                box.GainT[CH_INDEX] = bcl;
+                box.GainT[CH_INDEX] += 1;
             }
 
             frm1.ApplyMicGainChgBox(unit, box, true, (byte)~(1 << CH_INDEX));
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool frm3ChangingBoxCpGain(byte ch, byte gain)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
@@ -1084,31 +1075,27 @@ namespace LwcV2
             update = new int[4];
             update[0] =
                 update[1] = update[2] = update[3] = 65535;
-            int gyu, cl;
+            int down;
             LwbUnit unit;
-            byte bcl, ccl;
             seldUid = frm1.SeldUnit;
             unit = frm1.LWBs.Units[frm1.IdxOfUid[seldUid]];
             box = unit.Boxes[frm1.SeldBoxIdx];
             CH_INDEX = (byte)(chAndDir >> 1);
-            cl = chAndDir % 2;
-            if (cl != 0 && box.IntCmGainT[CH_INDEX] != 0)
+            down = chAndDir % 2;
+            if (down != 0 && box.IntCmGainT[CH_INDEX] != 0)
             {
-                ccl = (byte)(box.IntCmGainT[CH_INDEX] - 1);
-                box.IntCmGainT[CH_INDEX] = ccl;
+                box.IntCmGainT[CH_INDEX] -= 1;
             }
-            else if (cl == 0 && box.IntCmGainT[CH_INDEX] != 60)
+            else if (down == 0 && box.IntCmGainT[CH_INDEX] != 60)
             {
-                bcl = (byte)(box.IntCmGainT[CH_INDEX] + 1);
-                box.IntCmGainT[CH_INDEX] = bcl;
+                box.IntCmGainT[CH_INDEX] += 1;
             }
 
-            gyu = CH_INDEX >> 4;
-            update[gyu] = ~(1 << (CH_INDEX % 16));
+            update[CH_INDEX >> 4] = ~(1 << (CH_INDEX % 16));
             frm1.ApplyIntcmGainChgBox(unit, box, true, update);
         }
 
-        public static void frm3ChangingBoxChName(byte ch, string name, [MarshalAs(UnmanagedType.U1)] bool boxCh)
+        public static void frm3ChangingBoxChName(byte ch, string name, bool boxCh)
         {
             CcsBox box;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
@@ -1153,7 +1140,7 @@ namespace LwcV2
             return frm1.GetSeldBoxGrpMemList(ch);
         }
 
-        public static int frm3UpdateSystemParams([MarshalAs(UnmanagedType.U1)] bool updSer, [MarshalAs(UnmanagedType.U1)] bool updClk)
+        public static int frm3UpdateSystemParams(bool updSer, bool updClk)
         {
             byte serialfmt = default;
             int buf = default;
@@ -1238,7 +1225,6 @@ namespace LwcV2
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             int result;
-            int il;
             byte FsUpdated = default;
             int buf = default;
             bool FSR;
@@ -1258,9 +1244,8 @@ namespace LwcV2
                 }
 
                 frm1.MainBusy = true;
-                il = frm1.SetTmpClkSettingsActually(frm1.sysParams.LoopConnection, true, ref FsUpdated);
-                result = il;
-                if (il == 1 && frm1.Mode == 0 && FSR)
+                result = frm1.SetTmpClkSettingsActually(frm1.sysParams.LoopConnection, true, ref FsUpdated);
+                if (result == 1 && frm1.Mode == 0 && FSR)
                 {
                     if (frm3.tabControl2.SelectedTab.Text == "I/O Module" && frm1.SeldSlot != byte.MaxValue)
                     {
@@ -1326,7 +1311,7 @@ namespace LwcV2
                     frm1.ResetFileNameAndChanged();
             return result;
         }
-        public static int frm3InitAllChParams(byte target, [MarshalAs(UnmanagedType.U1)] bool needMsg, [MarshalAs(UnmanagedType.U1)] bool bakup)
+        public static int frm3InitAllChParams(byte target, bool needMsg, bool bakup)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             string message=null;
@@ -1414,7 +1399,6 @@ namespace LwcV2
                 frm1.SetOrBackWaitCursor(false, ref cursOldRef);
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool frm3DoUpdateOpticLines()
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
@@ -1423,12 +1407,11 @@ namespace LwcV2
             else return false;
         }
 
-        public static DialogResult frm3ShowWarDialog(string msg, byte btn, byte icon, [MarshalAs(UnmanagedType.U1)] bool busyChk)
+        public static DialogResult frm3ShowWarDialog(string msg, byte btn, byte icon, bool busyChk)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             return frm1.ShowWarningDialog(msg, btn, icon, busyChk);
         }
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool frm3ChkAllUnitsVerNew(int ver)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
@@ -1525,12 +1508,12 @@ namespace LwcV2
             }
         }
 
-        public static int frm3ExecuteChangeUnitStatus(byte serUidx, byte[] serFmts, int lockBits, byte[] e2Masks,  ref bool unChg, [MarshalAs(UnmanagedType.U1)] bool arcNew)
+        public static int frm3ExecuteChangeUnitStatus(byte serUidx, byte[] serFmts, int lockBits, byte[] e2Masks,  ref bool unChg, bool arcNew)
         {
             int result;
-            int fh = default;
+            int uidBits = default;
             int[] keylkgrp = new int[6];
-            byte fi = default, bitfld;
+            byte unitCnt = default, bitfld;
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             byte cnt;
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
@@ -1538,7 +1521,7 @@ namespace LwcV2
             byte sernew;
             LwbUnit unit;
             byte e2_set;
-            LwbUnit lbt;
+            LwbUnit lwbunt;
 
             LwbUnit unit1;
             int chgbitserial, chgbitslock;
@@ -1556,9 +1539,9 @@ namespace LwcV2
             {
                 for (cnt = 0; cnt < frm1.LWBs.uNum; cnt++)
                 {
-                    lbt = frm1.LWBs.Units[cnt];
-                    if (cnt == serUidx && (lbt.Serial & 1) == 0
-                                            || (lbt.Serial & 1) != 0
+                    lwbunt = frm1.LWBs.Units[cnt];
+                    if (cnt == serUidx && (lwbunt.Serial & 1) == 0
+                                            || (lwbunt.Serial & 1) != 0
                     )
                         break;
                 }
@@ -1630,22 +1613,20 @@ namespace LwcV2
                 {
                     do
                     {
-                        lbt = frm1.LWBs.Units[cnt];
+                        lwbunt = frm1.LWBs.Units[cnt];
                         e2_set = e2Masks[cnt];
-                        if (lbt.E2Mask != e2_set)
+                        if (lwbunt.E2Mask != e2_set)
                         {
-                            result = frm1.cmdWrE2Mask(lbt.Id, e2_set);
+                            result = frm1.cmdWrE2Mask(lwbunt.Id, e2_set);
 
                             if (result == 1)
                             {
                                 frm1.ReadE2MaskSetting();
 
                                 bitfld = 0;
-                                int faf;
-                                faf = cnt * 7;
                                 do
                                 {
-                                    frm3.ChangeBackColorOfChkBox(true, (byte)(bitfld + faf), false);
+                                    frm3.ChangeBackColorOfChkBox(true, (byte)(bitfld + cnt * 7), false);
                                 }
                                 while (++bitfld < 7);
                             }
@@ -1706,13 +1687,13 @@ namespace LwcV2
                 }
 
                 if ((chgbitslock | chgbitserial) != 0)
-                    result = frm1.RdSysSts(0, ref fi, ref fh);
+                    result = frm1.RdSysSts(0, ref unitCnt, ref uidBits);
             }
 
             return result;
         }
 
-        public static void frm3UntChkBoxChanged([MarshalAs(UnmanagedType.U1)] bool LkE2, byte idx, [MarshalAs(UnmanagedType.U1)] bool @checked)
+        public static void frm3UntChkBoxChanged(bool LkE2, byte idx, bool @checked)
         {
             bool chg;
             LwbUnit unit;

@@ -3,7 +3,6 @@ namespace LwcV2
     using System.ComponentModel;
     using System.Diagnostics;
     using System.Drawing;
-    using System.Runtime.InteropServices;
 
     internal class Acfrm15
     {
@@ -187,7 +186,7 @@ namespace LwcV2
             return message ;                
         }
 
-        public static void frm5SetRcvCmpltFlag([MarshalAs(UnmanagedType.U1)] bool value)
+        public static void frm5SetRcvCmpltFlag(bool value)
         {
             ((Form1) System.Windows.Forms.Application.OpenForms["Form1"]).RcvCmplt = value;
         }

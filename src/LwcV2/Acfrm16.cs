@@ -1,15 +1,14 @@
 namespace LwcV2
 {
-    using System.Runtime.InteropServices;
 
     internal class Acfrm16 
     {
-        public static void frm6AddCopyUnit(byte cntxtId, string txtId, string name, [MarshalAs(UnmanagedType.U1)] bool cpp, [MarshalAs(UnmanagedType.U1)] bool cpnm, [MarshalAs(UnmanagedType.U1)] bool cpbx, [MarshalAs(UnmanagedType.U1)] bool cprn)
+        public static void frm6AddCopyUnit(byte cntxtId, string txtId, string name, bool cpp, bool cpnm, bool cpbx, bool cprn)
         {
             ((Form1) System.Windows.Forms.Application.OpenForms["Form1"]).AddCopyDeleteUnit(cntxtId, txtId, name, cpp, cpnm, cpbx, cprn, "");
         }
 
-        public static void frm6AddBox(byte cntxtId, string txtId, byte monChNum, [MarshalAs(UnmanagedType.U1)] bool fdr)
+        public static void frm6AddBox(byte cntxtId, string txtId, byte monChNum, bool fdr)
         {
             ((Form1) System.Windows.Forms.Application.OpenForms["Form1"]).AddDeleteBox(cntxtId, txtId, monChNum, fdr);
         }

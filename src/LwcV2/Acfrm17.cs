@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms; // usage of Cursors, enumerable class and structure of Control.
 using System.Drawing; // usage of Image class: copying of Image
 using System.Collections.Generic; //for using List class
-using System.Runtime.InteropServices; // for usage of MarshalAsAttribute
 
 namespace LwcV2
 {
@@ -103,7 +102,7 @@ namespace LwcV2
         }
 
         //from Form7() & Form3()
-        public static string frm7RdWrNameOfRtNo(string name, int rtno, [MarshalAs(UnmanagedType.U1)]  bool wr)
+        public static string frm7RdWrNameOfRtNo(string name, int rtno,  bool wr)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             if (wr == true) frm1.RtLst.Rtgs[rtno - 1].Name = name;
@@ -112,7 +111,7 @@ namespace LwcV2
         }
 
         // from Form7()
-        public static void frm7DisconnectChByDAD(byte uid, byte slt_bx, byte ch, byte subch, byte mbType, [MarshalAs(UnmanagedType.U1)] bool ioType)
+        public static void frm7DisconnectChByDAD(byte uid, byte slt_bx, byte ch, byte subch, byte mbType, bool ioType)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             if (slt_bx < 20) frm1.DisconnectChByDADMod(uid, slt_bx, ch, subch, mbType, ioType);
@@ -153,7 +152,6 @@ namespace LwcV2
         }
 
         // from Form7()
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool frm7ChkMemOfRtLst(int rtno, ChInfo[] chsDgv)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
@@ -190,8 +188,7 @@ namespace LwcV2
         }
 
         //from Form7()->frm1.cs.
-        [return: MarshalAs(UnmanagedType.U1)]
-        public static bool frm7EditPushed([MarshalAs(UnmanagedType.U1)] bool need_rrg, [MarshalAs(UnmanagedType.U1)] bool m2e)
+        public static bool frm7EditPushed(bool need_rrg, bool m2e)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
@@ -272,7 +269,7 @@ namespace LwcV2
 
         // from Form7()->frm1.cs.
         //from Form3()->frm1.cs
-        public static void frm7ReqForm3EnblSts([MarshalAs(UnmanagedType.U1)] bool enbl)
+        public static void frm7ReqForm3EnblSts(bool enbl)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
@@ -289,8 +286,7 @@ namespace LwcV2
         }
 
         // from Form7()->frm1.cs.
-        [return: MarshalAs(UnmanagedType.U1)]
-        public static bool frm7ChkBusy2([MarshalAs(UnmanagedType.U1)] bool get)
+        public static bool frm7ChkBusy2(bool get)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             return frm1.CheckAndGetBusy(get);
@@ -308,7 +304,7 @@ namespace LwcV2
         }
 
         //from Form7()
-        public static string frm7GetWarMsg(byte msg_idx, ref string appName, [MarshalAs(UnmanagedType.U1)] bool warning)
+        public static string frm7GetWarMsg(byte msg_idx, ref string appName, bool warning)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
 
@@ -319,7 +315,6 @@ namespace LwcV2
         }
 
         //from Form7()
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool frm7ChgOdrOfDgvRt()
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
@@ -372,7 +367,7 @@ namespace LwcV2
         }
 
         //form Form7()
-        public static DialogResult frm7ShowWarDialog(string msg, byte btn, byte icon, [MarshalAs(UnmanagedType.U1)] bool busyChk)
+        public static DialogResult frm7ShowWarDialog(string msg, byte btn, byte icon, bool busyChk)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             return frm1.ShowWarningDialog(msg, btn, icon, busyChk);
@@ -631,7 +626,7 @@ namespace LwcV2
             return cnt;
         }
 
-        public static Image frm7GetChLstUidImg([MarshalAs(UnmanagedType.U1)] bool dark)
+        public static Image frm7GetChLstUidImg(bool dark)
         {
             Form3 frm3 = (Form3)Application.OpenForms["Form3"];
             Image img;
@@ -736,7 +731,7 @@ namespace LwcV2
         }
 
         //from Form7()->Form1.cs
-        public static void frm7CopyChName2NRN([MarshalAs(UnmanagedType.U1)] bool merge)
+        public static void frm7CopyChName2NRN(bool merge)
         {
             Form1 frm1 = (Form1)Application.OpenForms["Form1"];
             frm1.CopyAllChName2NRN(merge);

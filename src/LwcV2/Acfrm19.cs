@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace LwcV2
@@ -41,7 +40,6 @@ namespace LwcV2
         /// <param name="udSts"></param>
         /// <param name="ccMsg"></param>
         public static void frm9RunStopMainLoop(byte udSts,
-         [MarshalAs(UnmanagedType.U1)]
          bool ccMsg)
         {
             //updFrm   LWCが分岐元であるか
@@ -124,10 +122,10 @@ namespace LwcV2
         /// <param name="bc"></param>
         /// <returns></returns>
         public static int frm9SndMotFile(ref byte[] motsnd, int bc) {
-            Form9 oths = null;
+            Form9 form9 = null;
             //Form1.frm
             Form1 form1 = (Form1)Application.OpenForms["Form1"];
-            oths = (Form9)Application.OpenForms["Form9"];
+            form9 = (Form9)Application.OpenForms["Form9"];
             try
             {
                 //プロパティアクセス
@@ -135,37 +133,37 @@ namespace LwcV2
             }
             catch (ArgumentNullException e)
             {
-                oths.CatchedErrStr = e.Message;
+                form9.CatchedErrStr = e.Message;
                 return -1;
             }
             catch (InvalidOperationException e3)
             {
-                oths.CatchedErrStr = e3.Message;
+                form9.CatchedErrStr = e3.Message;
                 return -2;
             }
             catch (ArgumentOutOfRangeException e4)
             {
-                oths.CatchedErrStr = e4.Message;
+                form9.CatchedErrStr = e4.Message;
                 return -3;
             }
             catch (ArgumentException e5)
             {
-                oths.CatchedErrStr = e5.Message;
+                form9.CatchedErrStr = e5.Message;
                 return -4;
             }
             catch (System.TimeoutException e6)
             {
-                oths.CatchedErrStr = e6.Message;
+                form9.CatchedErrStr = e6.Message;
                 return -5;
             }
             catch (System.IO.IOException e7)
             {
-                oths.CatchedErrStr = e7.Message;
+                form9.CatchedErrStr = e7.Message;
                 return -6;
             }
             catch (UnauthorizedAccessException e8)
             {
-                oths.CatchedErrStr = e8.Message;
+                form9.CatchedErrStr = e8.Message;
                 return -7;
             }
             return 1;

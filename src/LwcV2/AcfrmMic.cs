@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System;
 
@@ -30,7 +29,6 @@ namespace LwcV2
         /// <param name="only48"></param>
         public static int frmMicExeSetParams(int usrSet, int uid,
          bool[] checked_list,
-         [MarshalAs(UnmanagedType.U1)]
          bool only48)
         {
             //Form1.frm
@@ -108,8 +106,7 @@ namespace LwcV2
         /// </summary>
         /// <param name="get"></param>
         /// <returns></returns>
-        [return: MarshalAs(UnmanagedType.U1)]
-        public static bool frmMicChkBusy2([MarshalAs(UnmanagedType.U1)]
+        public static bool frmMicChkBusy2(
          bool get)
         {
             //Form1.frm
@@ -125,7 +122,7 @@ namespace LwcV2
         /// Form3用＜状態確認しForm3画面制御＞
         /// </summary>
         /// <param name="enbl"></param>
-        public static void frmMicReqForm3EnblSts([MarshalAs(UnmanagedType.U1)]
+        public static void frmMicReqForm3EnblSts(
          bool enbl)
         {
             //Form1.frm

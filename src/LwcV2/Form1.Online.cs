@@ -163,8 +163,8 @@ namespace LwcV2
             return RdUnits((u, f) => u.E2Mask = byte.Parse(f[11]));
         }
 
-        //fi: ユニット数, fh: ユニットIDのビット
-        public int RdSysSts(byte what, ref byte fi, ref int fh)
+        //unitCnt: ユニット数, uidBits: ユニットIDのビット
+        public int RdSysSts(byte what, ref byte unitCnt, ref int uidBits)
         {
             string[] f;
             if (Mode == 0) return 1;
@@ -173,8 +173,8 @@ namespace LwcV2
             int bits = 0;
             if (f[8] != "-")
                 foreach (string s in f[8].Split(',')) bits |= 1 << int.Parse(s);
-            fh = bits;
-            fi = (byte)f[8].Split(',').Count(s => s != "-");
+            uidBits = bits;
+            unitCnt = (byte)f[8].Split(',').Count(s => s != "-");
             return RdUnits((u, g) => { u.Lock = g[9] != "0"; u.Serial = byte.Parse(g[10]); u.E2Mask = byte.Parse(g[11]); });
         }
 

@@ -4,7 +4,6 @@ namespace LwcV2
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Runtime.ExceptionServices;
-	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
 
 	public class Form4 : Form
@@ -38,7 +37,7 @@ namespace LwcV2
 		}
 
 		[HandleProcessCorruptedStateExceptions()]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
@@ -111,7 +110,7 @@ namespace LwcV2
 			lastStr = text2;
 		}
 
-		public void AddStatusComment(string comment, byte mode, string color, [MarshalAs(UnmanagedType.U1)] bool rpt = false)
+		public void AddStatusComment(string comment, byte mode, string color, bool rpt = false)
 		{
 			string text;
 			Color selectionColor;

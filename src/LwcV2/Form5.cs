@@ -4,7 +4,6 @@ namespace LwcV2
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Runtime.ExceptionServices;
-	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
 
 	public class Form5 : Form
@@ -45,7 +44,7 @@ namespace LwcV2
 		}
 
 		[HandleProcessCorruptedStateExceptions()]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{

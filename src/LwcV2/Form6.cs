@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace LwcV2
@@ -211,7 +210,7 @@ namespace LwcV2
 			btnAddCancel.Text = Acfrm16.frm6GetText4MyControl(1);
 		}
 
-		public void makeNewAddWindow(byte cntxt_id, byte num, byte[] idlst, string copied_name, [MarshalAs(UnmanagedType.U1)] bool bx_exist)
+		public void makeNewAddWindow(byte cntxt_id, byte num, byte[] idlst, string copied_name, bool bx_exist)
 		{
 			cbxAddId.Items.Clear();
 			for (byte b = 0; b < num; b = (byte)(b + 1u))
@@ -350,7 +349,7 @@ namespace LwcV2
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{

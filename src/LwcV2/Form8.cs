@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace LwcV2 {
@@ -336,7 +335,7 @@ namespace LwcV2 {
 			this.btnKeyNRN.Text = Acfrm18.frm8GetText4MyControl(17);
 		}
 
-		public void EnblDsblKeyWord(int EnblKeyBM, int ChkSvdKeyBm, [MarshalAs(UnmanagedType.U1)] bool keywd_saved) {
+		public void EnblDsblKeyWord(int EnblKeyBM, int ChkSvdKeyBm, bool keywd_saved) {
 			int chk_svd_kbm = ChkSvdKeyBm;
 			if (!keywd_saved)
 				chk_svd_kbm &= ~0x1000;
@@ -388,7 +387,7 @@ namespace LwcV2 {
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+		protected override void Dispose(bool disposing) {
 			if (disposing)
 				try {
 					DisposeComponents();

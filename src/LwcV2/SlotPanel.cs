@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Linq;
-using System.Runtime.InteropServices;
 
 namespace LwcV2
 {
@@ -417,14 +416,12 @@ namespace LwcV2
 		//------------------
 		// static 関数群
 		//------------------
-		[return: MarshalAs(UnmanagedType.U1)]
 		public static Boolean CheckRtEditOnSts()
 		{
 			Form7 frm7 = (Form7)Application.OpenForms["Form7"];
 			return frm7.GetRtEditOnSts();
 		}
 
-		[return: MarshalAs(UnmanagedType.U1)]
 		public static Boolean GetRoutedChBitMap(int code, ref int[] rtd_ch_bm, ref int[] tmp_ch_bm)
 		{
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 namespace LwcV2
 {   //Lwb定義文モジュール  task 2014/03/13
     public class Module
@@ -140,9 +139,7 @@ namespace LwcV2
 
         public bool Lock        //本体ロックオン
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return @lock; }
-            [param: MarshalAs(UnmanagedType.U1)]
             set { @lock = value; }
         }
         public byte Serial		//シリアル番号
