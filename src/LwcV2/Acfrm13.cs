@@ -636,7 +636,7 @@ namespace LwcV2
                 case 12:
                 case 13:
                     CH_INDEX =
-                        (byte)((int)((CH) & 7) + (int)(((CH) >> 3) * 9) + 1);
+                        (byte)((CH & 7) + (CH >> 3) * 9 + 1);
                     cmnum = CH_INDEX;
                     down = chAndDir % 2;
 
@@ -735,7 +735,7 @@ namespace LwcV2
 
             if (result != 0)
             {
-                frm1.LvlMeterChSelect(unt, slt, ch, setcmd == 0 ? false : true);
+                frm1.LvlMeterChSelect(unt, slt, ch, setcmd != 0);
             }
 
             return result;
@@ -1237,7 +1237,7 @@ namespace LwcV2
                 frm1.sysParams_tmp.ClkSrc = clkSrc;
                 frm1.sysParams_tmp.Fs = fs;
 
-                FSR = frm1.sysParams.Fs != fs ? true : false;
+                FSR = frm1.sysParams.Fs != fs;
 
                 while (frm1.MainBusy)
                 {
@@ -1704,15 +1704,15 @@ namespace LwcV2
             {
                 unit = frm1.LWBs.Units[idx / 7];
                 if ((unit.E2Mask & (0x40 >> idx % 7)) != 0)
-                    chg = @checked == false ? false : true;
+                    chg = @checked;
                 else
-                    chg = @checked == true ? false : true;
+                    chg = !@checked;
                 frm3.ChangeBackColorOfChkBox(LkE2, idx, chg);
             }
             else
             {
                 unit = frm1.LWBs.Units[idx];
-                chg = (unit.Lock ^ @checked) == false ? false : true;
+                chg = unit.Lock ^ @checked;
                 frm3.ChangeBackColorOfChkBox(false, idx, chg);
             }
         }

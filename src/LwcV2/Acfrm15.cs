@@ -35,7 +35,7 @@ namespace LwcV2
                 {
                     sbyte ch2 = (sbyte) tagStr[index];
                     chrs[index] = ch2;
-                    index = (byte) (index + ((byte) 1));
+                    index++;
                 }
                 while (index < length);
             }

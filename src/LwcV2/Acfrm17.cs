@@ -651,7 +651,7 @@ namespace LwcV2
 
             if (sltbx < 20) // for Module
             {
-                byte type = lwbUnit.LwbMod[(int)sltbx].type;
+                byte type = lwbUnit.LwbMod[sltbx].type;
                 if (ConstData.IOTYPE_TBL[type] == 4)
                 {
                     ch = (byte)(chIdx / 9);

@@ -176,7 +176,7 @@ namespace LwcV2
                 int num2 = form1.sysParams.LvlThr[i_g];
                 while (num2 != num)
                 {
-                    i_g2 = (byte)(i_g2 + 1);
+                    i_g2++;
                     if (i_g2 >= 62)
                     {
                         break;
@@ -193,7 +193,7 @@ namespace LwcV2
                         lvlColThr[i_g] = (sbyte)(-(sbyte)i_g2 + 1);
                         break;
                 }
-                i_g = (byte)(i_g + 1);
+                i_g++;
 
             } while (i_g < 3);
             //戻り値
@@ -234,9 +234,9 @@ namespace LwcV2
                                 //プロパティアクセス
                                 num5 = lwb.FdrThr;
                             }
-                            commaOrNoDispIndex = (byte)(commaOrNoDispIndex + 1);
+                            commaOrNoDispIndex++;
                         }
-                        b2 = (byte)(b2 + 1);
+                        b2++;
 
                     } while (b2 < form1.LWBs.uNum);
                     if (mixed)
@@ -288,9 +288,9 @@ namespace LwcV2
 
                             num = lwb.MonThr;
                         }
-                        commaOrNoDispIndex = (byte)(commaOrNoDispIndex + 1);
+                        commaOrNoDispIndex++;
                     }
-                    b = (byte)(b + 1);
+                    b++;
                 } while (b < form1.LWBs.uNum);
                 if (mixed || num == 61166)
                 {
@@ -300,7 +300,7 @@ namespace LwcV2
                     b = 0;
                     int[] lvlTbl = form1.LvlTbl;
                     while (num != lvlTbl[b]) {
-                        b = (byte)(b + 1);
+                        b++;
                         if (b >= 62)
                         {
                             break;
@@ -374,7 +374,7 @@ namespace LwcV2
                         break;
                     }
                 }
-                b2 = (byte)(b2 + 1);
+                b2++;
             } while (b2 < form1.LWBs.uNum);
             }
             return iii;

@@ -643,12 +643,12 @@ namespace LwcV2
                 {
                     if ((get&0x0004)==0)
                     {
-                        isRmtmod = ((get >> 3) & 1) == 0 ? true : false;     //=0は、ユニット含む全モジュールが０拡張のため
+                        isRmtmod = ((get >> 3) & 1) == 0;     //=0は、ユニット含む全モジュールが０拡張のため
                         get &= ~0x000C;     //Reaモードビット(0x0008)を削除
                         if ((get & 1) != 0)
                         {
                             //Module selected
-                            for (loop = 0; loop < 5; loop = (byte)(loop + 1))
+                            for (loop = 0; loop < 5; loop++)
                             {
                                 if (((16 << loop) & get) == 0 || isRmtmod == false)
                                 {
@@ -675,14 +675,14 @@ namespace LwcV2
 
                             if ((get & 0x8000) == 0)
                             {
-                                for (loop = 0; loop < 5; loop = (byte)(loop + 1))
+                                for (loop = 0; loop < 5; loop++)
                                 {
                                     cntxtMnMod.Items[(byte)(loop + 15)].Visible = true;
                                 }
                             }
                             else
                             {
-                                for (loop = 0; loop < 5; loop = (byte)(loop + 1))
+                                for (loop = 0; loop < 5; loop++)
                                 {
                                     cntxtMnMod.Items[(byte)(loop + 15)].Visible = false;
                                 }
@@ -691,7 +691,7 @@ namespace LwcV2
                         else if ((get&2)!=0)
                         {
                             //Box selected
-                            for (loop = 0; loop < 5; loop = (byte)(loop + 1))
+                            for (loop = 0; loop < 5; loop++)
                             {
                                 if (((16 << loop) & get) == 0 || isRmtmod == false)
                                 {

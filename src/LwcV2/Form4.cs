@@ -102,8 +102,8 @@ namespace LwcV2
 			do
 			{
 				string text = "";
-				RptStr[(int)b] = text;
-				b = (byte)(b + 1);
+				RptStr[b] = text;
+				b++;
 			}
 			while (b < 10);
 			string text2 = "\r";

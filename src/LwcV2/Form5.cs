@@ -215,13 +215,13 @@ namespace LwcV2
 			{
 				do
 				{
-					if (array2[(int)b3] == "\r")
+					if (array2[b3] == "\r")
 					{
-						b2 = (byte)(b2 + 1);
+						b2++;
 					}
-					else if (array2[(int)b3] != "")
+					else if (array2[b3] != "")
 					{
-						lblDummy.Text = array2[(int)b3];
+						lblDummy.Text = array2[b3];
 						if (num6 < lblDummy.PreferredHeight)
 						{
 							num6 = lblDummy.PreferredHeight;
@@ -239,7 +239,7 @@ namespace LwcV2
 						}
 						b2 = (byte)(b2 + (num5 + num4 / (lblErr.Width - num3)));
 					}
-					b3 = (byte)(b3 + 1);
+					b3++;
 				}
 				while (b3 < array2.Length);
 			}

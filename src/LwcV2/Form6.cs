@@ -324,7 +324,7 @@ namespace LwcV2
 			{
 				Acfrm16.frm6AddCopyUnit((byte)Tag, cbxAddId.Text, txtAddName.Text, chkAddP.Checked, chkAddNm.Checked, chkAddBx.Checked, cprn: false);
 			}
-			else if (((clickedMenuIndex >= 10 && clickedMenuIndex < 15) || (clickedMenuIndex >= 40 && clickedMenuIndex < 45)) ? true : false)
+			else if ((clickedMenuIndex >= 10 && clickedMenuIndex < 15) || (clickedMenuIndex >= 40 && clickedMenuIndex < 45))
 			{
 				byte b = ((!radAdd2Ch.Checked)
 					? ((byte)4u)

@@ -1658,7 +1658,7 @@ namespace LwcV2
 				do
 				{
 					dgvRtLst.Rows[index].Cells[b + 2].Value = "";
-					b = (byte)(b + 1);
+					b++;
 				}
 				while (b < 5u);
 				int num = (int)dgvRtLst.Rows[row].Cells["RtNo"].Value;
@@ -1674,14 +1674,14 @@ namespace LwcV2
 					do
 					{
 						dgvRtLst.Rows[row].Cells[b + 7].Value = "";
-						b = (byte)(b + 1);
+						b++;
 					}
 					while (b < 5u);
 				}
 				if (1 < cntOut)
 				{
 					int num2 = cntOut - 1;
-					for (b = 0; b < num2; b = (byte)(b + 1))
+					for (b = 0; b < num2; b++)
 					{
 						DelOneRow(row + 1);
 					}
@@ -1699,7 +1699,7 @@ namespace LwcV2
 					{
 						int index2 = b2 + 7;
 						dgvRtLst.Rows[row].Cells[index2].Value = dgvRtLst.Rows[row + 1].Cells[index2].Value;
-						b2 = (byte)(b2 + 1);
+						b2++;
 					}
 					while (b2 < 5u);
 					DelOneRow(row + 1);
@@ -1710,7 +1710,7 @@ namespace LwcV2
 					do
 					{
 						dgvRtLst.Rows[row].Cells[b + 7].Value = "";
-						b = (byte)(b + 1);
+						b++;
 					}
 					while (b < 5u);
 				}
@@ -2536,7 +2536,7 @@ namespace LwcV2
 					{
 						break;
 					}
-					b3 = (byte)(b3 + 1);
+					b3++;
 				}
 				while (b3 < splist.pNum);
 			}
@@ -2560,7 +2560,7 @@ namespace LwcV2
 						b2 = b3;
 						break;
 					}
-					b3 = (byte)(b3 + 1);
+					b3++;
 				}
 				while (b3 < 10u);
 				string str;
@@ -2588,7 +2588,7 @@ namespace LwcV2
 				b3 = 0;
 				while (!(text.Substring(b3 + 5, 1) == " "))
 				{
-					b3 = (byte)(b3 + 1);
+					b3++;
 					if (b3 >= 8)
 					{
 						break;
@@ -2612,7 +2612,7 @@ namespace LwcV2
 					{
 						break;
 					}
-					b3 = (byte)(b3 + 1);
+					b3++;
 				}
 				while (b3 < splist.pNum);
 			}
@@ -2622,7 +2622,7 @@ namespace LwcV2
 			int num2 = bounds2.Height;
 			int horizontalScroll = pnlChLst.HorizontalScroll.Value;
 			int num3 = num2 + num;
-			for (byte b4 = (byte)(b3 + 1); b4 < splist.pNum; b4 = (byte)(b4 + 1))
+			for (byte b4 = (byte)(b3 + 1); b4 < splist.pNum; b4++)
 			{
 				slotPanel = splist.Sltpnls[b4];
 				num3 = slotPanel.YofNextSltPnl(num3, horizontalScroll);
@@ -2634,11 +2634,11 @@ namespace LwcV2
 				{
 					break;
 				}
-				b2 = (byte)(b2 + 1);
+				b2++;
 			}
 			while (b2 < 16u);
 			lblRtUid[b2].Height += htdiff;
-			for (byte b5 = (byte)(b2 + 1); b5 < 16u && lblRtUid[b5].Visible; b5 = (byte)(b5 + 1))
+			for (byte b5 = (byte)(b2 + 1); b5 < 16u && lblRtUid[b5].Visible; b5++)
 			{
 				Rectangle bounds3 = lblRtUid[b5].Bounds;
 				Point location = new Point(-horizontalScroll, bounds3.Y + htdiff);
@@ -2776,7 +2776,7 @@ namespace LwcV2
 						{
 							ChgChNameOnDgv(uid, slt_bx, ch, b2, newName, loadingNow: false);
 						}
-						b2 = (byte)(b2 + 1);
+						b2++;
 					}
 					while (b2 < 9u);
 				}
@@ -2795,7 +2795,7 @@ namespace LwcV2
 							{
 								ChgChNameOnDgv(uid, slt_bx, ch, (byte)num2, newName, loadingNow: false);
 							}
-							b6 = (byte)(b6 + 1);
+							b6++;
 						}
 						while (b6 < 8u);
 					}
@@ -2837,7 +2837,7 @@ namespace LwcV2
 					{
 						ChgChNameOnDgv(uid, slt_bx, ch, (byte)num2, newName, loadingNow: false);
 					}
-					b3 = (byte)(b3 + 1);
+					b3++;
 				}
 				while (b3 < b4);
 			}

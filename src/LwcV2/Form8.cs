@@ -339,19 +339,19 @@ namespace LwcV2 {
 			int chk_svd_kbm = ChkSvdKeyBm;
 			if (!keywd_saved)
 				chk_svd_kbm &= ~0x1000;
-			for (byte i_cb = 0; (int)i_cb < 14; i_cb = (byte)(i_cb + 1)) {
+			for (byte i_cb = 0; i_cb < 14; i_cb++) {
 				int tmp = 1 << i_cb;
 				if ((tmp & EnblKeyBM) != 0) {
-					this.chkBoxes[(int)i_cb].Enabled = true;
+					this.chkBoxes[i_cb].Enabled = true;
 					if ((tmp & chk_svd_kbm) == 0 && (keywd_saved || i_cb == 12)) {
-						this.chkBoxes[(int)i_cb].Checked = false;
+						this.chkBoxes[i_cb].Checked = false;
 						continue;
 					}
-					this.chkBoxes[(int)i_cb].Checked = true;
+					this.chkBoxes[i_cb].Checked = true;
 					continue;
 				}
-				this.chkBoxes[(int)i_cb].Enabled = false;
-				this.chkBoxes[(int)i_cb].Checked = false;
+				this.chkBoxes[i_cb].Enabled = false;
+				this.chkBoxes[i_cb].Checked = false;
 			}
 			this.chkKeySave.Checked = keywd_saved;
 			if (keywd_saved) {
@@ -368,9 +368,9 @@ namespace LwcV2 {
 		public int GetChkBoxStatus(ref bool checked_save) {
 			byte ui_cb;
 			int result = 0;
-			for (ui_cb = 0; (uint)ui_cb < 14u; ui_cb = (byte)(ui_cb + 1)) {
-				if (this.chkBoxes[(int)ui_cb].Checked)
-					result |= 1 << (int)ui_cb;
+			for (ui_cb = 0; ui_cb < 14; ui_cb++) {
+				if (this.chkBoxes[ui_cb].Checked)
+					result |= 1 << ui_cb;
 			}
 			checked_save = this.chkKeySave.Checked;
 			return result;
@@ -378,11 +378,11 @@ namespace LwcV2 {
 
 		private void chkKey_CheckedChanged(object sender, EventArgs e) {
 			int chk_kbm = 0;
-			for (byte ui_cb = 0; (uint)ui_cb < 14u; ui_cb = (byte)(ui_cb + 1)) {
-				if (this.chkBoxes[(int)ui_cb].Checked)
-					chk_kbm |= 1 << (int)ui_cb;
+			for (byte ui_cb = 0; ui_cb < 14; ui_cb++) {
+				if (this.chkBoxes[ui_cb].Checked)
+					chk_kbm |= 1 << ui_cb;
 			}
-			bool enbl_save = ((this.ChkSvdKeyBM != chk_kbm) ? true : false);
+			bool enbl_save = this.ChkSvdKeyBM != chk_kbm;
 			this.chkKeySave.Enabled = enbl_save;
 		}
 
