@@ -435,7 +435,7 @@ namespace LwcV2
         {
             if (rtno < 1 || rtno > 256) return rtno == 0 ? "" : "err";
             Routing rt = RtLst.Rtgs[rtno - 1];
-            Func<ChItem, string> txt = c => InSqar("Unit Id: " + (c.Uid + 1)) + InSqar(c.SbText) + InSqar("Ch: " + c.ChText) + " " + c.Name;
+            Func<ChItem, string> txt = c => InSqar("Unit Id: " + (c.Uid + 1)) + InSqar(c.SltBxText) + InSqar("Ch: " + c.ChText) + " " + c.Name;
             ChItem src = ItemOf(rt.Src, true);
             string s = "Routing No. " + rtno + (rt.Name != "" ? " " + rt.Name : "") + (src != null ? "\r\n" + txt(src) : "");
             if (srcOnly) return src != null ? txt(src) : ConstData.TextForFrm3[22];
@@ -457,7 +457,7 @@ namespace LwcV2
             {
                 GrpMem m = g.Member[i];
                 ChItem c = IdxOfUid[m.uid] == 255 ? null : ItemAt(m.uid, m.slot, m.ch, 0, true);
-                if (c != null) s += "\r\n" + InSqar("Unit Id: " + (m.uid + 1)) + InSqar(c.SbText) + InSqar("Ch: " + c.ChText) + " " + c.Name;
+                if (c != null) s += "\r\n" + InSqar("Unit Id: " + (m.uid + 1)) + InSqar(c.SltBxText) + InSqar("Ch: " + c.ChText) + " " + c.Name;
             }
             return s;
         }
@@ -469,7 +469,7 @@ namespace LwcV2
             if (Mode != 0)
             {
                 string[] f;
-                int r = DevRequest(string.Join(" ", "WSYS", sysParams_tmp.ClkMstrUnit, sysParams_tmp.ClkSrc, sysParams_tmp.Fs, L(sysParams.LvlThr)), out f);
+                int r = DevRequest(string.Join(" ", "WSYS", sysParams_tmp.ClkMstrUnit, sysParams_tmp.ClkSrc, sysParams_tmp.Fs, ListStr(sysParams.LvlThr)), out f);
                 if (r != 1) return r;
                 sysParams.ClkMstrUnit = byte.Parse(f[3]);
                 sysParams.ClkSrc = byte.Parse(f[4]);

@@ -12,14 +12,14 @@ namespace LwcV2
         //チャンネルリストの1項目とモデル上の位置
         class ChItem
         {
-            public byte Uid, Sb, Ch, Subch;     //Subch: 0 = 入力/通常 ch, 1..8 = インターカム出力
+            public byte Uid, SltBx, Ch, Subch;     //Subch: 0 = 入力/通常 ch, 1..8 = インターカム出力
             public bool Input;
             public int[] Rt, RtT;               //ルーティング配列 (確定値, 編集値) と位置
             public int Pos;
             public byte[] Grp, GrpT;            //グループ配列 (Ch で参照, 無ければ null)
             public string[] Names;
             public int NameIdx;
-            public string Label, SbText, ChText;
+            public string Label, SltBxText, ChText;
             public string Name { get { return Names[NameIdx] ?? ""; } }
             public bool HasGrp { get { return Input && Grp != null && Ch < Grp.Length; } }
         }
@@ -34,10 +34,10 @@ namespace LwcV2
                 string sbText = ConstData.ASCII_ABC[sb] + ": " + ConstData.MOD_STR[m.type];
                 Func<int, int, bool, string, ChItem> mk = (ch, sub, inp, label) => new ChItem
                 {
-                    Uid = u.Id, Sb = (byte)sb, Ch = (byte)ch, Subch = (byte)sub, Input = inp, Label = label,
+                    Uid = u.Id, SltBx = (byte)sb, Ch = (byte)ch, Subch = (byte)sub, Input = inp, Label = label,
                     Rt = io == 4 ? m.intcmRtno : m.rtno, RtT = io == 4 ? m.intcmRtnoT : m.rtnoT, Pos = io == 4 ? ch * 9 + sub : ch,
                     Grp = m.grp_exslt_dir, GrpT = m.grp_exslt_dirT, Names = m.name,
-                    NameIdx = m.type == 13 ? ch * 2 + (sub == 0 ? 0 : 1) : ch, SbText = sbText, ChText = (ch + 1).ToString()
+                    NameIdx = m.type == 13 ? ch * 2 + (sub == 0 ? 0 : 1) : ch, SltBxText = sbText, ChText = (ch + 1).ToString()
                 };
                 if (io == 4)
                 {
@@ -63,10 +63,10 @@ namespace LwcV2
             string bText = BoxIdStr(b.Id) + ": " + BoxTypeStr[b.Type];
             Func<int, int, bool, string, string, ChItem> bx = (ch, sub, inp, label, chText) => new ChItem
             {
-                Uid = u.Id, Sb = (byte)sb, Ch = (byte)ch, Subch = (byte)sub, Input = inp, Label = label,
+                Uid = u.Id, SltBx = (byte)sb, Ch = (byte)ch, Subch = (byte)sub, Input = inp, Label = label,
                 Rt = ch >= 2 && b.Type < 4 ? b.IntCmRtNo : b.RtNo, RtT = ch >= 2 && b.Type < 4 ? b.IntCmRtNoT : b.RtNoT,
                 Pos = ch >= 2 && b.Type < 4 ? (ch - 2) * 9 + sub : ch, Grp = b.Grp, GrpT = b.GrpT, Names = b.Name,
-                NameIdx = ch, SbText = bText, ChText = chText
+                NameIdx = ch, SltBxText = bText, ChText = chText
             };
             if (b.Type == 4)
             {
@@ -114,7 +114,7 @@ namespace LwcV2
 
         static RtCh ToRtCh(ChItem i)
         {
-            return new RtCh { Unit = i.Uid, SltBx = i.Sb, Ch = i.Ch, Subch = i.Input ? (byte)0 : i.Subch == 0 ? (byte)255 : (byte)(i.Subch - 1) };
+            return new RtCh { Unit = i.Uid, SltBx = i.SltBx, Ch = i.Ch, Subch = i.Input ? (byte)0 : i.Subch == 0 ? (byte)255 : (byte)(i.Subch - 1) };
         }
 
         static bool Same(RtCh a, RtCh b)
@@ -141,7 +141,7 @@ namespace LwcV2
             cnt = 0;
             for (byte g = 1; g <= 12; g++) RtGrpLst.GrpMemberNumZero(g);
             foreach (ChItem c in AllItems(l).Where(x => x.HasGrp && x.Grp[x.Ch] != 0 && x.Rt[x.Pos] != 0))
-                if (RtGrpLst.AddGrpMember(c.Grp[c.Ch], c.Uid, c.Sb, c.Ch, c.Rt[c.Pos]) != 1) cnt++;
+                if (RtGrpLst.AddGrpMember(c.Grp[c.Ch], c.Uid, c.SltBx, c.Ch, c.Rt[c.Pos]) != 1) cnt++;
             UpdateGrpGridView(255);
         }
 
@@ -206,14 +206,14 @@ namespace LwcV2
             List<ChItem> found = AllItems(LWBs).Where(c => c.HasGrp && c.Grp[c.Ch] != 0 && c.Rt[c.Pos] == 0).ToList();
             if (!exec)
                 return found.Count == 0 ? "" : "These inputs have a group number but no routing number. Delete their group numbers?\r"
-                    + string.Join("\r", found.Select(c => StrUidSltCh(c.Uid, c.Sb, c.Ch, 0)));
+                    + string.Join("\r", found.Select(c => StrUidSltCh(c.Uid, c.SltBx, c.Ch, 0)));
             foreach (ChItem c in found)
             {
                 c.Grp[c.Ch] = c.GrpT[c.Ch] = 0;
                 delGrpCount = true;
             }
-            foreach (var rec in found.Select(c => new { c.Uid, c.Sb }).Distinct())
-                if (Mode != 0 && WriteRecord(LWBs.Units[IdxOfUid[rec.Uid]], rec.Sb, false) != 1) return "";
+            foreach (var rec in found.Select(c => new { c.Uid, c.SltBx }).Distinct())
+                if (Mode != 0 && WriteRecord(LWBs.Units[IdxOfUid[rec.Uid]], rec.SltBx, false) != 1) return "";
             return "ok";
         }
 
@@ -229,20 +229,20 @@ namespace LwcV2
                 Module m = u.LwbMod[sb];
                 r = DevRequest(string.Join(" ", "WMOD", u.Id, sb, allT ? m.ptm_emp_pow_bxtT : m.ptm_emp_pow_bxt,
                     allT ? m.pad_src_trm_nobT : m.pad_src_trm_nob, allT ? m.lmt_err_typT : m.lmt_err_typ_rmt, m.vsbp,
-                    L(rtT ? m.rtnoT : m.rtno), L(rtT ? m.grp_exslt_dirT : m.grp_exslt_dir), L(allT ? m.gain_bxiT : m.gain_bxi),
-                    L(rtT ? m.intcmRtnoT : m.intcmRtno), L(allT ? m.intcmGainT : m.intcmGain), L(m.bxodr), Names(allT ? m.nameT : m.name)), out f);
+                    ListStr(rtT ? m.rtnoT : m.rtno), ListStr(rtT ? m.grp_exslt_dirT : m.grp_exslt_dir), ListStr(allT ? m.gain_bxiT : m.gain_bxi),
+                    ListStr(rtT ? m.intcmRtnoT : m.intcmRtno), ListStr(allT ? m.intcmGainT : m.intcmGain), ListStr(m.bxodr), Names(allT ? m.nameT : m.name)), out f);
                 if (r == 1) LdMod(m, f, false);
                 return r;
             }
             CcsBox b = u.Boxes.Find(x => x.Id == sb - 20);
-            r = DevRequest(string.Join(" ", "WBOX", u.Id, b.Id, b.Pad, b.NoFdr ? 1 : 0, L(rtT ? b.RtNoT : b.RtNo),
-                L(rtT ? b.GrpT : b.Grp), L(allT ? b.GainT : b.Gain), L(rtT ? b.IntCmRtNoT : b.IntCmRtNo), L(allT ? b.IntCmGainT : b.IntCmGain),
+            r = DevRequest(string.Join(" ", "WBOX", u.Id, b.Id, b.Pad, b.NoFdr ? 1 : 0, ListStr(rtT ? b.RtNoT : b.RtNo),
+                ListStr(rtT ? b.GrpT : b.Grp), ListStr(allT ? b.GainT : b.Gain), ListStr(rtT ? b.IntCmRtNoT : b.IntCmRtNo), ListStr(allT ? b.IntCmGainT : b.IntCmGain),
                 Names(allT ? b.NameT : b.Name)), out f);
             if (r == 1) LdBox(b, f, false);
             return r;
         }
 
-        static string L<T>(T[] a)
+        static string ListStr<T>(T[] a)
         {
             return a == null || a.Length == 0 ? "-" : string.Join(",", a);
         }
@@ -270,7 +270,7 @@ namespace LwcV2
                     SrcCells(cells, k == 0 ? src : null, k == 0 ? rt.Name ?? "" : "");
                     ChItem d = k < dsn.Count ? dsn[k] : null;
                     cells[7] = d != null ? (d.Uid + 1).ToString() : "";
-                    cells[8] = d != null ? d.SbText : "";
+                    cells[8] = d != null ? d.SltBxText : "";
                     cells[9] = d != null ? d.ChText : "";
                     cells[10] = d != null ? d.Name : "";
                     cells[11] = d != null && d.Subch != 0 ? d.Subch.ToString() : "";
@@ -302,7 +302,7 @@ namespace LwcV2
         static void SrcCells(object[] cells, ChItem src, string nrn)
         {
             cells[2] = src != null ? (src.Uid + 1).ToString() : "";
-            cells[3] = src != null ? src.SbText : "";
+            cells[3] = src != null ? src.SltBxText : "";
             cells[4] = src != null ? src.ChText : "";
             cells[5] = src != null ? src.Name : nrn;
             byte g = src != null && src.HasGrp ? src.Grp[src.Ch] : (byte)0;
@@ -322,7 +322,7 @@ namespace LwcV2
             c.RtT[c.Pos] = rtno;
             if (c.Input) rt.Src = ToRtCh(c);
             else { rt.Dsn.Add(ToRtCh(c)); rt.dNum++; }
-            getStr[0] = c.SbText;
+            getStr[0] = c.SltBxText;
             getStr[1] = c.ChText;
             getStr[2] = c.Name;
             getStr[3] = c.Input ? (c.HasGrp && c.Grp[c.Ch] != 0 ? "L" + c.Grp[c.Ch] : "") : c.Subch != 0 ? c.Subch.ToString() : "";
@@ -584,7 +584,7 @@ namespace LwcV2
                 GrpMem m = g.Member[i];
                 ChItem c = IdxOfUid[m.uid] == 255 ? null : ItemAt(m.uid, m.slot, m.ch, 0, true);
                 if (c == null) continue;
-                frmGrp.dgvGrp.Rows.Add("L" + monGrp, (m.uid + 1).ToString(), c.SbText, c.ChText, c.Name, m.rtno != 0 ? m.rtno.ToString() : "");
+                frmGrp.dgvGrp.Rows.Add("L" + monGrp, (m.uid + 1).ToString(), c.SltBxText, c.ChText, c.Name, m.rtno != 0 ? m.rtno.ToString() : "");
             }
         }
 
