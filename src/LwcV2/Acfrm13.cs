@@ -317,7 +317,7 @@ namespace LwcV2
             tgBxi = lwbunt.LwbMod[frm1.SeldSlot].ptm_emp_pow_bxt;
             offset = 0;
             cnt = 0;
-            if (0L < lwbunt.Nos)
+            if (0 < lwbunt.Nos)
             {
                 while (cnt != frm1.SeldSlot)
                 {
@@ -1175,7 +1175,7 @@ namespace LwcV2
             {
                 byte mfgProgVer = 0;
                 cnt = 0;
-                if (0L < frm1.LWBs.uNum)
+                if (0 < frm1.LWBs.uNum)
                 {
                     do
                     {
@@ -1191,7 +1191,7 @@ namespace LwcV2
                 if (buf == 1)
                 {
                     ch = 0;
-                    if (0L < frm1.LWBs.uNum)
+                    if (0 < frm1.LWBs.uNum)
                     {
                         do
                         {
@@ -1447,7 +1447,7 @@ namespace LwcV2
                 {
                     cnt = 0;
                     possible_bit_field = 0;
-                    if (0L < frm1.LWBs.uNum)
+                    if (0 < frm1.LWBs.uNum)
                     {
                         do
                         {
@@ -1568,7 +1568,7 @@ namespace LwcV2
                 Array.Clear(keylkgrp, 0, keylkgrp.Length);
                 cnt = 0;
                 serFmts[16] = 0;
-                if (0L < frm1.LWBs.uNum)
+                if (0 < frm1.LWBs.uNum)
                 {
                     do
                     {
@@ -1609,7 +1609,7 @@ namespace LwcV2
                 if (result != 1)
                     return result;
                 cnt = 0;
-                if (0L < frm1.LWBs.uNum)
+                if (0 < frm1.LWBs.uNum)
                 {
                     do
                     {
@@ -1643,7 +1643,7 @@ namespace LwcV2
                 chgbitslock = 0;
                 cnt = 0;
 
-                if (0L < frm1.LWBs.uNum)
+                if (0 < frm1.LWBs.uNum)
                 {
                     do
                     {

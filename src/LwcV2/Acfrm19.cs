@@ -77,7 +77,7 @@ namespace LwcV2
                 form1.UpdDenied = false;
             }
 
-            if (20u <= form1.SysSts)
+            if (20 <= form1.SysSts)
             {
                 if (udSts == 0 || udSts == 2)
                 {//要求許可時

@@ -581,7 +581,6 @@ namespace LwcV2
         {
             byte top = 255, node = 255, leaf = 255;
             byte get1, get2, get3;
-            string wk;
 
             //＝＝＝セレクトされたノードの位置を「トップ-ノード-リーフ」の文字列で返す＝＝＝
             if (tv.SelectedNode != null)
@@ -608,9 +607,7 @@ namespace LwcV2
                     }
                 }
             }
-            wk = top.ToString() + "-" + node.ToString() + "-" + leaf.ToString();
-
-            return (wk);
+            return top.ToString() + "-" + node.ToString() + "-" + leaf.ToString();
         }
 
         private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)

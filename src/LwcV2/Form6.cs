@@ -213,7 +213,7 @@ namespace LwcV2
 		public void makeNewAddWindow(byte cntxt_id, byte num, byte[] idlst, string copied_name, bool bx_exist)
 		{
 			cbxAddId.Items.Clear();
-			for (byte b = 0; b < num; b = (byte)(b + 1u))
+			for (byte b = 0; b < num; b++)
 			{
 				if (cntxt_id < 4)
 				{
@@ -245,7 +245,7 @@ namespace LwcV2
 				if (cntxt_id < 3)
 				{
 					var specialType  = cntxt_id;
-					if ((uint)specialType <= 1u)
+					if (specialType <= 1)
 					{
 						if (cntxt_id == 1)
 						{
@@ -327,8 +327,8 @@ namespace LwcV2
 			else if ((clickedMenuIndex >= 10 && clickedMenuIndex < 15) || (clickedMenuIndex >= 40 && clickedMenuIndex < 45))
 			{
 				byte b = ((!radAdd2Ch.Checked)
-					? ((byte)4u)
-					: ((byte)2u));
+					? ((byte)4)
+					: ((byte)2));
 				Acfrm16.frm6AddBox((byte)Tag, cbxAddId.Text, b, chkFdr.Checked);
 			}
 			Close();

@@ -915,7 +915,7 @@ namespace LwcV2
 				num7_ = clientSize3.Width + num8;
 			}
 			num4 = 0;
-			if (0u < splist.pNum)
+			if (0 < splist.pNum)
 			{
 				int num9 = num7_ - 85;
 				do
@@ -1660,7 +1660,7 @@ namespace LwcV2
 					dgvRtLst.Rows[index].Cells[b + 2].Value = "";
 					b++;
 				}
-				while (b < 5u);
+				while (b < 5);
 				int num = (int)dgvRtLst.Rows[row].Cells["RtNo"].Value;
 				AddRtNo2ChgdList(num);
 				if (SortByRtNo)
@@ -1676,7 +1676,7 @@ namespace LwcV2
 						dgvRtLst.Rows[row].Cells[b + 7].Value = "";
 						b++;
 					}
-					while (b < 5u);
+					while (b < 5);
 				}
 				if (1 < cntOut)
 				{
@@ -1701,7 +1701,7 @@ namespace LwcV2
 						dgvRtLst.Rows[row].Cells[index2].Value = dgvRtLst.Rows[row + 1].Cells[index2].Value;
 						b2++;
 					}
-					while (b2 < 5u);
+					while (b2 < 5);
 					DelOneRow(row + 1);
 				}
 				else
@@ -1712,7 +1712,7 @@ namespace LwcV2
 						dgvRtLst.Rows[row].Cells[b + 7].Value = "";
 						b++;
 					}
-					while (b < 5u);
+					while (b < 5);
 				}
 			}
 			else
@@ -2525,7 +2525,7 @@ namespace LwcV2
 			string text = null;
 			SlotPanel slotPanel = new SlotPanel();
 			byte b3 = 0;
-			if (0u < splist.pNum)
+			if (0 < splist.pNum)
 			{
 				do
 				{
@@ -2562,7 +2562,7 @@ namespace LwcV2
 					}
 					b3++;
 				}
-				while (b3 < 10u);
+				while (b3 < 10);
 				string str;
 				if (rtno != 0)
 				{
@@ -2603,7 +2603,7 @@ namespace LwcV2
 			byte b2 = 0;
 			SlotPanel slotPanel = new SlotPanel();
 			byte b3 = 0;
-			if (0u < splist.pNum)
+			if (0 < splist.pNum)
 			{
 				do
 				{
@@ -2636,9 +2636,9 @@ namespace LwcV2
 				}
 				b2++;
 			}
-			while (b2 < 16u);
+			while (b2 < 16);
 			lblRtUid[b2].Height += htdiff;
-			for (byte b5 = (byte)(b2 + 1); b5 < 16u && lblRtUid[b5].Visible; b5++)
+			for (byte b5 = (byte)(b2 + 1); b5 < 16 && lblRtUid[b5].Visible; b5++)
 			{
 				Rectangle bounds3 = lblRtUid[b5].Bounds;
 				Point location = new Point(-horizontalScroll, bounds3.Y + htdiff);
@@ -2778,7 +2778,7 @@ namespace LwcV2
 						}
 						b2++;
 					}
-					while (b2 < 9u);
+					while (b2 < 9);
 				}
 				else if (type == 13)
 				{
@@ -2797,7 +2797,7 @@ namespace LwcV2
 							}
 							b6++;
 						}
-						while (b6 < 8u);
+						while (b6 < 8);
 					}
 					else
 					{
