@@ -234,39 +234,39 @@ namespace LwcV2
         /// <returns>The result of the last send; 1 if succeeded.</returns>
         private unsafe int SendMotFileEachByte(string motStr)
         {
-        	int i,j,j_cnt,lst_cnt,result = 0,hungMotStrLen;
-        	byte[] motStry=null;
-        	byte[] motStrx = new byte[motStr.Length];
+        	int i,j,j_cnt,lst_cnt,result = 0,chunkLen;
+        	byte[] chunk=null;
+        	byte[] motBytes = new byte[motStr.Length];
         	//半字以上のサイズの文字列を1byte毎に変換する場合，	StringToHGlobalAnsiが必要
-        	motStry = null;
+        	chunk = null;
         	
         	sbyte* lpsz = (sbyte*) System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(motStr).ToPointer();
             
             for (i = 0; i < motStr.Length; i++)
             {
                 // バッファからstringの値を1文字ずつ取得
-                motStrx[i] = (byte)lpsz[i];
+                motBytes[i] = (byte)lpsz[i];
             }
             // StringToHGlobalAnsiメソッドで取得したポインタをFreeHGlobalメソッドで解放
             System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)lpsz);
         	
-            hungMotStrLen = motStr.Length;
-        	j_cnt = hungMotStrLen / 32;
-        	lst_cnt = hungMotStrLen % 32;
+            chunkLen = motStr.Length;
+        	j_cnt = chunkLen / 32;
+        	lst_cnt = chunkLen % 32;
         	if(0 != lst_cnt){
         		j_cnt ++;
     		}
         	for(j = 0; j < j_cnt; j++){
         		if(motStr.Length - j * 32 >= 32){
-        			hungMotStrLen = 32;
+        			chunkLen = 32;
         		}else{
-        			hungMotStrLen = lst_cnt;
+        			chunkLen = lst_cnt;
         		}
-        		motStry = new byte[hungMotStrLen];
-        		for(i = 0; i < hungMotStrLen; i++){
-        			motStry[i] = motStrx[i+j*32];
+        		chunk = new byte[chunkLen];
+        		for(i = 0; i < chunkLen; i++){
+        			chunk[i] = motBytes[i+j*32];
         		}
-        		result = Acfrm19.frm9SndMotFile(ref motStry, hungMotStrLen);
+        		result = Acfrm19.frm9SndMotFile(ref chunk, chunkLen);
         		if(1 != result){
         			break;
     			}
@@ -343,13 +343,8 @@ namespace LwcV2
         /// </summary>
         private void StartButtonEnable()
         {
-            string ms001s001, ms002;
-
-            ms001s001 = "\r\n\r\n";
-            ms002 = Acfrm19.frm9GetFrmUpMsg(1);
-            ms001s001 += ms002;
-            ms001s001 += "\r\n";
-            txtFirm.Text += ReplaceStrFirmToFPGA(ms001s001);
+            string msg = "\r\n\r\n" + Acfrm19.frm9GetFrmUpMsg(1) + "\r\n";
+            txtFirm.Text += ReplaceStrFirmToFPGA(msg);
             btnFirmSta.Enabled = true;
         }
 
@@ -362,10 +357,10 @@ namespace LwcV2
         {
             byte board_id = 0;
             int result = 0;
-            string newFirmPath, ms001;
+            string newFirmPath, msg;
 
-            ms001 = "\r\n" + Acfrm19.frm9GetFrmUpMsg(2) + "\r\n";
-            txtFirm.Text += ReplaceStrFirmToFPGA(ms001);
+            msg = "\r\n" + Acfrm19.frm9GetFrmUpMsg(2) + "\r\n";
+            txtFirm.Text += ReplaceStrFirmToFPGA(msg);
             newFirmPath = Acfrm19.frm9GetNewFirmPath(ref board_id);
             if ("" == newFirmPath)
             { // 新FWファイルが未指定のとき
@@ -374,14 +369,14 @@ namespace LwcV2
                 if (ofDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     if( false != FirmFPGA ){
-                        string fnup = ofDlg.FileName.ToUpper();
+                        string upperName = ofDlg.FileName.ToUpper();
                         bool warnF;
                         if(0 != board_id){
-                            warnF = (0 > fnup.IndexOf("PGE0522"));
+                            warnF = (0 > upperName.IndexOf("PGE0522"));
                         }
                         else{
-                            warnF = (0 > fnup.IndexOf("PGC5522"))
-                                    && (0 > fnup.IndexOf("PGE1122"));
+                            warnF = (0 > upperName.IndexOf("PGC5522"))
+                                    && (0 > upperName.IndexOf("PGE1122"));
                         }
                         if(warnF){
                             if (System.Windows.Forms.DialogResult.Yes != 
@@ -473,7 +468,7 @@ namespace LwcV2
             else
             {
             	bool isSetF = true;
-            	byte spcb = 0;
+            	byte lastSep = 0;
                 // ユニットIDをの開始から終了までを抜き出す
                 setStr = "";
                 for (i = 0; i < muStr.Length - 1; i++)
@@ -491,14 +486,14 @@ namespace LwcV2
 	                            setStr = muStr.Substring(0, 2);
 	                        }
 	                        isSetF = false;
-	                        spcb = i;
+	                        lastSep = i;
 	                    }
                 	}
                 	else {
 	                    if ( (muStr.Substring(i, 1) == " ")
 	                         || (muStr.Substring(i, 1) == "\r") )
 	                    { // ユニットIDの区切り("\r"についてはmon uを追加して機能)
-	                    	if(i - spcb == 2){
+	                    	if(i - lastSep == 2){
 	                    		// ユニットIDが１桁のとき
 	                    		setStr += "0" + muStr.Substring(i - 1, 1);
 	                    	}
@@ -506,7 +501,7 @@ namespace LwcV2
 	                    		// ユニットIDが２桁のとき
 	                        	setStr += muStr.Substring(i - 2, 2);
 	                        }
-	                        spcb = i;
+	                        lastSep = i;
 	                    }
                 	}
                 }
@@ -524,7 +519,7 @@ namespace LwcV2
         	frm9Busy = true;
             int result;
             byte ix;
-            string ms001;
+            string msg;
             bool doneFlag = false;
 
             timFirm.Stop();
@@ -651,29 +646,29 @@ namespace LwcV2
                             }
                             else
                             {
-                                string ms004 = "";
+                                string uidList = "";
                                 for (ix = 0; ix < uNum - 1; ix++)
                                 {
-                                    ms004 += StrOfUid(uidStr.Substring(ix * 2 + 2, 2));
+                                    uidList += StrOfUid(uidStr.Substring(ix * 2 + 2, 2));
                                     if (ix != uNum - 2)
                                     {
-                                        ms004 += ", ";
+                                        uidList += ", ";
                                     }
                                 }
-                                txtFirm.Text += " " + ReplaceStrFirmToFPGA(Acfrm19.frm9GetFrmUpMsg(8)) + ": Unit ID=" + ms004 + "\r\n\r\n";
+                                txtFirm.Text += " " + ReplaceStrFirmToFPGA(Acfrm19.frm9GetFrmUpMsg(8)) + ": Unit ID=" + uidList + "\r\n\r\n";
                                 lblFirm.Text = "1 / " + uNum.ToString() + " Unit";
                                 barFirm.Value = (1 * 100) / uNum;
                             }
                             Acfrm19.frm9IncrementSysSts();
                             this.txtFirmRcv.Text = "";
                             goodErrCnt = 0;
-                            string ms003;
+                            string cmd;
                             if(FirmFPGA){
-                            	ms003 = "ua";
+                            	cmd = "ua";
                             }else{
-                            	ms003 = "up";
+                            	cmd = "up";
                             }
-                            bufStr = ms003 + "\r\n";
+                            bufStr = cmd + "\r\n";
                             pointLen = new int[uNum];
                             pointShowStr = new string[uNum];
                             shown_bm = 0;
@@ -703,10 +698,10 @@ namespace LwcV2
                                                      + ": Unit ID=" + StrOfUid(uid_str) + "\r\n";
                                     pointLen[ix] = bufStr.Length;
                                 }
-                                ms001 = "\r\n";
-                                ms001 += Acfrm19.frm9GetFrmUpMsg(11) + "...";
-                                ms001 += "\r\n";
-                                pointShowStr[uNum - 1] = ms001;
+                                msg = "\r\n";
+                                msg += Acfrm19.frm9GetFrmUpMsg(11) + "...";
+                                msg += "\r\n";
+                                pointShowStr[uNum - 1] = msg;
                             }
                             if(FirmFPGA){
                             	bufStr += "start to update rom.\r\n";
@@ -737,7 +732,7 @@ namespace LwcV2
                             break;
                         case 9:
                             int txt_len = this.txtFirmRcv.Text.Length;
-							int si, sj;
+							int si, unitNo;
                             if (txt_len != 0)
                             {
                                 if (txt_len <= bufStr.Length)
@@ -753,19 +748,14 @@ namespace LwcV2
                                         }
                                         else{
                                             for(ix = 0; ix < pointLen.Length; ix++){
-												int[] pl_tmp = pointLen;
-												int pl = pl_tmp[ix];
-                                            	if( (pl <= txt_len)
-													&& (last_len < pl) ){
+                                            	if( (pointLen[ix] <= txt_len)
+													&& (last_len < pointLen[ix]) ){
 													si = 0;
-													int plc = 0, plx;
-													int pla = pl_tmp.Length;
 													// search unshown pointShowStr
-													if(pla > 0){
-														plx = shown_bm;
-														for(; 0 != ((1 << si) & plx); ){
+													if(pointLen.Length > 0){
+														for(; 0 != ((1 << si) & shown_bm); ){
 															si ++;
-															if(si >= pla){break;}
+															if(si >= pointLen.Length){break;}
 														}
 													}
 													// do and show the unshown pointShowStr
@@ -774,10 +764,9 @@ namespace LwcV2
 															this.txtFirm.Text += pointShowStr[si];
 															shown_bm |= (1 << si);
 															if(si < (pointLen.Length - 1)){
-																plc = uNum;
-																sj = si + 2;
-																this.lblFirm.Text = sj.ToString() + " / " + plc.ToString() + " Unit";
-																barFirm.Value = sj * 100 / uNum;
+																unitNo = si + 2;
+																this.lblFirm.Text = unitNo.ToString() + " / " + uNum.ToString() + " Unit";
+																barFirm.Value = unitNo * 100 / uNum;
 															}
 															si ++;
 														}while(si <= ix);
@@ -829,17 +818,17 @@ namespace LwcV2
                             btnFirmSta.Enabled = true;
                             if(uNum == 1)
                             {
-                            	int nums = 19;
+                            	int msgId = 19;
                             	if(FirmFPGA == false)
-                            		nums = 20;
-                                txtFirm.Text += "\r\n" + Acfrm19.frm9GetFrmUpMsg(13) + Acfrm19.frm9GetFrmUpMsg((byte)(nums + 0)) + "\r\n";
+                            		msgId = 20;
+                                txtFirm.Text += "\r\n" + Acfrm19.frm9GetFrmUpMsg(13) + Acfrm19.frm9GetFrmUpMsg((byte)msgId) + "\r\n";
                             }
                             else
                             {
-                            	int numn = 17;
+                            	int msgId = 17;
                             	if(FirmFPGA == false)
-                            		numn = 18;
-                                txtFirm.Text += "\r\n" + Acfrm19.frm9GetFrmUpMsg(13) + Acfrm19.frm9GetFrmUpMsg((byte)(numn + 0)) + "\r\n";
+                            		msgId = 18;
+                                txtFirm.Text += "\r\n" + Acfrm19.frm9GetFrmUpMsg(13) + Acfrm19.frm9GetFrmUpMsg((byte)msgId) + "\r\n";
                             }
                             break;
                         case 11:
@@ -890,8 +879,7 @@ namespace LwcV2
                     {
                         txtFirm.SelectionStart = txtFirm.TextLength;
                         txtFirm.ScrollToCaret();
-                        byte fj2 = (!picFirm.Visible)?(byte)1:(byte)0;
-                        picFirm.Visible = fj2 != 0;
+                        picFirm.Visible = !picFirm.Visible;
                     }
                     if (doneFlag)
                     {
@@ -1095,9 +1083,8 @@ namespace LwcV2
             bufStr = "rc\r\n0000 0000\r\n";
             bufStr2 = "";
             fudStsStopCnt = 0;
-            string tgMUS = (string)this.Tag;
-            uidStr = tgMUS;
-            uNum = (byte)(tgMUS.Length / 2);
+            uidStr = (string)this.Tag;
+            uNum = (byte)(uidStr.Length / 2);
             txtFirm.Text = ReplaceStrFirmToFPGA(Acfrm19.frm9GetFrmUpMsg(0)) + "...";
             timFirm.Start();
             lblFirm.Text = "";
