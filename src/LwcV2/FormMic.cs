@@ -151,27 +151,6 @@ public class FormMic : Form
 
         chkMicAlNo = new CheckBox();
 
-        int[] BM = {
-            72,
-            0,
-            0,
-            0
-        };
-
-        int[] BM2 = {
-            17,
-            0,
-            0,
-            0
-        };
-
-        int[] BM3 = {
-            72,
-            0,
-            0,
-            0
-        };
-
         pnlMicPrm.SuspendLayout();
 
         ((ISupportInitialize)numMicGan).BeginInit();
@@ -213,9 +192,9 @@ public class FormMic : Form
 
         numMicGan.Location = new Point(140, 21);
 
-        numMicGan.Maximum = new decimal(BM);
+        numMicGan.Maximum = 72;
 
-        numMicGan.Minimum = new decimal(BM2);
+        numMicGan.Minimum = 17;
 
         numMicGan.Name = "numMicGan";
 
@@ -225,7 +204,7 @@ public class FormMic : Form
 
         numMicGan.TextAlign = HorizontalAlignment.Center;
 
-        numMicGan.Value = new decimal(BM3);
+        numMicGan.Value = 72;
 
         lblMicGan.BackColor = Color.Transparent;
 
@@ -576,9 +555,9 @@ public class FormMic : Form
                 }
             }
         }
-        var sBM = num >= num6 ? 28 : 16;
+        var margin = num >= num6 ? 28 : 16;
 
-        Size = new Size(num4 * 215 + sBM, num5 * 225 + 155);
+        Size = new Size(num4 * 215 + margin, num5 * 225 + 155);
 
         grpMic = new GroupBox[num];
 
