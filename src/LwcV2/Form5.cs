@@ -156,8 +156,8 @@ namespace LwcV2
 		{
 			picErrDisp.Image = img;
 			this.Text = txt;
-			sbyte b = (sbyte)tagStr[0];
-			if (b == 69)
+			sbyte kind = (sbyte)tagStr[0];
+			if (kind == 'E')
 			{
 				if (tagStr.StartsWith("E21-") || (tagStr.StartsWith("E32-") && suppMsg.IndexOf("Slot") == -1))
 				{
@@ -172,10 +172,10 @@ namespace LwcV2
 					btnErrOK.Location = new Point(203, btnErrOK.Location.Y);
 				}
 			}
-			else if (b == 83 || b == 70)
+			else if (kind == 'S' || kind == 'F')
 			{
 			}
-			else if (b == 87)
+			else if (kind == 'W')
 			{
 				if (tagStr[1] == '0')
 				{
@@ -202,59 +202,56 @@ namespace LwcV2
 				btnErrOK.Location = new Point(203, btnErrOK.Location.Y);
 			}
 			this.Tag = tagStr;
-			string text = "\r\n";
-			string text2 = mainMsg + text + text + suppMsg;
-			lblErr.Text = text2;
-			char[] array = new char[1];
-			array[0] = '\n';
-			string[] array2 = text2.Split(array);
-			byte b2 = 0;
-			int num6 = 0;
-			byte b3 = 0;
-			if (0 < array2.Length)
+			string text = mainMsg + "\r\n\r\n" + suppMsg;
+			lblErr.Text = text;
+			string[] lines = text.Split('\n');
+			byte lineCnt = 0;
+			int lineHeight = 0;
+			byte idx = 0;
+			if (0 < lines.Length)
 			{
 				do
 				{
-					if (array2[b3] == "\r")
+					if (lines[idx] == "\r")
 					{
-						b2++;
+						lineCnt++;
 					}
-					else if (array2[b3] != "")
+					else if (lines[idx] != "")
 					{
-						lblDummy.Text = array2[b3];
-						if (num6 < lblDummy.PreferredHeight)
+						lblDummy.Text = lines[idx];
+						if (lineHeight < lblDummy.PreferredHeight)
 						{
-							num6 = lblDummy.PreferredHeight;
+							lineHeight = lblDummy.PreferredHeight;
 						}
-						int num4 = lblDummy.PreferredWidth;
-						int num3 = num6 / 2;
-						int num5;
-						if (num4 % (lblErr.Width - num3) == 0)
+						int width = lblDummy.PreferredWidth;
+						int halfHeight = lineHeight / 2;
+						int rest;
+						if (width % (lblErr.Width - halfHeight) == 0)
 						{
-							num5 = 0;
+							rest = 0;
 						}
 						else
 						{
-							num5 = 1;
+							rest = 1;
 						}
-						b2 = (byte)(b2 + (num5 + num4 / (lblErr.Width - num3)));
+						lineCnt = (byte)(lineCnt + (rest + width / (lblErr.Width - halfHeight)));
 					}
-					b3++;
+					idx++;
 				}
-				while (b3 < array2.Length);
+				while (idx < lines.Length);
 			}
-			int num9 = array2.Length;
-			if (num9 > 1 && array2[num9 - 1] == "" && array2[array2.Length - 2] == "\r")
+			int cnt = lines.Length;
+			if (cnt > 1 && lines[cnt - 1] == "" && lines[lines.Length - 2] == "\r")
 			{
-				b2 = (byte)(b2 - 1);
+				lineCnt--;
 			}
-			if (b2 < 3)
+			if (lineCnt < 3)
 			{
-				b2 = 3;
+				lineCnt = 3;
 			}
-			int num10 = (int)b2 * num6;
-			lblErr.Size = new Size(lblErr.Width, num10);
-			this.Size = new Size(500, num10 + 75);
+			int height = lineCnt * lineHeight;
+			lblErr.Size = new Size(lblErr.Width, height);
+			this.Size = new Size(500, height + 75);
 		}
 
 		private void btnErrOptn_Click(object sender, EventArgs e)
