@@ -52,7 +52,7 @@ public class FormMic : Form
 
     public FormMic()
     {
-        var num = false;
+        var flag = false;
         try
         {
             InitializeComponent();
@@ -70,11 +70,11 @@ public class FormMic : Form
             chkMicAlNo.Text = AcfrmMic.frmMicGetString(2);
 
             Closing += FormMic_Cancel;
-            num = true;
+            flag = true;
         }
         finally
         {
-            if (!num)
+            if (!flag)
             {
                 base.Dispose(true);
             }
@@ -455,7 +455,7 @@ public class FormMic : Form
 
         for (var k = 15; k < 63; k += 16)
         {
-            var flag = j + 1;
+            var next = j + 1;
 
             radMicPat[j].AutoSize = true;
 
@@ -469,7 +469,7 @@ public class FormMic : Form
 
             radMicPat[j].TabStop = true;
 
-            radMicPat[j].Text = "Preset Memory: " + (flag);
+            radMicPat[j].Text = "Preset Memory: " + (next);
 
             radMicPat[j].UseVisualStyleBackColor = true;
 
@@ -477,11 +477,11 @@ public class FormMic : Form
 
             radMicPat[j].CheckedChanged += radMicPat_CheckedChanged;
 
-            j = flag;
+            j = next;
         }
     }
 
-    private void FormMic_Cancel(object __unnamed000, CancelEventArgs e)
+    private void FormMic_Cancel(object sender, CancelEventArgs e)
     {
         e.Cancel = true;
         if (AcfrmMic.frmMicChkBusy2(true))
@@ -501,71 +501,71 @@ public class FormMic : Form
 
     public void ResetMicPanels(int UnitBM, string[] name)
     {
-        var num = 0;
+        var unitCnt = 0;
         for (var i = 0; i < 16; i++)
         {
             if ((1 << i & UnitBM) != 0)
             {
-                num++;
+                unitCnt++;
             }
         }
         var width = Screen.PrimaryScreen.Bounds.Width;
 
         var height = Screen.PrimaryScreen.Bounds.Height;
 
-        var num2 = (width - 25) / 215;
+        var fitCols = (width - 25) / 215;
 
-        var num3 = (height - 162) / 225;
+        var fitRows = (height - 162) / 225;
 
-        var num4 = num2;
+        var cols = fitCols;
 
-        var num5 = num3;
+        var rows = fitRows;
 
-        var num6 = num3 * num2;
+        var fitCnt = fitRows * fitCols;
 
-        if (num < num6)
+        if (unitCnt < fitCnt)
         {
             for (var j = 0;; j++)
             {
-                if (num4 == 2 && num5 == 1)
+                if (cols == 2 && rows == 1)
                 {
                     break;
                 }
-                if (j % 2 != 0 && num5 >= 2)
+                if (j % 2 != 0 && rows >= 2)
                 {
-                    num5--;
+                    rows--;
 
-                    if (num5 * num4 < num)
+                    if (rows * cols < unitCnt)
                     {
-                        num5++;
+                        rows++;
 
                         break;
                     }
                 }
-                else if (num4 > 2)
+                else if (cols > 2)
                 {
-                    num4--;
+                    cols--;
 
-                    if (num5 * num4 < num)
+                    if (rows * cols < unitCnt)
                     {
-                        num4++;
+                        cols++;
 
                         break;
                     }
                 }
             }
         }
-        var margin = num >= num6 ? 28 : 16;
+        var margin = unitCnt >= fitCnt ? 28 : 16;
 
-        Size = new Size(num4 * 215 + margin, num5 * 225 + 155);
+        Size = new Size(cols * 215 + margin, rows * 225 + 155);
 
-        grpMic = new GroupBox[num];
+        grpMic = new GroupBox[unitCnt];
 
-        pnlMic = new Panel[num];
+        pnlMic = new Panel[unitCnt];
 
-        chkMicUnit = new CheckBox[num];
+        chkMicUnit = new CheckBox[unitCnt];
 
-        for (var k = 0; k < num; k++)
+        for (var k = 0; k < unitCnt; k++)
         {
             grpMic[k] = new GroupBox();
 
@@ -593,17 +593,13 @@ public class FormMic : Form
 
             grpMic[l].Controls.Add(pnlMic[l]);
 
-            grpMic[l].Location = new Point(l % num4 * 215 + 12, l / num4 * 225 + 131);
+            grpMic[l].Location = new Point(l % cols * 215 + 12, l / cols * 225 + 131);
 
-            var num8 = l;
-
-            grpMic[l].Name = "grpMic" + (num8);
+            grpMic[l].Name = "grpMic" + l;
 
             grpMic[l].Size = new Size(200, 210);
 
-            var num9 = i + 1;
-
-            grpMic[l].Text = "Unit ID " + (num9) + ": " + name[i];
+            grpMic[l].Text = "Unit ID " + (i + 1) + ": " + name[i];
 
             grpMic[l].TabIndex = 500;
 
@@ -613,15 +609,13 @@ public class FormMic : Form
 
             l++;
         }
-        for (var m = 0; m < num; m++)
+        for (var m = 0; m < unitCnt; m++)
         {
             chkMicUnit[m].AutoSize = true;
 
             chkMicUnit[m].Location = new Point(10, 20);
 
-            var num10 = m;
-
-            chkMicUnit[m].Name = "chkMicUnit" + num10;
+            chkMicUnit[m].Name = "chkMicUnit" + m;
 
             chkMicUnit[m].Size = new Size(184, 16);
 
@@ -635,7 +629,7 @@ public class FormMic : Form
 
             chkMicUnit[m].CheckedChanged += chkMicUnit_CheckedChanged;
         }
-        for (var n = 0; n < num; n++)
+        for (var n = 0; n < unitCnt; n++)
         {
             pnlMic[n].AutoScroll = true;
 
@@ -643,33 +637,29 @@ public class FormMic : Form
 
             pnlMic[n].Location = new Point(10, 45);
 
-            var num11 = n;
-
-            pnlMic[n].Name = "pnlMic" + (num11);
+            pnlMic[n].Name = "pnlMic" + n;
 
             pnlMic[n].Size = new Size(180, 160);
 
             pnlMic[n].TabIndex = 500;
         }
-        for (var num7 = 0; num7 < num; num7++)
+        for (var o = 0; o < unitCnt; o++)
         {
-            pnlMic[num7].ResumeLayout(false);
+            pnlMic[o].ResumeLayout(false);
 
-            grpMic[num7].ResumeLayout(false);
+            grpMic[o].ResumeLayout(false);
 
-            pnlMic[num7].PerformLayout();
+            pnlMic[o].PerformLayout();
         }
-        chkMicCh = new CheckBox[num][];
+        chkMicCh = new CheckBox[unitCnt][];
     }
 
     public void ChgUnitName(int uid, string name)
     {
-        var num = DetectGrpIdx(uid);
-        if (num != byte.MaxValue)
+        var grpIdx = DetectGrpIdx(uid);
+        if (grpIdx != byte.MaxValue)
         {
-            var num2 = uid + 1;
-
-            grpMic[num].Text = "Unit ID " + (num2) + ": " + name;
+            grpMic[grpIdx].Text = "Unit ID " + (uid + 1) + ": " + name;
 
         }
     }
@@ -678,86 +668,76 @@ public class FormMic : Form
     {
         if (this != null && grpMic != null)
         {
-            int num;
-            for (num = 0; num < grpMic.Length && (int)grpMic[num].Tag != uid; num++)
+            int grpIdx;
+            for (grpIdx = 0; grpIdx < grpMic.Length && (int)grpMic[grpIdx].Tag != uid; grpIdx++)
             {
             }
-            int num2;
-            if (num != grpMic.Length)
+            if (grpIdx != grpMic.Length)
             {
-                num2 = num;
+                return grpIdx;
             }
-            else
-            {
-                num2 = byte.MaxValue;
-            }
-            num = num2;
-            return num;
+            return byte.MaxValue;
         }
         return byte.MaxValue;
     }
 
     public void ChgChName(int uid, int chIdx_inUnit, string name)
     {
-        var num = DetectGrpIdx(uid);
-        if (num != byte.MaxValue)
+        var grpIdx = DetectGrpIdx(uid);
+        if (grpIdx != byte.MaxValue)
         {
-            chkMicCh[num][chIdx_inUnit].Text = name;
+            chkMicCh[grpIdx][chIdx_inUnit].Text = name;
 
         }
     }
 
     public void AddMicChs(int uid, string[] ch_name)
     {
-        var num = DetectGrpIdx(uid);
+        var grpIdx = DetectGrpIdx(uid);
 
-        if (num == byte.MaxValue)
+        if (grpIdx == byte.MaxValue)
         {
             return;
         }
-        var num2 = ch_name.Length;
+        var chCnt = ch_name.Length;
 
-        chkMicCh[num] = new CheckBox[num2];
+        chkMicCh[grpIdx] = new CheckBox[chCnt];
 
-        pnlMic[num].SuspendLayout();
+        pnlMic[grpIdx].SuspendLayout();
 
-        for (var i = 0; i < num2; i++)
+        for (var i = 0; i < chCnt; i++)
         {
-            chkMicCh[num][i] = new CheckBox();
+            chkMicCh[grpIdx][i] = new CheckBox();
 
-            pnlMic[num].Controls.Add(chkMicCh[num][i]);
+            pnlMic[grpIdx].Controls.Add(chkMicCh[grpIdx][i]);
         }
         var l = 0;
 
-        var num3 = 0;
+        var y = 0;
 
-        while (l < num2)
+        while (l < chCnt)
         {
-            chkMicCh[num][l].AutoSize = true;
+            chkMicCh[grpIdx][l].AutoSize = true;
 
-            chkMicCh[num][l].Location = new Point(12, num3 + (l >> 2) * 5 + 1);
+            chkMicCh[grpIdx][l].Location = new Point(12, y + (l >> 2) * 5 + 1);
 
-            var num4 = l;
+            chkMicCh[grpIdx][l].Name = "chkMicCh" + grpIdx + l;
 
-            var num5 = num;
+            chkMicCh[grpIdx][l].Size = new Size(80, 16);
 
-            chkMicCh[num][l].Name = "chkMicCh" + (num5) + num4;
+            chkMicCh[grpIdx][l].TabIndex = l + 1;
 
-            chkMicCh[num][l].Size = new Size(80, 16);
+            chkMicCh[grpIdx][l].Text = ch_name[l];
 
-            chkMicCh[num][l].TabIndex = l + 1;
-
-            chkMicCh[num][l].Text = ch_name[l];
-
-            chkMicCh[num][l].UseVisualStyleBackColor = true;
+            chkMicCh[grpIdx][l].UseVisualStyleBackColor = true;
 
             l++;
 
-            num3 += 19;
+            y += 19;
         }
-        pnlMic[num].ResumeLayout(false);
+        pnlMic[grpIdx].ResumeLayout(false);
 
-        pnlMic[num].PerformLayout();
+        pnlMic[grpIdx].PerformLayout();
 
     }
 
@@ -792,29 +772,21 @@ public class FormMic : Form
 
     private void ShowSelectedPattern(int pat)
     {
-        var num = haParams[pat];
+        var param = haParams[pat];
 
-        btnMic48.Text = (num & 0x100) != 0 ? "ON" : "OFF";
+        btnMic48.Text = (param & 0x100) != 0 ? "ON" : "OFF";
 
-        btnMicPad.Text = (num & 0x200) != 0 ? "ON" : "OFF";
+        btnMicPad.Text = (param & 0x200) != 0 ? "ON" : "OFF";
 
-        btnMicLmt.Text = (num & 0x400) != 0 ? "ON" : "OFF";
+        btnMicLmt.Text = (param & 0x400) != 0 ? "ON" : "OFF";
 
-        var x = btnMic48.Text == "ON" ? 1 : 0;
+        ChangeBtnText(ref btnMic48, btnMic48.Text == "ON");
 
-        ChangeBtnText(ref btnMic48, (byte)x != 0);
+        ChangeBtnText(ref btnMicPad, btnMicPad.Text == "ON");
 
-        var num2 = btnMicPad.Text == "ON" ? 1 : 0;
+        ChangeBtnText(ref btnMicLmt, btnMicLmt.Text == "ON");
 
-        ChangeBtnText(ref btnMicPad, (byte)num2 != 0);
-
-        var num3 = btnMicLmt.Text == "ON" ? 1 : 0;
-
-        ChangeBtnText(ref btnMicLmt, (byte)num3 != 0);
-
-        var value = num & 0xFF;
-
-        numMicGan.Value = value;
+        numMicGan.Value = param & 0xFF;
 
     }
 
@@ -830,11 +802,7 @@ public class FormMic : Form
 
     private void radMicPat_CheckedChanged(object sender, EventArgs e)
     {
-        new RadioButton();
-
-        var num = (int)((RadioButton)sender).Tag;
-
-        ShowSelectedPattern(num);
+        ShowSelectedPattern((int)((RadioButton)sender).Tag);
     }
 
     public void ChangeEnabledStsFrmMic(bool enbl, byte mode)
@@ -853,67 +821,57 @@ public class FormMic : Form
 
     private void btnMic48_Click(object sender, EventArgs e)
     {
-        var x = btnMic48.Text != "ON" ? 1 : 0;
-
-        ChangeBtnText(ref btnMic48, (byte)x != 0);
+        ChangeBtnText(ref btnMic48, btnMic48.Text != "ON");
 
     }
 
     private void btnMicPad_Click(object sender, EventArgs e)
     {
-        var num = btnMicPad.Text != "ON" ? 1 : 0;
-
-        ChangeBtnText(ref btnMicPad, (byte)num != 0);
+        ChangeBtnText(ref btnMicPad, btnMicPad.Text != "ON");
 
     }
 
     private void btnMicLmt_Click(object sender, EventArgs e)
     {
-        var num = btnMicLmt.Text != "ON" ? 1 : 0;
-
-        ChangeBtnText(ref btnMicLmt, (byte)num != 0);
+        ChangeBtnText(ref btnMicLmt, btnMicLmt.Text != "ON");
 
     }
 
     private int PresetPattern(bool only48)
     {
-        int num;
+        int param;
         int i;
 
         for (i = 0; !radMicPat[i].Checked && ++i < 3;)
         {
         }
-        int num2;
         if (btnMic48.Text == "ON")
         {
-            num2 = 0x100;
+            param = 0x100;
         }
         else
         {
-            num2 = 0;
+            param = 0;
         }
-        num = num2;
         if (btnMicPad.Text == "ON")
         {
-            num |= 512;
+            param |= 512;
         }
 
         if (btnMicLmt.Text == "ON")
         {
-            num |= 0x400;
+            param |= 0x400;
         }
 
-        var value = numMicGan.Value;
-
-        num |= (int)value;
+        param |= (int)numMicGan.Value;
 
         if (!only48)
         {
-            AcfrmMic.frmMicChangeParams(i, num);
+            AcfrmMic.frmMicChangeParams(i, param);
 
-            haParams[i] = num;
+            haParams[i] = param;
         }
-        return num;
+        return param;
     }
 
     private void btnMicSet_Click(object sender, EventArgs e)
@@ -935,14 +893,14 @@ public class FormMic : Form
 
         AcfrmMic.frmMicApplyPushed();
 
-        var num = PresetPattern(only48);
-        bool[] array = { false };
+        var param = PresetPattern(only48);
+        bool[] checkedList = { false };
 
         for (var i = 0; i < grpMic.Length; i++)
         {
-            var flag = false;
-            var num2 = (int)grpMic[i].Tag;
-            Array.Resize(ref array, chkMicCh[i].Length);
+            var anyChecked = false;
+            var uid = (int)grpMic[i].Tag;
+            Array.Resize(ref checkedList, chkMicCh[i].Length);
 
             for (var j = 0;; j++)
             {
@@ -950,13 +908,13 @@ public class FormMic : Form
                 {
                     break;
                 }
-                array[j] = chkMicCh[i][j].Checked;
-                if (!flag && array[j])
+                checkedList[j] = chkMicCh[i][j].Checked;
+                if (!anyChecked && checkedList[j])
                 {
-                    flag = true;
+                    anyChecked = true;
                 }
             }
-            if (!flag || AcfrmMic.frmMicExeSetParams(num, num2, array, only48) == 1)
+            if (!anyChecked || AcfrmMic.frmMicExeSetParams(param, uid, checkedList, only48) == 1)
             {
                 continue;
             }
@@ -980,29 +938,19 @@ public class FormMic : Form
 
     private void chkMicAlNo_CheckedChanged(object sender, EventArgs e)
     {
-        var num = chkMicAlNo.Checked ? 1 : 0;
-
-        var flag = num != 0;
-
         for (var i = 0; i < pnlMic.Length; i++)
         {
-            chkMicUnit[i].Checked = flag;
+            chkMicUnit[i].Checked = chkMicAlNo.Checked;
         }
     }
 
     private void chkMicUnit_CheckedChanged(object sender, EventArgs e)
     {
-        new CheckBox();
+        var grpIdx = (int)((CheckBox)sender).Tag;
 
-        var num = (int)((CheckBox)sender).Tag;
-
-        var num2 = chkMicUnit[num].Checked ? 1 : 0;
-
-        var flag = num2 != 0;
-
-        for (var i = 0; i < chkMicCh[num].Length; i++)
+        for (var i = 0; i < chkMicCh[grpIdx].Length; i++)
         {
-            chkMicCh[num][i].Checked = flag;
+            chkMicCh[grpIdx][i].Checked = chkMicUnit[grpIdx].Checked;
         }
     }
 
