@@ -647,36 +647,36 @@ namespace LwcV2
 		private void InitUnitIDPanels()
 		{
 			lblRtUid = new Label[16];
-			int num = 0;
+			int k = 0;
 			do
 			{
-				lblRtUid[num] = new Label();
-				num++;
+				lblRtUid[k] = new Label();
+				k++;
 			}
-			while (num < 16);
+			while (k < 16);
 			SuspendLayout();
 			for (int i = 0; i < 16; i++)
 			{
 				pnlChLst.Controls.Add(lblRtUid[i]);
 			}
 			int j = 0;
-			int num3 = 0;
+			int y = 0;
 			do
 			{
 				lblRtUid[j].Font = new Font("MS UI Gothic", 12f, FontStyle.Bold, GraphicsUnit.Point, 128);
 				lblRtUid[j].Visible = false;
 				lblRtUid[j].ForeColor = Color.Khaki;
 				lblRtUid[j].BackColor = (((j & 1) != 0) ? Color.DarkGray : Color.MidnightBlue);
-				lblRtUid[j].Location = new Point(0, num3);
+				lblRtUid[j].Location = new Point(0, y);
 				lblRtUid[j].Name = "lblRtUid" + j;
 				lblRtUid[j].Size = new Size(30, 52);
 				lblRtUid[j].TabStop = false;
 				lblRtUid[j].TextAlign = ContentAlignment.MiddleCenter;
 				lblRtUid[j].Click += lblRtUid_Click;
 				j++;
-				num3 += 52;
+				y += 52;
 			}
-			while (num3 < 832);
+			while (y < 832);
 			lblChLstUid.BackgroundImage = Acfrm17.frm7GetChLstUidImg(false);
 			ResumeLayout(false);
 		}
@@ -716,52 +716,51 @@ namespace LwcV2
 			((ISupportInitialize)picChLstR).EndInit();
 			((ISupportInitialize)picChLstName).EndInit();
 			ResumeLayout(false);
-			int num = 0;
+			int i = 0;
 			do
 			{
-				lblRtUid[num].Visible = false;
-				num++;
+				lblRtUid[i].Visible = false;
+				i++;
 			}
-			while (num < 16);
+			while (i < 16);
 			cbxChLstUid.Items.Clear();
 		}
 
 		public void SetUnitLbl(int idx, byte uid, byte pnlCnt)
 		{
 			pnlChLst.VerticalScroll.Value = 0;
-			int num;
+			int y;
 			if (idx != 0)
 			{
 				Rectangle bounds = lblRtUid[idx - 1].Bounds;
-				num = lblRtUid[idx - 1].Bounds.Height + bounds.Y;
+				y = lblRtUid[idx - 1].Bounds.Height + bounds.Y;
 			}
 			else
 			{
-				num = 0;
+				y = 0;
 			}
-			int num2 = uid + 1;
-			int num3 = num2;
-			lblRtUid[idx].Text = num3.ToString();
+			int unitNo = uid + 1;
+			lblRtUid[idx].Text = unitNo.ToString();
 			lblRtUid[idx].Height = pnlCnt * 52;
-			lblRtUid[idx].Location = new Point(0, num);
+			lblRtUid[idx].Location = new Point(0, y);
 			lblRtUid[idx].Visible = true;
-			cbxChLstUid.Items.Add(num2.ToString());
+			cbxChLstUid.Items.Add(unitNo.ToString());
 		}
 
 		public void ClearAllSelected(int exceptionID)
 		{
-			int num = 0;
+			int i = 0;
 			if (0 < splist.pNum)
 			{
 				do
 				{
-					if (num != exceptionID)
+					if (i != exceptionID)
 					{
-						splist.Sltpnls[num].LbxChInfo.ClearSelected();
+						splist.Sltpnls[i].LbxChInfo.ClearSelected();
 					}
-					num++;
+					i++;
 				}
-				while (num < splist.pNum);
+				while (i < splist.pNum);
 			}
 			if (cbxChLstUid.Visible)
 			{
@@ -771,26 +770,26 @@ namespace LwcV2
 
 		private bool EditedInRtWindow()
 		{
-			int num = 0;
+			int row = 0;
 			if (0 < dgvRtLst.RowCount)
 			{
 				do
 				{
 					Color color = Color.DarkSeaGreen;
-					if (dgvRtLst.Rows[num].DefaultCellStyle.BackColor == color)
+					if (dgvRtLst.Rows[row].DefaultCellStyle.BackColor == color)
 					{
 						break;
 					}
 					color = Color.LightGreen;
-					if (dgvRtLst.Rows[num].DefaultCellStyle.BackColor == color || (dgvRtLst.Rows[num].Cells["Grp"].Style.Font != null && dgvRtLst.Rows[num].Cells["Grp"].Style.Font.Style == FontStyle.Italic))
+					if (dgvRtLst.Rows[row].DefaultCellStyle.BackColor == color || (dgvRtLst.Rows[row].Cells["Grp"].Style.Font != null && dgvRtLst.Rows[row].Cells["Grp"].Style.Font.Style == FontStyle.Italic))
 					{
 						break;
 					}
-					num++;
+					row++;
 				}
-				while (num < dgvRtLst.RowCount);
+				while (row < dgvRtLst.RowCount);
 			}
-			if (num == dgvRtLst.RowCount)
+			if (row == dgvRtLst.RowCount)
 			{
 				return false;
 			}
@@ -1016,10 +1015,10 @@ namespace LwcV2
 			byte type = 0;
 			byte ver_rev = 0;
 			byte chnum = 0;
-			int num = int.Parse((string)dgvRtLst.Rows[row].Cells["SrcUid"].Value) - 1;
-			string text = dgvRtLst.Rows[row].Cells["SrcSltBx"].Value as string;
-			byte unitIdx = (byte)num;
-			Acfrm17.frm7GetSltBxIDandType(unitIdx, text, ref slt_bx, ref type, ref chnum, ref ver_rev);
+			int uidx = int.Parse((string)dgvRtLst.Rows[row].Cells["SrcUid"].Value) - 1;
+			string sltBxStr = dgvRtLst.Rows[row].Cells["SrcSltBx"].Value as string;
+			byte unitIdx = (byte)uidx;
+			Acfrm17.frm7GetSltBxIDandType(unitIdx, sltBxStr, ref slt_bx, ref type, ref chnum, ref ver_rev);
 			byte method = 0;
 			if (slt_bx < 20)
 			{
@@ -1040,76 +1039,74 @@ namespace LwcV2
 			{
 				method = 4;
 			}
-			string text2 = (string)dgvRtLst.Rows[row].Cells["SrcCh"].Value;
-			int num2 = Acfrm17.frm7ChkCmmBxMicCh(text2);
-			ch = num2;
-			if (num2 == 255)
+			string chStr = (string)dgvRtLst.Rows[row].Cells["SrcCh"].Value;
+			int cmmCh = Acfrm17.frm7ChkCmmBxMicCh(chStr);
+			ch = cmmCh;
+			if (cmmCh == 255)
 			{
-				int num3 = int.Parse(text2);
-				ch = num3;
+				int chNo = int.Parse(chStr);
+				ch = chNo;
 				if (method == 2)
 				{
-					int num4 = (ver_rev == 0) ? 1 : 2;
-					ch = num4 + num3 * 9 - 9;
+					ch = ((ver_rev == 0) ? 1 : 2) + chNo * 9 - 9;
 				}
 				else if (method == 1 || method == 3)
 				{
-					ch = num3 * 9 - 9;
+					ch = chNo * 9 - 9;
 				}
 				else
 				{
-					ch = num3 - 1;
+					ch = chNo - 1;
 				}
 			}
-			int result = (num * 100 + slt_bx) * 200000;
+			int result = (uidx * 100 + slt_bx) * 200000;
 			unit = unitIdx;
 			return result;
 		}
 
 		private int GetRowOfInCh(int row)
 		{
-			int num = 0;
-			string text = (string)dgvRtLst.Rows[row].Cells["SrcUid"].Value;
-			string text2 = (string)dgvRtLst.Rows[row].Cells["SrcSltBx"].Value;
-			string value = (string)dgvRtLst.Rows[row].Cells["SrcCh"].Value;
+			int inRow = 0;
+			string srcUid = (string)dgvRtLst.Rows[row].Cells["SrcUid"].Value;
+			string srcSltBx = (string)dgvRtLst.Rows[row].Cells["SrcSltBx"].Value;
+			string srcCh = (string)dgvRtLst.Rows[row].Cells["SrcCh"].Value;
 			if (0 < dgvRtLst.RowCount)
 			{
 				do
 				{
-					string text3 = (string)dgvRtLst.Rows[num].Cells["SrcUid"].Value;
-					string text4 = (string)dgvRtLst.Rows[num].Cells["SrcSltBx"].Value;
-					string text5 = (string)dgvRtLst.Rows[num].Cells["SrcCh"].Value;
-					if (!(text != text3) && !(text2 != text4) && value == text5)
+					string uid = (string)dgvRtLst.Rows[inRow].Cells["SrcUid"].Value;
+					string sltBx = (string)dgvRtLst.Rows[inRow].Cells["SrcSltBx"].Value;
+					string ch = (string)dgvRtLst.Rows[inRow].Cells["SrcCh"].Value;
+					if (srcUid == uid && srcSltBx == sltBx && srcCh == ch)
 					{
 						break;
 					}
-					num++;
+					inRow++;
 				}
-				while (num < dgvRtLst.RowCount);
+				while (inRow < dgvRtLst.RowCount);
 			}
-			return num;
+			return inRow;
 		}
 
 		private void AddRtNo2ChgdList(int rtno)
 		{
-			int num = 0;
-			int[] array = chgdRtNoLst;
-			int num2 = array.Length;
-			if (0 < num2)
+			int idx = 0;
+			int cnt = chgdRtNoLst.Length;
+			if (0 < cnt)
 			{
-				while (rtno != array[num])
+				while (rtno != chgdRtNoLst[idx])
 				{
-					num++;
-					if (num >= num2)
+					idx++;
+					if (idx >= cnt)
 					{
 						break;
 					}
 				}
 			}
-			if (num == num2)
+			if (idx == cnt)
 			{
-				Array.Resize(ref chgdRtNoLst, num2 + 1);
-				chgdRtNoLst[num2] = rtno;
+				Array.Resize(ref chgdRtNoLst, cnt + 1);
+				chgdRtNoLst[cnt] = rtno;
 			}
 		}
 
@@ -1820,65 +1817,65 @@ namespace LwcV2
 
 		public void DelRtNosNameOnDgv(int rtno)
 		{
-			int num = 0;
-			while (num < dgvRtLst.Rows.Count && (dgvRtLst.Rows[num].Cells["RtNo"].Value == "" || (int)dgvRtLst.Rows[num].Cells["RtNo"].Value - 1 != rtno))
+			int row = 0;
+			while (row < dgvRtLst.Rows.Count && (dgvRtLst.Rows[row].Cells["RtNo"].Value == "" || (int)dgvRtLst.Rows[row].Cells["RtNo"].Value - 1 != rtno))
 			{
-				num++;
+				row++;
 			}
-			if (num < dgvRtLst.Rows.Count && dgvRtLst.Rows[num].Cells["SrcUid"].Value == "")
+			if (row < dgvRtLst.Rows.Count && dgvRtLst.Rows[row].Cells["SrcUid"].Value == "")
 			{
-				if (dgvRtLst.Rows[num].Cells["SrcNm"].Value != "")
+				if (dgvRtLst.Rows[row].Cells["SrcNm"].Value != "")
 				{
-					dgvRtLst.Rows[num].Cells["SrcNm"].Value = "";
+					dgvRtLst.Rows[row].Cells["SrcNm"].Value = "";
 				}
 			}
 		}
 
 		private int DetectRow4TheRtNo(int rtno, int rowStart, bool over)
 		{
-			int num = rowStart;
+			int row = rowStart;
 			if (rowStart < dgvRtLst.RowCount)
 			{
 				do
 				{
-					if (!(dgvRtLst.Rows[num].Cells["SrcUid"].Value != "") && !(dgvRtLst.Rows[num].Cells["RtNo"].Value == ""))
+					if (dgvRtLst.Rows[row].Cells["SrcUid"].Value == "" && dgvRtLst.Rows[row].Cells["RtNo"].Value != "")
 					{
 						if (over)
 						{
-							if (rtno < (int)dgvRtLst.Rows[num].Cells["RtNo"].Value)
+							if (rtno < (int)dgvRtLst.Rows[row].Cells["RtNo"].Value)
 							{
 								break;
 							}
 						}
-						else if (rtno == (int)dgvRtLst.Rows[num].Cells["RtNo"].Value)
+						else if (rtno == (int)dgvRtLst.Rows[row].Cells["RtNo"].Value)
 						{
 							break;
 						}
 					}
-					num++;
+					row++;
 				}
-				while (num < dgvRtLst.RowCount);
+				while (row < dgvRtLst.RowCount);
 			}
-			return num;
+			return row;
 		}
 
 		private int CountNumOfOutChs(int rowStart)
 		{
-			int num = 1;
+			int cnt = 1;
 			if (rowStart < dgvRtLst.RowCount)
 			{
-				int num2 = rowStart;
-				while (dgvRtLst.Rows[num2].Cells["RtNo"].Value == "")
+				int row = rowStart;
+				while (dgvRtLst.Rows[row].Cells["RtNo"].Value == "")
 				{
-					num++;
-					num2++;
-					if (num2 >= dgvRtLst.RowCount)
+					cnt++;
+					row++;
+					if (row >= dgvRtLst.RowCount)
 					{
 						break;
 					}
 				}
 			}
-			return num;
+			return cnt;
 		}
 
 		private void strpMnRtLstDel_Click(object sender, EventArgs e)
@@ -2082,33 +2079,33 @@ namespace LwcV2
 
 		private byte DetectChIdOnDgv(int row)
 		{
-			string text = null;
-			int num = row;
+			string chStr = null;
+			int chRow = row;
 			if (0 <= row)
 			{
 				do
 				{
-					text = (string)dgvRtLst.Rows[num].Cells["SrcCh"].Value;
-					if (!(text == null) && text != "")
+					chStr = (string)dgvRtLst.Rows[chRow].Cells["SrcCh"].Value;
+					if (chStr != null && chStr != "")
 					{
 						break;
 					}
-					num--;
+					chRow--;
 				}
-				while (0 <= num);
+				while (0 <= chRow);
 			}
 			byte result;
-			if (text == Acfrm17.frm7Str4Control(41))
+			if (chStr == Acfrm17.frm7Str4Control(41))
 			{
 				result = 0;
 			}
-			else if (text == Acfrm17.frm7Str4Control(53))
+			else if (chStr == Acfrm17.frm7Str4Control(53))
 			{
 				result = 1;
 			}
 			else
 			{
-				result = (byte)(int.Parse(text) - 1);
+				result = (byte)(int.Parse(chStr) - 1);
 			}
 			return result;
 		}
@@ -2600,45 +2597,45 @@ namespace LwcV2
 
 		public void UpdateSltPnlHeight(int code, int htdiff)
 		{
-			byte b2 = 0;
+			byte lblIdx = 0;
 			SlotPanel slotPanel = new SlotPanel();
-			byte b3 = 0;
+			byte pnlIdx = 0;
 			if (0 < splist.pNum)
 			{
 				do
 				{
-					slotPanel = splist.Sltpnls[b3];
+					slotPanel = splist.Sltpnls[pnlIdx];
 					if (code == (int)slotPanel.LbxChInfo.Tag)
 					{
 						break;
 					}
-					b3++;
+					pnlIdx++;
 				}
-				while (b3 < splist.pNum);
+				while (pnlIdx < splist.pNum);
 			}
 			Rectangle bounds = slotPanel.PnlSltBase.Bounds;
-			int num = bounds.Y;
+			int y = bounds.Y;
 			Rectangle bounds2 = slotPanel.PnlSltBase.Bounds;
-			int num2 = bounds2.Height;
+			int height = bounds2.Height;
 			int horizontalScroll = pnlChLst.HorizontalScroll.Value;
-			int num3 = num2 + num;
-			for (byte b4 = (byte)(b3 + 1); b4 < splist.pNum; b4++)
+			int nextY = height + y;
+			for (byte b4 = (byte)(pnlIdx + 1); b4 < splist.pNum; b4++)
 			{
 				slotPanel = splist.Sltpnls[b4];
-				num3 = slotPanel.YofNextSltPnl(num3, horizontalScroll);
+				nextY = slotPanel.YofNextSltPnl(nextY, horizontalScroll);
 			}
 			int unitNo = code / 100000 + 1;
 			do
 			{
-				if (lblRtUid[b2].Text == unitNo.ToString())
+				if (lblRtUid[lblIdx].Text == unitNo.ToString())
 				{
 					break;
 				}
-				b2++;
+				lblIdx++;
 			}
-			while (b2 < 16);
-			lblRtUid[b2].Height += htdiff;
-			for (byte b5 = (byte)(b2 + 1); b5 < 16 && lblRtUid[b5].Visible; b5++)
+			while (lblIdx < 16);
+			lblRtUid[lblIdx].Height += htdiff;
+			for (byte b5 = (byte)(lblIdx + 1); b5 < 16 && lblRtUid[b5].Visible; b5++)
 			{
 				Rectangle bounds3 = lblRtUid[b5].Bounds;
 				Point location = new Point(-horizontalScroll, bounds3.Y + htdiff);
