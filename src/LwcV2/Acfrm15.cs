@@ -17,8 +17,6 @@ namespace LwcV2
             sbyte[] chrs = new sbyte[tagStr.Length];
             byte index;
             string unitIdStr, boxStr;
-            int[] numArray;
-            int num2;
 
         
             
@@ -68,8 +66,7 @@ namespace LwcV2
                     }
                     catch (Win32Exception exception2)
                     {
-                        int num3 = -100;
-                        return num3;
+                        return -100;
                     }
 
                    
@@ -136,9 +133,7 @@ namespace LwcV2
                             instance4.AddStatusComment(ConstData.CurrStsStrs[57] + ": " + boxStr, 17, "Yellow", false);
                             if (instance.fV != 0)
                             {
-                                num2 = d;
-                                numArray = instance.boxRemovedFlag;
-                                numArray[num2] |= (int)(1 << (r & 0x1f));
+                                instance.boxRemovedFlag[d] |= 1 << (r & 0x1f);
                             }
                         }
                     }

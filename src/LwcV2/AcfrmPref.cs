@@ -115,14 +115,14 @@ namespace LwcV2
                     }
                     if ((chkBm & 4096) != 0)
                     { //bmLvlThr
-                        int[] array = new int[3];
+                        int[] lvlThrs = new int[3];
                         a = 0;
                         do
                         {
-                            array[a] = form1.LvlTbl[1 - thrVal[a + 2]];
+                            lvlThrs[a] = form1.LvlTbl[1 - thrVal[a + 2]];
                             a++;
                         } while (a < 3);
-                        if (form1.cmdSetLvlColThr(array) == 1)
+                        if (form1.cmdSetLvlColThr(lvlThrs) == 1)
                         {
                             Form1.SystemInfo sinfo = form1.sysParams;//この一手間必要
                             form1.GetLvlLedColorThr(ref sinfo.lvlThrVariBM, ref sinfo.LvlThr);
@@ -172,16 +172,16 @@ namespace LwcV2
             {
                 byte i_g2 = 0;
                 //プロパティアクセス
-                int num = form1.LvlTbl[i_g2];
-                int num2 = form1.sysParams.LvlThr[i_g];
-                while (num2 != num)
+                int lvl = form1.LvlTbl[i_g2];
+                int thr = form1.sysParams.LvlThr[i_g];
+                while (thr != lvl)
                 {
                     i_g2++;
                     if (i_g2 >= 62)
                     {
                         break;
                     }
-                    num = form1.LvlTbl[i_g2];
+                    lvl = form1.LvlTbl[i_g2];
                 }
                 switch (i_g2)
                 {
@@ -212,7 +212,7 @@ namespace LwcV2
             LwbUnit lwb;
             byte commaOrNoDispIndex = 0;
             byte b2 = 0;
-            int num5 = 65535;
+            int thr = 65535;
             bool mixed = false;
             //Form1.frm
             Form1 form1 = (Form1)Application.OpenForms["Form1"];
@@ -224,7 +224,7 @@ namespace LwcV2
                          //プロパティアクセス
                             if (commaOrNoDispIndex != 0)
                             {//一個目以外は比較に入る
-                                if (num5 != lwb.FdrThr)
+                                if (thr != lwb.FdrThr)
                                 {
                                     mixed = true;
                                     break;
@@ -232,7 +232,7 @@ namespace LwcV2
                             }
                             else {
                                 //プロパティアクセス
-                                num5 = lwb.FdrThr;
+                                thr = lwb.FdrThr;
                             }
                             commaOrNoDispIndex++;
                         }
@@ -241,17 +241,17 @@ namespace LwcV2
                     } while (b2 < form1.LWBs.uNum);
                     if (mixed)
                     {
-                        num5 = 61166;
+                        thr = 61166;
                     }
-                    else if (num5 < 61166)
+                    else if (thr < 61166)
                     {
-                        b2 = (byte)num5;
-                        int num6 = b2 * 100;
-                        int b4 = ((num6 % 256 == 0) ? 0 : 1);
-                        return (byte)(num6 / 256 + b4);
+                        b2 = (byte)thr;
+                        int percent = b2 * 100;
+                        int roundUp = ((percent % 256 == 0) ? 0 : 1);
+                        return (byte)(percent / 256 + roundUp);
                     }
                 }
-            return (byte)num5;
+            return (byte)thr;
         }
         //////////////////////////////////////////////////////////////////////////
 
@@ -266,7 +266,7 @@ namespace LwcV2
             LwbUnit lwb;
             byte commaOrNoDispIndex = 0;
             byte b = 0;
-            int num = 65535;
+            int thr = 65535;
             bool mixed = false;
                 //Form1.frm
                 Form1 form1 = (Form1)Application.OpenForms["Form1"];
@@ -278,7 +278,7 @@ namespace LwcV2
                             //プロパティアクセス２
                             if (commaOrNoDispIndex != 0)
                         {
-                            if (num != lwb.MonThr)
+                            if (thr != lwb.MonThr)
                             {
                                 mixed = true;
                                 break;
@@ -286,20 +286,20 @@ namespace LwcV2
                         }
                         else {
 
-                            num = lwb.MonThr;
+                            thr = lwb.MonThr;
                         }
                         commaOrNoDispIndex++;
                     }
                     b++;
                 } while (b < form1.LWBs.uNum);
-                if (mixed || num == 61166)
+                if (mixed || thr == 61166)
                 {
                     result = 11;
                 }
-                else if (num < 61166) {
+                else if (thr < 61166) {
                     b = 0;
                     int[] lvlTbl = form1.LvlTbl;
-                    while (num != lvlTbl[b]) {
+                    while (thr != lvlTbl[b]) {
                         b++;
                         if (b >= 62)
                         {

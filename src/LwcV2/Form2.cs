@@ -841,7 +841,7 @@ namespace LwcV2
             byte seldMode1st = 0, seldMode2nd = 0;
             int use = 0;
 
-            int num, node, clickPoint;
+            int modCnt, node, clickPoint;
             Rectangle rect;
 
             //クリック位置にシンボルがあるかどうかを検索
@@ -854,16 +854,16 @@ namespace LwcV2
                 if (treeView1.Nodes[node - 1].IsExpanded != false && treeView1.Nodes[node - 1].Nodes.Count != 0)
                 {
                     //最後のツリーの最後のモジュールは拡張されているかな？
-                    num = treeView1.Nodes[node - 1].Nodes.Count;
-                    if (treeView1.Nodes[node - 1].Nodes[num - 1].IsExpanded != false && treeView1.Nodes[node - 1].Nodes[num - 1].Nodes.Count != 0)
+                    modCnt = treeView1.Nodes[node - 1].Nodes.Count;
+                    if (treeView1.Nodes[node - 1].Nodes[modCnt - 1].IsExpanded != false && treeView1.Nodes[node - 1].Nodes[modCnt - 1].Nodes.Count != 0)
                     {
-                        unts = (byte)treeView1.Nodes[node - 1].Nodes[num - 1].Nodes.Count;
-                        rect = treeView1.Nodes[node - 1].Nodes[num - 1].Nodes[unts - 1].Bounds;   //最後本チャンに追加
+                        unts = (byte)treeView1.Nodes[node - 1].Nodes[modCnt - 1].Nodes.Count;
+                        rect = treeView1.Nodes[node - 1].Nodes[modCnt - 1].Nodes[unts - 1].Bounds;   //最後本チャンに追加
                         clickPoint = treeView1.ItemHeight + rect.Y;
                     }
                     else
                     {
-                        rect = treeView1.Nodes[node - 1].Nodes[num - 1].Bounds;     //最後のモジュールに追加
+                        rect = treeView1.Nodes[node - 1].Nodes[modCnt - 1].Bounds;     //最後のモジュールに追加
                         clickPoint = treeView1.ItemHeight + rect.Y;
                     }
                 }

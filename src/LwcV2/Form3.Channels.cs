@@ -158,10 +158,10 @@ namespace LwcV2
             byte[] k = (byte[])g.Rows[row].Tag;
             string text = Convert.ToString(g.Rows[row].Cells[1].Value);
             int v;
-            bool num = int.TryParse(text, out v);
+            bool isNum = int.TryParse(text, out v);
             byte ch = k[1];
-            if (num && k[0] == ITEM_LOOPBACK) Acfrm13.frm3RecordVsbp(v);
-            if (num && k[0] == ITEM_BOX_ORDER)
+            if (isNum && k[0] == ITEM_LOOPBACK) Acfrm13.frm3RecordVsbp(v);
+            if (isNum && k[0] == ITEM_BOX_ORDER)
             {
                 byte[] odr = new byte[4];
                 bool all = true;
@@ -175,7 +175,7 @@ namespace LwcV2
                 case CHANGED_PNL_ITEM_E.CHG_PNL_BOX_CH_NAME: Acfrm13.frm3ChangingBoxChName(ch, text, true); break;
                 case CHANGED_PNL_ITEM_E.BOX_ONLINE_CH_NAME: Acfrm13.frm3ChangingBoxChName(ch, text, false); break;
             }
-            if (!num) return;
+            if (!isNum) return;
             switch ((CHANGED_PNL_ITEM_E)k[0])
             {
                 case CHANGED_PNL_ITEM_E.CHG_PNL_MOD_RT_CH: Acfrm13.frm3ChangingModRouting(ch, v); break;

@@ -101,13 +101,11 @@ namespace LwcV2
 			byte b = 0;
 			do
 			{
-				string text = "";
-				RptStr[b] = text;
+				RptStr[b] = "";
 				b++;
 			}
 			while (b < 10);
-			string text2 = "\r";
-			lastStr = text2;
+			lastStr = "\r";
 		}
 
 		public void AddStatusComment(string comment, byte mode, string color, bool rpt = false)
@@ -116,10 +114,8 @@ namespace LwcV2
 			Color selectionColor;
 			if (!rpt)
 			{
-				string text2 = "";
-				RptStr[0] = text2;
-				string text3 = "";
-				RptStr[1] = text3;
+				RptStr[0] = "";
+				RptStr[1] = "";
 			}
 			text = "";
 			if ((byte)(mode & 0x20) != 0)
