@@ -1897,34 +1897,34 @@ namespace LwcV2
 			}
 			Array.Resize(ref chgdRtNoLst, 0);
 			int count = dgvRtLst.SelectedCells.Count;
-			int[] array = new int[count];
+			int[] doneCodes = new int[count];
 			for (int k = 0; k < count; k++)
 			{
-				array[k] = -1;
+				doneCodes[k] = -1;
 			}
-			bool flag = false;
-			int num2 = 0;
-			while (num2 != count)
+			bool ioType = false;
+			int cellIdx = 0;
+			while (cellIdx != count)
 			{
 				int row = dgvRtLst.SelectedCells[0].RowIndex;
-				if (num2 == 0)
+				if (cellIdx == 0)
 				{
 					colIdx = dgvRtLst.SelectedCells[0].ColumnIndex;
 					if (colIdx == 4 || colIdx == 5 || colIdx == 6)
 					{
-						flag = true;
+						ioType = true;
 					}
 					else if (colIdx != 9 && colIdx != 10)
 					{
 						return;
 					}
 				}
-				int num5 = DetectIntUcharValuesFrmDgv(row, flag, ref uid, ref slt_bx, ref type, ref chnum, ref ch, ref subch);
+				int idx = DetectIntUcharValuesFrmDgv(row, ioType, ref uid, ref slt_bx, ref type, ref chnum, ref ch, ref subch);
 				if (dgvRtLst.Rows[row].Cells["RtNo"].Value == "--")
 				{
 					dgvRtLst.SelectedCells[0].Selected = false;
 				}
-				else if (num5 == -1)
+				else if (idx == -1)
 				{
 					if (dgvRtLst.Rows[row].Cells["SrcNm"].Value != "" && dgvRtLst.Rows[row].Cells["RtNo"].Value != "")
 					{
@@ -1936,7 +1936,7 @@ namespace LwcV2
 				}
 				else
 				{
-					if (!SortByRtNo && flag)
+					if (!SortByRtNo && ioType)
 					{
 						rtno = (int)dgvRtLst.Rows[row].Cells["RtNo"].Value;
 					}
@@ -1970,32 +1970,32 @@ namespace LwcV2
 					}
 					else
 					{
-						if (flag)
+						if (ioType)
 						{
 							subch = 0;
 						}
-						int num = ((uid * 50 + slt_bx) * 200 + ch) * 10 + subch;
-						int num6 = 0;
-						if (0 < num2)
+						int code = ((uid * 50 + slt_bx) * 200 + ch) * 10 + subch;
+						int i = 0;
+						if (0 < cellIdx)
 						{
-							while (array[num6] != num)
+							while (doneCodes[i] != code)
 							{
-								num6++;
-								if (num6 >= num2)
+								i++;
+								if (i >= cellIdx)
 								{
 									break;
 								}
 							}
 						}
-						if (num6 == num2)
+						if (i == cellIdx)
 						{
-							array[num2] = num;
-							if (flag)
+							doneCodes[cellIdx] = code;
+							if (ioType)
 							{
 								byte currGrpNo = Acfrm17.frm7GetCurrGrpNo((byte)uid, slt_bx, (byte)ch, type, ref grpNoT);
 								if (grpNoT != 0)
 								{
-									bool flag2 = currGrpNo != grpNoT;
+									bool grpChanged = currGrpNo != grpNoT;
 									string chTmpStr = null;
 									string text = Acfrm17.frm7GetWarMsg(11, ref chTmpStr, false) + " [ " + Acfrm17.frm7Str4Control(60) + ": ";
 									text += dgvRtLst.Rows[row].Cells["SrcNm"].Value + " ]";
@@ -2003,7 +2003,7 @@ namespace LwcV2
 									byte rslt = 0;
 									if (Acfrm17.frm7ShowWarDialog(text, 3, 1, true) != DialogResult.Yes)
 									{
-										if (!flag2 || !SortByRtNo || currGrpNo == byte.MaxValue)
+										if (!grpChanged || !SortByRtNo || currGrpNo == byte.MaxValue)
 										{
 											setGrp = false;
 										}
@@ -2017,7 +2017,7 @@ namespace LwcV2
 										Acfrm17.frm7SetGrpNoT((byte)uid, slt_bx, (byte)ch, type, rslt);
 										if (SortByRtNo)
 										{
-											if (flag2)
+											if (grpChanged)
 											{
 												SetGrpCellStyle(row, FontStyle.Regular);
 											}
@@ -2038,11 +2038,11 @@ namespace LwcV2
 									}
 								}
 							}
-							Acfrm17.frm7DisconnectChByDAD((byte)uid, slt_bx, (byte)ch, (byte)subch, type, flag);
-							UpdateSlotPanel(uid, slt_bx, num5, "", 0, 1);
+							Acfrm17.frm7DisconnectChByDAD((byte)uid, slt_bx, (byte)ch, (byte)subch, type, ioType);
+							UpdateSlotPanel(uid, slt_bx, idx, "", 0, 1);
 							dgvRtLst.SelectedCells[0].Selected = false;
 							AddDelCellValueChgdHdlr(false);
-							if (flag)
+							if (ioType)
 							{
 								cntOut = CountNumOfOutChs(row + 1);
 								if (!SortByRtNo)
@@ -2059,7 +2059,7 @@ namespace LwcV2
 									}
 								}
 							}
-							RemoveChFrmDgvRtLst(row, flag, rowAdd, cntOut);
+							RemoveChFrmDgvRtLst(row, ioType, rowAdd, cntOut);
 							AddDelCellValueChgdHdlr(true);
 						}
 						else
@@ -2068,7 +2068,7 @@ namespace LwcV2
 						}
 					}
 				}
-				num2++;
+				cellIdx++;
 				if (dgvRtLst.SelectedCells.Count == 0)
 				{
 					break;
@@ -2227,20 +2227,20 @@ namespace LwcV2
 			{
 				dgvRtLst.ClearSelection();
 			}
-			bool flag = false;
-			int num2 = 0;
-			while (num2 < dgvRtLst.SelectedCells.Count)
+			bool grpCol = false;
+			int i = 0;
+			while (i < dgvRtLst.SelectedCells.Count)
 			{
-				int columnIndex = dgvRtLst.SelectedCells[num2].ColumnIndex;
+				int columnIndex = dgvRtLst.SelectedCells[i].ColumnIndex;
 				if (columnIndex != 4 && columnIndex != 5 && columnIndex != 6 && columnIndex != 9 && columnIndex != 10)
 				{
 					break;
 				}
-				if (num2 == 0 && columnIndex == 6)
+				if (i == 0 && columnIndex == 6)
 				{
-					flag = true;
+					grpCol = true;
 				}
-				else if (flag)
+				else if (grpCol)
 				{
 					if (columnIndex != 6)
 					{
@@ -2251,25 +2251,25 @@ namespace LwcV2
 				{
 					break;
 				}
-				num2++;
+				i++;
 			}
-			if (num2 != dgvRtLst.SelectedCells.Count)
+			if (i != dgvRtLst.SelectedCells.Count)
 			{
 				return;
 			}
 			Rectangle bounds = Bounds;
 			Size clientSize = ClientSize;
-			int num3 = (bounds.Width - clientSize.Width) / 2;
+			int border = (bounds.Width - clientSize.Width) / 2;
 			Point location = splFrm7.Location;
 			Point location2 = dgvRtLst.Location;
 			Point location3 = Location;
 			Size borderSize = SystemInformation.BorderSize;
-			int num4 = borderSize.Width * 4 + splFrm7.SplitterDistance + e.X + location3.X + location2.X;
-			int val = location.X + num4 + num3;
+			int xInForm = borderSize.Width * 4 + splFrm7.SplitterDistance + e.X + location3.X + location2.X;
+			int x = location.X + xInForm + border;
 			Point location4 = dgvRtLst.Location;
 			Point location5 = Location;
-			int num6 = location5.Y + e.Y + location4.Y;
-			int val2 = SystemInformation.CaptionHeight + num6 + num3;
+			int yInForm = location5.Y + e.Y + location4.Y;
+			int y = SystemInformation.CaptionHeight + yInForm + border;
 			if (Control.ModifierKeys == Keys.Control || Control.ModifierKeys == Keys.Shift || e.Button == MouseButtons.Right)
 			{
 				int seldRowIdx = SeldRowIdx;
@@ -2285,7 +2285,7 @@ namespace LwcV2
 					case 9:
 					case 10:
 					{
-						Point point = new Point(val, val2);
+						Point point = new Point(x, y);
 						cntxtMnRtLst.Show(point);
 						break;
 					}
@@ -3451,41 +3451,41 @@ namespace LwcV2
 
 		private void Form7_Deactivate(object sender, EventArgs e)
 		{
-			int num = 0;
+			int seldIdx = 0;
 			if (0 < splist.Sltpnls.Count)
 			{
-				while (splist.Sltpnls[num].LbxChInfo.SelectedIndex == -1)
+				while (splist.Sltpnls[seldIdx].LbxChInfo.SelectedIndex == -1)
 				{
-					num++;
-					if (num >= splist.Sltpnls.Count)
+					seldIdx++;
+					if (seldIdx >= splist.Sltpnls.Count)
 					{
 						break;
 					}
 				}
 			}
-			if (num != splist.Sltpnls.Count || num == 0)
+			if (seldIdx != splist.Sltpnls.Count || seldIdx == 0)
 			{
 				return;
 			}
-			int num2 = 0;
+			int shownIdx = 0;
 			if (0 < splist.Sltpnls.Count)
 			{
 				do
 				{
-					Rectangle bounds = splist.Sltpnls[num2].PnlSltBase.Bounds;
+					Rectangle bounds = splist.Sltpnls[shownIdx].PnlSltBase.Bounds;
 					if (0 < bounds.Y)
 					{
-						splist.Sltpnls[num2].LbxChInfo.Focus();
-						splist.Sltpnls[num2].LbxChInfo.SelectedIndex = 0;
+						splist.Sltpnls[shownIdx].LbxChInfo.Focus();
+						splist.Sltpnls[shownIdx].LbxChInfo.SelectedIndex = 0;
 						break;
 					}
-					num2++;
+					shownIdx++;
 				}
-				while (num2 < splist.Sltpnls.Count);
+				while (shownIdx < splist.Sltpnls.Count);
 			}
-			if (num2 != splist.Sltpnls.Count)
+			if (shownIdx != splist.Sltpnls.Count)
 			{
-				splist.Sltpnls[num2].LbxChInfo.ClearSelected();
+				splist.Sltpnls[shownIdx].LbxChInfo.ClearSelected();
 			}
 		}
 
